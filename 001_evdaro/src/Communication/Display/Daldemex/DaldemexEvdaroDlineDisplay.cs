@@ -1,0 +1,49 @@
+using evdaro.Competition;
+
+namespace evdaro.Communication.Display.Daldemex
+{
+    /// <summary>
+    /// Same throttled sending as the D-line display, using the base class's formatting.
+    /// </summary>
+    public class DaldemexEvdaroDlineDisplay : Display
+    {
+        #region Props
+        private DaldemexEvdaroDlineDisplaySettings _Settings;
+        public DaldemexEvdaroDlineDisplaySettings Settings { get { return _Settings; } set { _Settings = value; } }
+
+        public override Precision RunningTimePrecision
+        {
+            get { return Precision.Tenths; }
+        }
+        #endregion
+
+        #region Construct
+
+        public DaldemexEvdaroDlineDisplay(DaldemexEvdaroDlineDisplaySettings settings)
+            : base(settings, null)
+        {
+            this.Settings = settings;
+        }
+        #endregion
+
+        #region Send
+
+        private DateTime _LastSend = DateTime.MinValue;
+        private string _LastLine = "";
+        public override void SendWhenNeeded(string line)
+        {
+            if (line != null)
+            {
+                // A changed line is sent at once, and an unchanged one at most every second.
+                if (_LastLine != line || DateTime.Now.Subtract(_LastSend).TotalSeconds >= (double)1.0)
+                {
+                    SendEncapsulated(line);
+                    _LastSend = DateTime.Now;
+                    _LastLine = line;
+                }
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,24 @@
+using evdaro.Communication.Serial;
+
+namespace evdaro.Communication.Display.Daldemex
+{
+    [Serializable]
+    public class DaldemexGazDisplaySettings : DisplaySettings
+    {
+        /// <summary>
+        /// Defaults send lines over serial at 2400 baud.
+        /// </summary>
+        public static DisplaySettings GetDefaultSettings()
+        {
+            return new DaldemexGazDisplaySettings()
+            {
+                Serialization = Communication.Serialization.Lines,
+                Layer = Layer.Serial,
+                Serial = new SerialPortSettings()
+                {
+                    Baudrate = 2400,
+                }
+            };
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ScreensClient.Properties
+{
+    internal sealed partial class Settings
+    {
+        
+    }
+}

@@ -1,0 +1,11 @@
+namespace Screens.Controls;
+
+/// <summary>
+/// Text casing applied to displayed text.
+/// </summary>
+public enum Casings
+{
+    AsIs,       // No casing
+    Lowercase,  // To Lowercase
+    Uppercase   // To Uppercase
+}

@@ -1,0 +1,15 @@
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Interop;
+
+namespace Screens.Controls;
+
+/// <summary>
+/// Element that reacts asynchronously when the screen state changes.
+/// </summary>
+public interface IScreensElement
+{
+    string XamlFilename { get; set; }
+
+    Task OnStateChangedAsync(States previous, States current);
+}

@@ -1,0 +1,22 @@
+using System.Windows;
+
+namespace Screens.Controls.Transitions
+{
+	/// <summary>
+	/// Represents a FadeInOutGrowTransitionFrameworkElement FrameworkElement.
+	/// This allows using the Style.Resources property for storing Storyboards instead of putting them in Style.Setters property.
+	/// Storyboards in Style.Setters property can sometimes lead to problems where they'll unexpectedly reapply when parent Style is reapplied,
+	/// and thus restart themselves.
+	/// </summary>
+	[System.Runtime.InteropServices.ComVisible(false)]
+	public partial class FadeInOutGrowTransitionFrameworkElement
+	{
+		/// <summary>
+		/// Loads the XAML resources that the transition looks up by key name.
+		/// </summary>
+		public FadeInOutGrowTransitionFrameworkElement()
+		{
+			InitializeComponent();
+		}
+	}
+}

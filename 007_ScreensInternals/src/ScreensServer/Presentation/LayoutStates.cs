@@ -1,0 +1,12 @@
+namespace ScreensServer.Presentation
+{
+    public enum LayoutStates
+    {
+        None,
+        Loaded,
+        Showing,
+        Shown,
+        Hiding,
+        Unloaded
+    }
+}

@@ -1,0 +1,184 @@
+namespace evdaro.Wpf.Behaviours;
+using System;
+using System.Windows;
+using Syncfusion.UI.Xaml.Grid.Helpers;
+using Syncfusion.UI.Xaml.ScrollAxis;
+using Syncfusion.UI.Xaml.Grid;
+using Syncfusion.UI.Xaml.TreeGrid;
+
+/// <summary>
+/// Attached properties that let an SfDataGrid keep its vertical scroll offset when its ItemsSource
+/// is replaced.
+/// </summary>
+public class SyncfusionDataGridBehaviours
+{
+    public enum StatusType
+    {
+        NotKeepPosition,
+        KeepPosition
+    }
+
+    /// <summary>
+    /// Enum form of the switch; each change is mirrored into the bool KeepScrollPosition so both
+    /// properties stay in step.
+    /// </summary>
+    public static readonly DependencyProperty KeepScrollPositionStatusProperty =
+        DependencyProperty.RegisterAttached("KeepScrollPositionStatus", typeof(StatusType), typeof(SyncfusionDataGridBehaviours),
+            new PropertyMetadata(StatusType.NotKeepPosition, (d, e) =>
+            {
+                if (d is not DependencyObject dependencyObject) return;
+
+                if (e.NewValue is not StatusType eStatus) return;
+
+                // The null arm covers a StatusType value cast from an integer outside the two
+                // named members; such a value sets no bool and neither hooks nor resets.
+                bool? bIsKeepScrollPosition = eStatus switch
+                {
+                    StatusType.NotKeepPosition => false,
+                    StatusType.KeepPosition => true,
+                    _ => null
+                };
+
+                if (bIsKeepScrollPosition.HasValue)
+                {
+                    SetKeepScrollPosition(dependencyObject, bIsKeepScrollPosition.Value);
+                }
+
+                switch (eStatus)
+                {
+                    case StatusType.NotKeepPosition:
+                        Reset(dependencyObject);
+                        break;
+                    case StatusType.KeepPosition:
+                        _KeepScrollPosition(dependencyObject);
+                        break;
+                }
+            }));
+
+    public static StatusType GetKeepScrollPositionStatus(DependencyObject obj)
+    {
+        return (StatusType)obj.GetValue(KeepScrollPositionStatusProperty);
+    }
+
+    public static void SetKeepScrollPositionStatus(DependencyObject obj, StatusType value)
+    {
+        obj.SetValue(KeepScrollPositionStatusProperty, value);
+    }
+
+    /// <summary>
+    /// Bool form of the switch, two-way by default so a view model can bind it directly.
+    /// </summary>
+    public static readonly DependencyProperty KeepScrollPositionProperty =
+        DependencyProperty.RegisterAttached("KeepScrollPosition", typeof(bool), typeof(SyncfusionDataGridBehaviours),
+            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) =>
+            {
+                if (d is not DependencyObject dependencyObject) return;
+
+                if (e.NewValue is not bool bIsKeepScrollPosition) return;
+
+                // True always forwards to the enum, which hooks the grid.
+                if (bIsKeepScrollPosition)
+                {
+                    SetKeepScrollPositionStatus(dependencyObject, StatusType.KeepPosition);
+                    return;
+                }
+
+                // False only downgrades when the enum still says KeepPosition; this check stops
+                // the two callbacks from setting each other again once they agree.
+                if (GetKeepScrollPositionStatus(dependencyObject) == StatusType.KeepPosition)
+                {
+                    SetKeepScrollPositionStatus(dependencyObject, StatusType.NotKeepPosition);
+                }
+            }));
+
+    public static bool GetKeepScrollPosition(DependencyObject obj)
+    {
+        return (bool)obj.GetValue(KeepScrollPositionProperty);
+    }
+
+    public static void SetKeepScrollPosition(DependencyObject obj, bool value)
+    {
+        obj.SetValue(KeepScrollPositionProperty, value);
+    }
+
+    /// <summary>
+    /// Holds an action that undoes the hook; Reset clears the slot before running it so the action
+    /// runs at most once.
+    /// </summary>
+    static readonly DependencyProperty UnhookActionProperty =
+        DependencyProperty.RegisterAttached("UnhookAction", typeof(Action), typeof(AutoScrollToBottomBehavior),
+            new PropertyMetadata(null));
+
+    static Action? GetUnhookAction(DependencyObject obj) => (Action?)obj.GetValue(UnhookActionProperty);
+
+    static void SetUnhookAction(DependencyObject obj, Action? value) => obj.SetValue(UnhookActionProperty, value);
+
+    /// <summary>
+    /// One-shot Loaded handler: it unsubscribes itself, then retries the hook now that the grid is
+    /// loaded.
+    /// </summary>
+    private static void GridLoad(object? sender, RoutedEventArgs e)
+    {
+        if (sender is SfDataGrid sfDataGrid)
+        {
+            sfDataGrid.Loaded -= GridLoad;
+            _KeepScrollPosition(sfDataGrid);
+        }
+    }
+
+    private static void _KeepScrollPosition(DependencyObject obj)
+    {
+        if (obj is not SfDataGrid sfDataGrid)
+        {
+            return;
+        }
+
+        // Hooking is put off until the grid is loaded; before that the grid may have no visual
+        // container to read the scroll bar from.
+        if (!sfDataGrid.IsLoaded)
+        {
+            sfDataGrid.Loaded += GridLoad;
+            return;
+        }
+
+        sfDataGrid.ItemsSourceChanged += ItemsSourceChanged;
+    }
+
+    /// <summary>
+    /// The first call only records the container and starts tracking the scroll value; each later
+    /// replacement of the source writes the saved value back.
+    /// </summary>
+    private static void ItemsSourceChanged(object? sender, GridItemsSourceChangedEventArgs e)
+    {
+        if (sender is not SfDataGrid sfDataGrid) return;
+
+        var visualContainer = sfDataGrid.GetVisualContainer();
+        // The container and the saved value are static, so every grid using this behaviour shares
+        // a single saved position.
+        if (vc == null)
+        {
+            vc = sfDataGrid.GetVisualContainer();
+
+            visualContainer.ScrollRows.Changed += (_, _) => { value = vc.ScrollRows.ScrollBar.Value; };
+
+            return;
+        }
+
+        // Restores the last tracked offset; for example, a value of 480 before the swap puts the
+        // new rows back at offset 480.
+        visualContainer.ScrollRows.ScrollBar.Value = value;
+
+        // Makes the container measure again so the restored offset takes effect.
+        visualContainer.InvalidateMeasureInfo();
+    }
+
+    private static double value;
+    private static VisualContainer? vc;
+
+    private static void Reset(DependencyObject obj)
+    {
+        var action = GetUnhookAction(obj);
+        SetUnhookAction(obj, null);
+        action?.Invoke();
+    }
+}

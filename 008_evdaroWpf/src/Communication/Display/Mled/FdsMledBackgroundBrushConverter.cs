@@ -1,0 +1,47 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using System.Windows.Media;
+using evdaro.Communication.Display.Mled;
+ 
+namespace evdaro.Wpf.Communication.Display.Mled;
+ 
+/// <summary>
+/// Same mapping as the foreground converter; only the fallback differs.
+/// </summary>
+internal class FdsMledBackgroundBrushConverter : IValueConverter
+{
+    public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        // A null or non-MledColor value gets black, so an uncoloured part falls back to a dark
+        // background.
+        if (value is MledColor)
+        {
+            return (MledColor)value switch
+            {
+                MledColor.Black => new SolidColorBrush(Colors.Black),
+                MledColor.Red => new SolidColorBrush(Colors.Red),
+                MledColor.Green => new SolidColorBrush(Colors.Green),
+                MledColor.Blue => new SolidColorBrush(Colors.Blue),
+                MledColor.Yellow => new SolidColorBrush(Colors.Yellow),
+                MledColor.Magenta => new SolidColorBrush(Colors.Magenta),
+                MledColor.Cyan => new SolidColorBrush(Colors.Cyan),
+                MledColor.White => new SolidColorBrush(Colors.White),
+                MledColor.Orange => new SolidColorBrush(Colors.Orange),
+                MledColor.Pink => new SolidColorBrush(Colors.DeepPink),
+                MledColor.LightBlue => new SolidColorBrush(Colors.LightBlue),
+                _ => throw new ArgumentOutOfRangeException()
+            };
+        }
+ 
+        return new SolidColorBrush(Colors.Black);
+    }
+ 
+    /// <summary>
+    /// One-way only; a two-way binding gets null back.
+    /// </summary>
+    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        return null;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace evdaro.Licensing.Activation
+{
+    [Serializable]
+    internal class DeactivationRequestDto : ActivationRequestDto
+    {
+    }
+}
