@@ -132,7 +132,7 @@ public class FileSource : SourceBase
         Result = result;
         OnPropertyChanged(nameof(Result));
         OnPropertyChanged(nameof(ResultBase));
-        _renderManager.OnSourceReceived(this);
+        _renderManager.SaveSourceResultInGlobals(this);
     }
 
     public string GetFilename()

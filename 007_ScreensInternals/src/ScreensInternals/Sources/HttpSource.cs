@@ -104,7 +104,7 @@ public class HttpSource : SourceBase
                         Result = result;
                         OnPropertyChanged(nameof(Result));
                         OnPropertyChanged(nameof(ResultBase));
-                        _renderManager.OnSourceReceived(this);
+                        _renderManager.SaveSourceResultInGlobals(this);
                     }
 
                     // Measured after the request, so a slow server stretches the period between

@@ -94,7 +94,7 @@ public class PortSource : SourceBase
         Result = result;
         OnPropertyChanged(nameof(Result));
         OnPropertyChanged(nameof(ResultBase));
-        _renderManager.OnSourceReceived(this);
+        _renderManager.SaveSourceResultInGlobals(this);
     }
 
     public PortSourceResponse Result                                

@@ -40,8 +40,8 @@ namespace ScreensServer.Communication
         public override void OnClientConnectionStateChanged(ClientConnectionStateChangedEventArgs e)
         {
             base.OnClientConnectionStateChanged(e);
-            if (e.ConnectionState == ConnectionState.Connected) _renderManager.Log.Log(evdaro.Logging.LogTypes.Network, $"Client connected from ({e.TcpServerClient.RemoteEndpoint})");
-            else _renderManager.Log.Log(evdaro.Logging.LogTypes.Network, $"Client disconnected ({e.TcpServerClient.RemoteEndpoint})");
+            if (e.ConnectionState == ConnectionState.Connected) _renderManager.Log.Log(evdaro.Logging.LogTypes.Information, $"Client connected from ({e.TcpServerClient.RemoteEndpoint})");
+            else _renderManager.Log.Log(evdaro.Logging.LogTypes.Information, $"Client disconnected ({e.TcpServerClient.RemoteEndpoint})");
         }
 
 
@@ -146,7 +146,7 @@ namespace ScreensServer.Communication
 
         private void HandleAnimateStoryboardPacket(TcpServerClient client, Screens.Packets.AnimateStoryboardPacket sbp)
         {
-            _renderManager.StartStoryboard(sbp);
+            _renderManager.AnimateStoryboard(sbp);
         }
 
         void AnswerToRequestOnAir(Screens.Packets.RequestOnAirPacket ro, TcpServerClient client)
@@ -169,7 +169,7 @@ namespace ScreensServer.Communication
 
         void HandleSetGlobalPropertyMessage(Screens.Packets.SetGlobalPacket p)
         {
-            _renderManager.SetGlobalProperty(p);
+            _renderManager.SetGlobal(p);
         }
 
         void HandleSetDataContextPropertyMessage(Screens.Packets.SetDataContextPropertyPacket p)
@@ -194,7 +194,7 @@ namespace ScreensServer.Communication
             string ln = RenderManager.GetLayoutNameFromLocation(p.LayoutName);
             if (!string.IsNullOrEmpty(ln))
             {
-                RenderLayoutControl? rlc = _renderManager.GetLayoutByName(ln);
+                RenderLayoutControl? rlc = _renderManager.GetRenderLayoutControlForUniqueName(ln);
                 if (rlc != null) await rlc.UnloadLayoutAsync();
                 else _renderManager.Log.Log(evdaro.Logging.LogTypes.Warning, "Unable to unloads " + ln + " as layout is not loaded.");
             }

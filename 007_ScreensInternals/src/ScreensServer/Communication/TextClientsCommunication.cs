@@ -2,7 +2,6 @@ using evdaro.Communication;
 using evdaro.Logging;
 using Newtonsoft.Json.Linq;
 using ScreensServer.Presentation;
-using ScreensServer.Utilities.Logging;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Interop;
@@ -19,9 +18,9 @@ namespace ScreensServer.Communication
             
             CommunicationSettings settings) : base(settings)
         {
-            if(settings.Serialization!= evdaro.Communication.Serialization.Text)
+            if(settings.Serialization!= evdaro.Communication.Serialization.Lines)
             {
-                settings.Serialization = evdaro.Communication.Serialization.Text;
+                settings.Serialization = evdaro.Communication.Serialization.Lines;
             }
             _renderManager = renderManager;
         }
@@ -31,18 +30,18 @@ namespace ScreensServer.Communication
             base.OnClientConnectionStateChanged(e);
             if (e.ConnectionState == ConnectionState.Connected)
             {
-                _renderManager.Log.Log(LogTypes.Info, $"TextClient connected from ({e.TcpServerClient.RemoteEndpoint})");
+                _renderManager.Log.Log(LogTypes.Information, $"TextClient connected from ({e.TcpServerClient.RemoteEndpoint})");
             }
             else
             {
-                _renderManager.Log.Log(LogTypes.Info, $"TextClient disconnected ({e.TcpServerClient.RemoteEndpoint})");
+                _renderManager.Log.Log(LogTypes.Information, $"TextClient disconnected ({e.TcpServerClient.RemoteEndpoint})");
 
             }
         }
         public async override void OnLineReceived(LineReceivedEventArgs e)
         {
             string line = e.Line;
-            await HandleLine(line);
+            await _renderManager.uiThread.Invoke(() => HandleLine(line));
             base.OnLineReceived(e);
         }
 
@@ -96,7 +95,7 @@ namespace ScreensServer.Communication
                 string layoutName = args[1];
                 if (!string.IsNullOrEmpty(layoutName))
                 {
-                    RenderLayoutControl layout = _renderManager.GetLayout(layoutName);
+                    RenderLayoutControl layout = _renderManager.GetRenderLayoutControlForUniqueName(layoutName);
                     if (layout != null)
                     {
                         await layout.UnloadLayoutAsync();

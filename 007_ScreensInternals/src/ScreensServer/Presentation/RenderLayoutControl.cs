@@ -86,21 +86,21 @@ namespace ScreensServer.Presentation
 
             if (isBackgroundLayout)
             {
-                this.PreviewPanel = renderManager.RenderWindow.preview_layer_2;
-                this.OnAirPanel = renderManager.RenderWindow.background;
+                this.PreviewPanel = renderManager.RenderWindow.PreviewLayoutArea;
+                this.OnAirPanel = renderManager.RenderWindow.BackgroundLayoutArea;
             }
             else if (isForegroundLayout)
             {
-                this.PreviewPanel = renderManager.RenderWindow.preview_layer_2;
-                this.OnAirPanel = renderManager.RenderWindow.foreground;
+                this.PreviewPanel = renderManager.RenderWindow.PreviewLayoutArea;
+                this.OnAirPanel = renderManager.RenderWindow.ForegroundLayoutArea;
             }
             else
             {
-                this.PreviewPanel = renderManager.RenderWindow.preview_layer_2;
+                this.PreviewPanel = renderManager.RenderWindow.PreviewLayoutArea;
                 if (renderManager.Settings.TransitionMode != TransitionModes.None)
-                    this.TransitionPanel = renderManager.RenderWindow.transition_layer;
+                    this.TransitionPanel = renderManager.RenderWindow.TransitionElement;
                 else
-                    this.OnAirPanel = renderManager.RenderWindow.on_air_layer;
+                    this.OnAirPanel = renderManager.RenderWindow.OverlayLayoutArea;
             }
             
             this.Name = uniqueName;
@@ -232,7 +232,7 @@ namespace ScreensServer.Presentation
         public async Task LoadLayoutAsync()
         {
             this.renderManager.Log.Log(
-                LogTypes.Verbose,
+                LogTypes.Debug,
                 StringExtensions.Format(Strings.LoadingLayout, this.Name, this.XamlFilename));
 
             // Check that file even exists
@@ -261,8 +261,8 @@ namespace ScreensServer.Presentation
                         control.Height = (double)this.renderManager.Settings.ForceLayoutHeight;
                     }
 
-                    if (this.Width != this.renderManager.RenderWindow.preview_layer_1.Width ||
-                        this.Height != this.renderManager.RenderWindow.preview_layer_1.Height)
+                    if (this.Width != this.renderManager.RenderWindow.PreviewLayoutArea.Width ||
+                        this.Height != this.renderManager.RenderWindow.PreviewLayoutArea.Height)
                     {
                         this.renderManager.Log.Log(
                             LogTypes.Warning,
@@ -295,7 +295,7 @@ namespace ScreensServer.Presentation
                     };
 
                     this.renderManager.Log.Log(
-                        LogTypes.Verbose,
+                        LogTypes.Debug,
                         StringExtensions.Format(Strings.LayoutLoaded, this.Name, this.XamlFilename));
                 }
                 catch (Exception ex)
@@ -545,7 +545,7 @@ namespace ScreensServer.Presentation
                         if (this.State != LayoutStates.Shown)
                         {
                             this.renderManager.Log.Log(
-                                LogTypes.Verbose,
+                                LogTypes.Debug,
                                 StringExtensions.Format(
                                     Strings.LayoutShowingWithAnimation,
                                     this.Name));
@@ -560,7 +560,7 @@ namespace ScreensServer.Presentation
                 }
 
                 this.renderManager.Log.Log(
-                    LogTypes.Verbose,
+                    LogTypes.Debug,
                     StringExtensions.Format(Strings.LayoutShown, this.Name));
             }
         }
@@ -578,7 +578,7 @@ namespace ScreensServer.Presentation
                     await this.OnStateAsync(LayoutStates.Hiding);
 
                     this.renderManager.Log.Log(
-                        LogTypes.Verbose,
+                        LogTypes.Debug,
                         StringExtensions.Format(
                             Strings.LayoutUnloadingWithAnimation,
                             this.Name,
@@ -611,7 +611,7 @@ namespace ScreensServer.Presentation
             }
 
             this.renderManager.Log.Log(
-                LogTypes.Verbose,
+                LogTypes.Debug,
                 StringExtensions.Format(
                     Strings.LayoutUnloaded,
                     this.Name,
@@ -621,11 +621,11 @@ namespace ScreensServer.Presentation
         private async Task OnStateAsync(LayoutStates state)
         {
             if (state == LayoutStates.Loaded)
-                this.loadedElements.ForEach(e => e.OnStateChangedAsync(States.Unloaded, States.FadeIn));
+                this.loadedElements.ForEach(e => e.OnStateChangedAsync(States.None, States.Preview));
             else if (state == LayoutStates.Shown)
-                this.loadedElements.ForEach(e => e.OnStateChangedAsync(States.FadeIn, States.Shown));
+                this.loadedElements.ForEach(e => e.OnStateChangedAsync(States.Preview, States.OnAir));
             else if (state == LayoutStates.Unloaded)
-                this.loadedElements.ForEach(e => e.OnStateChangedAsync(States.Shown, States.Unloaded));
+                this.loadedElements.ForEach(e => e.OnStateChangedAsync(States.OnAir, States.None));
             this.State = state;
         }
 
@@ -943,13 +943,13 @@ namespace ScreensServer.Presentation
 
             if (this.State == LayoutStates.Loaded)
             {
-                screensElement.OnStateChangedAsync(States.Unloaded,States.FadeIn);
+                screensElement.OnStateChangedAsync(States.None,States.Preview);
                 
             }
             else if (this.State == LayoutStates.Shown)
             {
-                screensElement.OnStateChangedAsync(States.Unloaded,States.FadeIn);
-                screensElement.OnStateChangedAsync(States.FadeIn, States.Shown);
+                screensElement.OnStateChangedAsync(States.None,States.Preview);
+                screensElement.OnStateChangedAsync(States.Preview, States.OnAir);
             }
         }
     }

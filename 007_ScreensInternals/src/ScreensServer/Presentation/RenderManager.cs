@@ -1,6 +1,6 @@
 using evdaro.Decklink;
 using evdaro.Extensions;
-using evdaro.Extensions.Dialogs;
+using StringExtensions = evdaro.Extensions.StringExtensions;
 using evdaro.Logging;
 using evdaro.Ndi;
 using evdaro.Wpf.Extensions;
@@ -179,7 +179,7 @@ namespace ScreensServer.Presentation
                     if (Unosquare.FFME.Library.LoadFFmpeg())
                     {
                         var ffmpegVersion = Unosquare.FFME.Library.FFmpegVersionInfo;
-                        Log.Log(LogTypes.Info, $"FFMPEG loaded ({ffmpegVersion})");
+                        Log.Log(LogTypes.Information, $"FFMPEG loaded ({ffmpegVersion})");
                     }
                     else
                     {
@@ -194,7 +194,7 @@ namespace ScreensServer.Presentation
             try
             {
                 var environment = await WebbrowserElement.GetEnvironmentAsync();
-                Log.Log(LogTypes.Info, $"WebView2 loaded ({environment.BrowserVersionString})");
+                Log.Log(LogTypes.Information, $"WebView2 loaded ({environment.BrowserVersionString})");
 
             } catch (Exception ex)
             {
@@ -228,7 +228,7 @@ namespace ScreensServer.Presentation
 
             if (Directory.Exists(WorkingDirectory))
             {
-                Log.Log(LogTypes.Info, StringExtensions.Format(Strings.WorkingDirectorySet, Settings.WorkingDirectory));
+                Log.Log(LogTypes.Information, StringExtensions.Format(Strings.WorkingDirectorySet, Settings.WorkingDirectory));
             } else
             {
                 Settings.WorkingDirectory = defaultWorkingDirectory;
@@ -246,10 +246,10 @@ namespace ScreensServer.Presentation
             // Set position and size
             RenderWindow.SetPositionAndSize();
 
-            if (Settings.TransitionMode != RenderManagerConfigSettings.RenderManagerTransitionMode.OnClient)
+            if (Settings.TransitionMode != TransitionModes.None)
             {
-                RenderWindow.RenderTransitioner.TransitionBeginning += OnTransitionBeginning;
-                RenderWindow.RenderTransitioner.TransitionEnded += OnTransitionEnded;
+                RenderWindow.TransitionElement.TransitionBeginning += OnTransitionBeginning;
+                RenderWindow.TransitionElement.TransitionEnded += OnTransitionEnded;
             }
             
             if (Settings.DisableHighDpiScaling)
@@ -289,7 +289,7 @@ namespace ScreensServer.Presentation
                 RenderWindow.Background = Brushes.Transparent;
             }
 
-            Log.Log(LogTypes.Info, StringExtensions.Format(Strings.RenderScreenSet, Settings.RenderScreensLeft, Settings.RenderScreensTop, Settings.RenderScreenWidth, Settings.RenderScreenHeight));
+            Log.Log(LogTypes.Information, StringExtensions.Format(Strings.RenderScreenSet, Settings.RenderScreensLeft, Settings.RenderScreensTop, Settings.RenderScreenWidth, Settings.RenderScreenHeight));
 
             // Init styles
             LoadStyles();
@@ -308,14 +308,14 @@ namespace ScreensServer.Presentation
                 int frameHeight = Settings.NdiHeight ?? Settings.RenderScreenHeight;
                 try
                 {
-                    NdiOutput = new NdiOutput(Settings.NdiFramerate, Settings.NdiName, frameWidth, frameHeight, RenderWindow.GrdRenderScreen);
+                    NdiOutput = new NdiOutput(Settings.NdiFramerate, Settings.NdiName, frameWidth, frameHeight, RenderWindow.LayoutRootArea);
                     RenderWindow.SetPositionAndSize();
 
                     int framerate = Settings.NdiFramerate == NdiFramerates.PAL ? 25 : 50;
                     NdiOutput.Start();
 
                     var ndiVersion = FileVersionInfo.GetVersionInfo(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Processing.NDI.Lib.x64.dll"));
-                    Log.Log(LogTypes.Info, $"NDI output started: {Settings.NdiName}@{Environment.MachineName} ({frameWidth}x{frameHeight} @ {framerate} fps), NDI version {ndiVersion.FileVersion}");
+                    Log.Log(LogTypes.Information, $"NDI output started: {Settings.NdiName}@{Environment.MachineName} ({frameWidth}x{frameHeight} @ {framerate} fps), NDI version {ndiVersion.FileVersion}");
                 }
                 catch (Exception ex)
                 {
@@ -330,10 +330,10 @@ namespace ScreensServer.Presentation
                     var availableDevices = DecklinkHelper.GetDevicesDecklinkOutput();
                     if (availableDevices.Any())
                     {
-                        Logging.Default.Log(LogTypes.Info, "Decklink devices: " + string.Join(", ", availableDevices.Select(k => $"{k.CardIndex}: {k.DeviceName} ({k.DeviceModel})")));
+                        Logging.Default.Log(LogTypes.Information, "Decklink devices: " + string.Join(", ", availableDevices.Select(k => $"{k.CardIndex}: {k.DeviceName} ({k.DeviceModel})")));
                     } else
                     {
-                        Logging.Default.Log(LogTypes.Info, "No Decklink devices found.");
+                        Logging.Default.Log(LogTypes.Information, "No Decklink devices found.");
                     }
                 } catch (Exception ex)
                 {
@@ -342,7 +342,7 @@ namespace ScreensServer.Presentation
 
                 try
                 {
-                    DecklinkOutput = new DecklinkOutput(Settings.DecklinkCardIndex.Value, Settings.DecklinkFormat, RenderWindow.GrdRenderScreen);
+                    DecklinkOutput = new DecklinkOutput(Settings.DecklinkCardIndex.Value, Settings.DecklinkFormat, RenderWindow.LayoutRootArea);
                     DecklinkOutput.Start();
                     RenderWindow.SetPositionAndSize();
                 } catch (Exception ex)
@@ -463,7 +463,7 @@ namespace ScreensServer.Presentation
                 removeAfterTransitionList.Add(layoutToRemove);
             }
 
-            layoutToRemove = RenderWindow.RenderTransitioner.Content as RenderLayoutControl;
+            layoutToRemove = RenderWindow.TransitionElement.Content as RenderLayoutControl;
         }
 
         private async void OnTransitionEnded(object sender, TransitionEventArgs e)
@@ -541,13 +541,13 @@ namespace ScreensServer.Presentation
 
         private void RenderWindow_LogOccured(object sender, LogOccuredRoutedEventArgs e)
         {
-            Log.Log(e.Type, e.Log ?? "");
+            Log.Log((LogTypes)e.Type, e.Log ?? "");
         }
 
         private void RenderWindow_Finished(object sender, FinishedRoutedEventArgs e)
         {
             // Send message to all connected clients
-            Log.Log(LogTypes.Info, StringExtensions.Format(Strings.ElementFinished, e.ElementName.IsNotNullOrEmpty() ? e.ElementName : $"[{e.ElementType.Name}]", e.FinishCount));
+            Log.Log(LogTypes.Information, StringExtensions.Format(Strings.ElementFinished, e.ElementName.IsNotNullOrEmpty() ? e.ElementName : $"[{e.ElementType.Name}]", e.FinishCount));
             ClientsCommunication.Send(new ElementFinishedPacket() { LayoutName = e.LayoutName, ElementName = e.ElementName, Count = e.FinishCount });
         }
 
@@ -663,16 +663,16 @@ namespace ScreensServer.Presentation
         internal List<RenderLayoutControl> GetActiveAndPreviewRenderLayoutControls()
         {
             var layouts = new List<RenderLayoutControl>();
-            if (RenderWindow.RenderTransitioner.Content is RenderLayoutControl current)
+            if (RenderWindow.TransitionElement.Content is RenderLayoutControl current)
             {
                 // In case there is an active transition
                 layouts.Add(current);
             }
 
-            layouts.AddRange(GetRenderLayoutControlChildren(RenderWindow.GrdPreviewLayout));
-            layouts.AddRange(GetRenderLayoutControlChildren(RenderWindow.GrdScratchBackgroundLayout));
-            layouts.AddRange(GetRenderLayoutControlChildren(RenderWindow.GrdBackgroundLayout));
-            layouts.AddRange(GetRenderLayoutControlChildren(RenderWindow.GrdForegroundLayout));
+            layouts.AddRange(GetRenderLayoutControlChildren(RenderWindow.PreviewLayoutArea));
+            layouts.AddRange(GetRenderLayoutControlChildren(RenderWindow.OverlayLayoutArea));
+            layouts.AddRange(GetRenderLayoutControlChildren(RenderWindow.BackgroundLayoutArea));
+            layouts.AddRange(GetRenderLayoutControlChildren(RenderWindow.ForegroundLayoutArea));
 
             return layouts;
         }
@@ -695,6 +695,24 @@ namespace ScreensServer.Presentation
         internal RenderLayoutControl GetRenderLayoutControlForUniqueName(string uniqueName)
         {
             return GetActiveAndPreviewRenderLayoutControls().FirstOrDefault(t => t.Name.Equals(uniqueName, StringComparison.CurrentCultureIgnoreCase));
+        }
+
+        /// <summary>
+        /// Gets the unique layout name from a location, given as "file/name" (as in the layout settings) or as the name alone.
+        /// </summary>
+        internal static string GetLayoutNameFromLocation(string location)
+        {
+            if (location.IsNullOrEmpty())
+            {
+                return null;
+            }
+
+            if (location.Contains("/"))
+            {
+                location = location.Substring(location.IndexOf("/") + 1);
+            }
+
+            return SanitizeXamlElementName(location);
         }
         #endregion
         #region Brightness
@@ -724,7 +742,7 @@ namespace ScreensServer.Presentation
 
             RenderWindow.BrightnessElement.Opacity = 1 - (brightness / 100F);
             Settings.Brightness = brightness;
-            Log.Log(LogTypes.Info, StringExtensions.Format(Strings.ChangedBrightness, brightness));
+            Log.Log(LogTypes.Information, StringExtensions.Format(Strings.ChangedBrightness, brightness));
 
             BrightnessChanged?.Invoke(this, null);
         }
@@ -735,8 +753,8 @@ namespace ScreensServer.Presentation
         /// <param name="layoutToRemain">RenderLayout which shouldn't be unloaded</param>
         public async Task UnloadAllLayoutsAsync(RenderLayoutControl layoutToRemain = null)
         {
-            var layouts = GetRenderLayoutControlChildren(RenderWindow.GrdScratchBackgroundLayout);
-            RenderLayoutControl currentLayout = RenderWindow.RenderTransitioner?.Content as RenderLayoutControl;
+            var layouts = GetRenderLayoutControlChildren(RenderWindow.OverlayLayoutArea);
+            RenderLayoutControl currentLayout = RenderWindow.TransitionElement?.Content as RenderLayoutControl;
             if (currentLayout != null)
             {
                 layouts.Add(currentLayout);
@@ -759,10 +777,10 @@ namespace ScreensServer.Presentation
             PreviewPacket packet = new PreviewPacket();
             try
             {
-                var bitmap = RenderWindow.GrdPreviewLayout.CopyAsBitmap();
+                var bitmap = RenderWindow.PreviewLayoutArea.CopyAsBitmap();
                 if (bitmap != null)
                 {
-                    packet.Screenshot = bitmap.GetBytes();
+                    packet.Screenshot = bitmap.ToBytes().ToArray();
                 }
             }
             catch (Exception) { }
@@ -965,7 +983,7 @@ namespace ScreensServer.Presentation
             }
             else
             {
-                var renderLayoutsToPreview = RenderWindow.GrdScratchBackgroundLayout;
+                var renderLayoutsToPreview = RenderWindow.OverlayLayoutArea;
                 foreach (var layout in renderLayoutsToPreview.Children)
                 {
                     (layout as RenderLayoutControl)?.CallMethod(packet);
@@ -999,7 +1017,7 @@ namespace ScreensServer.Presentation
         {
             try
             {
-                var bitmap = RenderWindow.GrdRenderScreen.CopyAsBitmap();
+                var bitmap = RenderWindow.LayoutRootArea.CopyAsBitmap();
                 bitmap.Save(filename, new PngBitmapEncoder());
             }
             catch (Exception ex)

@@ -121,11 +121,11 @@ namespace ScreensServer.Presentation
         /// <summary>
         /// The settings that will be used for the ClientConnectionManager
         /// </summary>
-        public CommunicationSettings ScreensClientPort { get; set; } = CommunicationSettings.CreateTcpServer(6610, Serialization.Binary);
+        public CommunicationSettings ScreensClientPort { get; set; } = CommunicationSettings.CreateTcpServer(6610, Serialization.Bytes);
         /// <summary>
         /// The settings that will be used for the TextClientConnectionManager
         /// </summary>
-        public CommunicationSettings TextClientPort { get; set; } = CommunicationSettings.CreateTcpServer(6611, Serialization.String);
+        public CommunicationSettings TextClientPort { get; set; } = CommunicationSettings.CreateTcpServer(6611, Serialization.Lines);
         /// <summary>
         /// NDI output is enabled by a non-empty name alone. A null or empty NdiName turns it off,
         /// whatever the frame rate is set to.

@@ -50,7 +50,7 @@ namespace ScreensServer.Presentation
             // Clearing the current layout makes the loop load the first layout on its next pass,
             // within about 100 ms.
             CurrentSequenceLayout=null;
-            renderManager.Log.Log(LogTypes.Info,Strings.SequenceStarted.Format(sequenceName));
+            renderManager.Log.Log(LogTypes.Information,Strings.SequenceStarted.Format(sequenceName));
         }
         private async void RunLoop()
         {
@@ -67,7 +67,7 @@ namespace ScreensServer.Presentation
                         // && binds tighter than ||, so this is two separate tests: the time limit
                         // OR the play count. A null limit disables only its own test, and if both
                         // are null the layout stays up until the sequence changes.
-                        if(CurrentSequenceLayout.SecondsElapsed!=null&&DateTime.Now.Subtract(renderManager.CurrentLayout.fw).TotalSeconds>CurrentSequenceLayout.SecondsElapsed||CurrentSequenceLayout.CountFinished!=null&&renderManager.CurrentLayout.fx>=CurrentSequenceLayout.CountFinished)
+                        if(CurrentSequenceLayout.SecondsElapsed!=null&&DateTime.Now.Subtract(renderManager.CurrentLayout.LastShown).TotalSeconds>CurrentSequenceLayout.SecondsElapsed||CurrentSequenceLayout.CountFinished!=null&&renderManager.CurrentLayout.FinishedCount>=CurrentSequenceLayout.CountFinished)
                         {
                             await ShowSequenceLayoutAsync(CurrentLayouts.NextOrFirst(CurrentSequenceLayout));
                         }
@@ -83,7 +83,7 @@ namespace ScreensServer.Presentation
             // This is set before the load is queued, so later passes test the new layout's limits
             // rather than starting it again.
             CurrentSequenceLayout=layout;
-            renderManager.hu.Invoke(new Action(async()=>
+            renderManager.uiThread.Invoke(new Action(async()=>
             {
                 RenderLayoutControl content=await renderManager.LoadLayoutAsync(layout.Filename,layout.LayoutName);
                 foreach(var property in layout.Properties)
@@ -94,6 +94,15 @@ namespace ScreensServer.Presentation
                 await renderManager.UnloadAllLayoutsAsync(content);
             }),null);
         }
+        /// <summary>
+        /// Brings the dispatcher to idle before a layout is loaded from outside the sequence: the running
+        /// sequence is stopped, so no further sequence layout replaces the one loaded next. The text commands
+        /// that call this run on the UI thread, where the sequence layouts are shown too.
+        /// </summary>
+        internal void WaitForIdle()
+        {
+            StopSequence();
+        }
         internal void StopSequence()
         {
             // The stop is logged only while a layout is current.
@@ -101,7 +110,7 @@ namespace ScreensServer.Presentation
             {
                 CurrentLayouts.Clear();
                 CurrentSequenceLayout=null;
-                renderManager.Log.Log(LogTypes.Info,Strings.SequenceStoped.Format(currentSequenceName));
+                renderManager.Log.Log(LogTypes.Information,Strings.SequenceStoped.Format(currentSequenceName));
             }
         }
     }

@@ -103,7 +103,7 @@ public class DesignLayout : INotifyPropertyChanged
             // cannot span lines.
             foreach (string line in lines)
             {
-                var thiselement = RenderLayoutControl.TransformLine(line);
+                var thiselement = RenderLayoutControl.ParseXamlLine(line);
                 xaml += thiselement + Environment.NewLine;
             }
 
@@ -206,9 +206,9 @@ public class DesignLayout : INotifyPropertyChanged
             // The adorner is removed before the new one is added, so reselecting the same element
             // still leaves it highlighted. Null clears the highlight.
             if (selectedElement is not null)
-                Adorners.RemoveAllAdorners(selectedElement.Element, typeof(HoveredElementAdorner));
+                Adorners.RemoveAdorner(selectedElement.Element, typeof(HoveredElementAdorner));
             if (value is not null)
-                Adorners.AddAdorner(value.Element, typeof(HoveredElementAdorner));
+                Adorners.ShowAdorner(value.Element, typeof(HoveredElementAdorner));
             selectedElement = value;
             OnPropertyChanged();
         }

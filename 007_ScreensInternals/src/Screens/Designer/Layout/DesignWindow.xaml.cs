@@ -3,7 +3,6 @@ using evdaro.Wpf.Extensions;
 using Microsoft.Win32;
 using Screens.Controls;
 using ScreensInternals.Localization;
-using ScreensInternals.Settings;
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -276,7 +275,7 @@ public partial class DesignWindow : Window
         FrameworkElement element = sender as FrameworkElement;
 
         if ((bool)e.NewValue == true)
-            Adorners.AddAdorner(element, typeof(HoveredElementAdorner));
+            Adorners.ShowAdorner(element, typeof(HoveredElementAdorner));
         else
             Adorners.RemoveAdorner(element, typeof(HoveredElementAdorner));
     }
@@ -290,6 +289,18 @@ public partial class DesignWindow : Window
     {
     }
 
+
+    private void Element_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+    {
+        // Starts dragging: the move handler works from this element and position until the button
+        // goes up. The element is also selected in the element list.
+        selectedElement = sender as FrameworkElement;
+        startPosition = e.GetPosition(null);
+        selectedElement.CaptureMouse();
+        Cursor = Cursors.SizeAll;
+        CurrentLayout.SelectedElement = CurrentLayout.Elements.FirstOrDefault(w => w.Element == selectedElement);
+        e.Handled = true;
+    }
 
     private void Element_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
     {

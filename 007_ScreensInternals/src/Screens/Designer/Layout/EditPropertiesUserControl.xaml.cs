@@ -194,10 +194,10 @@ namespace Screens.Designer.Layout
 
                 using (MemoryStream stream = new MemoryStream())
                 {
-                    DesignLayout.SaveLayout(stream, dependencyObject, false);
+                    DesignLayout.Save(stream, dependencyObject, false);
 
                     byte[] data = stream.ToArray();
-                    // SaveLayout output is read as UTF-8 with its first three bytes skipped, which
+                    // Save output is read as UTF-8 with its first three bytes skipped, which
                     // assumes the stream starts with a byte order mark; without one the first
                     // three characters of the markup are lost.
                     string xamlString = Encoding.UTF8.GetString(data, 3, data.Length - 3);
