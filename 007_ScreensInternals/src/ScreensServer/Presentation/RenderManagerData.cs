@@ -144,7 +144,7 @@ namespace ScreensServer.Presentation
         /// <summary>
         /// The output resolution to be used when playing out on Decklink.
         /// </summary>
-        public DecklinkOutputFormats DecklinkFormat { get; set; } = DecklinkOutputFormats.HD1080i50;
+        public DecklinkOutputFormats DecklinkFormat { get; set; } = DecklinkOutputFormats.Format1080i50;
         /// <summary>
         /// The height of the frames to be rendered to NDI.
         /// </summary>
