@@ -101,12 +101,12 @@ public static class Environment
         var excl = exclude == null ? null : exclude.ToList();
 
         if (excl == null || !excl.Any())
-            return RandomExtensions.Random.Next().ToString("x");
+            return RandomExtensions.rnd.Next().ToString("x");
 
         string guid;
         do
         {
-            guid = RandomExtensions.Random.Next().ToString("x");
+            guid = RandomExtensions.rnd.Next().ToString("x");
         }
         while (excl.Contains(guid));
 

@@ -3,7 +3,7 @@ namespace evdaro;
 using System;
 
 
-public class Math
+public class MathHelper
 {
 
     public string Test { get { return "Testttttt"; } }

@@ -1,4 +1,3 @@
-using evdaro.Engineering;
 using evdaro.Extensions;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -72,7 +72,7 @@ public abstract class SerializableCommunicationBase : CommunicationBase
         }
     }
 
-    internal void UpdateStream(Stream s)
+    internal void StartCommunication(Stream s)
     {
         _stream = s;
         _accumulator = [];
@@ -228,12 +228,28 @@ public abstract class SerializableCommunicationBase : CommunicationBase
         OnObjectReceived(objectReceivedEventArgs);
     }
 
+    /// <summary>
+    /// Starts receiving from the stream, or stops with null.
+    /// </summary>
+    internal void Receive(Stream s) => StartCommunication(s);
+
     internal Stream GetStream()
     {
         return _stream;
     }
 
-    internal byte[] GetSerializedBytes(object serializableObject)
+    internal Stream BaseStream => GetStream();
+
+    /// <summary>
+    /// Drops the bytes of an unfinished line and hands back the stream, for the caller to close.
+    /// </summary>
+    internal Stream ClearCommunicationBuffers()
+    {
+        _accumulator = [];
+        return _stream;
+    }
+
+    internal byte[] ToBytes(object serializableObject)
     {
         switch (_settings.Serialization)
         {
@@ -282,7 +298,7 @@ public abstract class SerializableCommunicationBase : CommunicationBase
             case Serialization.Bytes:
             case Serialization.Json:
             {
-                var bytes = GetSerializedBytes(serializableObject);
+                var bytes = ToBytes(serializableObject);
                 _stream.Write(bytes, 0, bytes.Length);
                 OnObjectSent(new ObjectSentEventArgs(serializableObject));
                 break;

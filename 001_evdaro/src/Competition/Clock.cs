@@ -179,7 +179,7 @@ public static class Clock
     /// </summary>
     public static void SyncWindows()
     {
-        Environment.SyncWindows();
+        evdaro.Environment.SyncWindows();
     }
 
     /// <summary>

@@ -4,12 +4,12 @@ namespace evdaro.Extensions;
 
 public static class FileExtensions
 {
-    public static void OpenExplorerWithFileSelected(FileInfo fileInfo)
+    public static void OpenExplorerWithFileSelected(this FileInfo fileInfo)
     {
         // The "/select," prefix makes Explorer open the parent folder with the file highlighted.
         Process.Start("explorer.exe", "/select," + fileInfo.FullName);
     }
-    public static void OpenExplorerWithFolder(DirectoryInfo directoryInfo)
+    public static void OpenExplorerWithFolder(this DirectoryInfo directoryInfo)
     {
         // The path is quoted so folders with spaces stay one argument.
         Process.Start("explorer.exe", "\"" + directoryInfo.FullName + "\"");

@@ -157,6 +157,17 @@ public static class StringExtensions
         }
     }
 
+    /// <summary>
+    /// A number format with at least the given integer digits (one at least) and exactly the given
+    /// decimals: ( 0, 2, "." ) gives "0.00". A "." in the format takes the current culture's
+    /// decimal separator.
+    /// </summary>
+    public static string GetFormatString( int digits, int decimals, string decimalSeparator = "." )
+    {
+        var format = new string( '0', Math.Max( 1, digits ) );
+        return decimals > 0 ? format + decimalSeparator + new string( '0', decimals ) : format;
+    }
+
     public static string FindIdenticalBeginning( this string strA, string strB )
     {
         var result = "";

@@ -73,7 +73,7 @@ namespace evdaro.Communication.Serial
                     case SerialPinChange.CDChanged:
                         value = _serialPort.CDHolding;
                         break;
-                    case SerialPinChange.BreakState:
+                    case SerialPinChange.Break:
                         value = _serialPort.BreakState;
                         break;
                     case SerialPinChange.CtsChanged:
@@ -88,7 +88,7 @@ namespace evdaro.Communication.Serial
                     default:
                         throw new NotSupportedException();
                 }
-                OnSerialPinChanged(new SerialPinChangedEventArgs(e.EventType, value));
+                OnSerialPinChanged(new SerialPinChangedEventArgs((SerialPinChangedEventArgs.SerialPins)e.EventType, value));
             }
             catch (Exception)
             {

@@ -95,7 +95,7 @@ namespace evdaro.Communication.Tcp
             {
                 if (_listener != null)
                 {
-                    TcpClient client = _listener.EndAcceptTcpClient(asyncResult);
+                    System.Net.Sockets.TcpClient client = _listener.EndAcceptTcpClient(asyncResult);
 
                     if (client != null)
                     {
@@ -326,7 +326,7 @@ namespace evdaro.Communication.Tcp
     public class TcpServerClient : SerializableCommunicationBase
     {
         private readonly TcpServer _tcpServer;
-        private readonly TcpClient _client;
+        private readonly System.Net.Sockets.TcpClient _client;
         private IPEndPoint _remoteEndpoint;
         private string _remoteHostname;
 
@@ -345,7 +345,7 @@ namespace evdaro.Communication.Tcp
         /// <summary>
         /// Server-side clients never reconnect on their own; a dropped peer is simply removed.
         /// </summary>
-        public TcpServerClient(TcpServer tcpServer, CommunicationSettings settings, TcpClient acceptedClient) : base(tcpServer, settings, false)
+        public TcpServerClient(TcpServer tcpServer, CommunicationSettings settings, System.Net.Sockets.TcpClient acceptedClient) : base(tcpServer, settings, false)
         {
             _tcpServer = tcpServer;
             _client = acceptedClient;

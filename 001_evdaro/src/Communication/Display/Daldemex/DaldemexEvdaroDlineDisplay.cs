@@ -45,5 +45,20 @@ namespace evdaro.Communication.Display.Daldemex
         }
 
         #endregion
+
+        public override string GetString(string line)
+        {
+            return DaldemexGazDlineLine.GetString(null, (int?)null, (int?)null, line);
+        }
+
+        public override string GetString(int? rank, int? bib, Time time, Precision precision)
+        {
+            return DaldemexGazDlineLine.GetString(null, rank, bib, time, precision);
+        }
+
+        public override string GetSpeedString(float? speed, int decimals, string decimalSeparator)
+        {
+            return DaldemexGazDlineLine.GetSecondsString(speed, decimals);
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace evdaro.Communication.Display.Daldemex
         {
             return new DaldemexEvdaroDlineDisplaySettings()
             {
-                Serialization = Communication.Serialization.Lines,
+                Serialization = Serialization.Lines,
                 Layer = Layer.Serial,
                 Serial = new SerialPortSettings()
                 {

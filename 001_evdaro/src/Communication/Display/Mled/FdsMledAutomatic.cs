@@ -83,7 +83,7 @@ public abstract class FdsMledAutomatic : Display
                     case MledMode.Text:
                         // Exactly two text lines go to lines 2 and 3 at small width; any other
                         // count shows only the first line in big characters.
-                        var texts = (this.Settings.Text??"").Split(Environment.NewLine).ToList();
+                        var texts = (this.Settings.Text??"").Split(System.Environment.NewLine).ToList();
                         if(texts.Count == 2)
                         {
                         lines += GetLine(2, FdsMledLine.StartColor(this.Settings.DefaultColor) +  texts[0].TrimPad(this.Settings.SmallColumns, TextAlignment.Center));

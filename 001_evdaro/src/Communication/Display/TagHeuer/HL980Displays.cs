@@ -85,7 +85,7 @@ namespace evdaro.Communication.Display.TagHeuer
         {
             // speed must not be null; decimalSeparator is not used, so the separator comes from
             // the current culture's formatting.
-            var t = new Hl980Line(Settings, 1, speed.Value.ToString(StringExtensions.Formatting(0, decimals)));
+            var t = new Hl980Line(Settings, 1, speed.Value.ToString(StringExtensions.GetFormatString(0, decimals)));
             return t.GetEncapsuledLine();
         }
     }

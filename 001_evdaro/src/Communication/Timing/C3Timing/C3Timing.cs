@@ -1,7 +1,4 @@
 using System;
-using evdaro.Communication.SeeGateway;
-using evdaro.Communication.Layers.Json;
-using evdaro.Communication.Layers.Line;
 using evdaro.Competition;
 using System.Globalization;
 using evdaro.Communication.Serial;

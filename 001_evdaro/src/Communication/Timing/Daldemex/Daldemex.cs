@@ -1,12 +1,10 @@
 using evdaro.Competition;
 using evdaro.Extensions;
-using evdaro.Communication.Layers.PrefixEnding;
 using System;
 using System.Linq;
 using System.Text;
 using System.Text.Json.Serialization;
 using evdaro.Communication.Udp;
-using evdaro.Communication.Timing.Daldemex.TCPStyle;
 
 namespace evdaro.Communication.Timing.Daldemex
 {

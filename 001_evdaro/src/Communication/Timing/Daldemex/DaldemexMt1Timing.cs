@@ -1,5 +1,4 @@
 using System;
-using evdaro.Communication.Layers.PrefixEnding;
 
 namespace evdaro.Communication.Timing.Daldemex
 {

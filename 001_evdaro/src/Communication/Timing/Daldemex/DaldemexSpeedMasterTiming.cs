@@ -1,9 +1,5 @@
 using System;
-using evdaro.Communication.Layers.PrefixEnding;
-using evdaro.Communication.Timing.Daldemex.TCPStyle;
 using System.Globalization;
-using evdaro.Communication.Layers;
-using evdaro.Communication.Layers.Line;
 
 namespace evdaro.Communication.Timing.Daldemex
 {

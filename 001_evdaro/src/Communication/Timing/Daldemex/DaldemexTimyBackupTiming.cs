@@ -1,6 +1,4 @@
 using System;
-using evdaro.Communication.Layers.PrefixEnding;
-using evdaro.Communication.Timing.Daldemex.TCPStyle;
 
 namespace evdaro.Communication.Timing.Daldemex
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using evdaro.Communication.Layers.PrefixEnding;
-using evdaro.Communication.Timing.Daldemex.TCPStyle;
 
 namespace evdaro.Communication.Timing.Daldemex
 {

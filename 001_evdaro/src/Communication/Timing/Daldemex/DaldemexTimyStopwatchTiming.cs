@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using evdaro.Communication.Layers.PrefixEnding;
 
 namespace evdaro.Communication.Timing.Daldemex
 {

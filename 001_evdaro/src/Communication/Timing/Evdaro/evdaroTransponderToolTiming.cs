@@ -1,7 +1,4 @@
 using System;
-using evdaro.Communication.SeeGateway;
-using evdaro.Communication.Layers.Json;
-using evdaro.Communication.Layers.Line;
 
 namespace evdaro.Communication.Timing.Evdaro
 {

@@ -266,7 +266,7 @@ public class MyLapsP3ProtocolTimingSettings : TimingSettings
   {
     return new MyLapsP3ProtocolTimingSettings()
     {
-      Serialization = Communication.Serialization.Lines,
+      Serialization = Serialization.Lines,
       LineEnd = new() { 13, 10 },
       Layer = Layer.TcpServer,
       TcpServer = new Tcp.TcpServerSettings()

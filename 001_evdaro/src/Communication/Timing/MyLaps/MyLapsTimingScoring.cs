@@ -95,7 +95,7 @@ public class MyLapsTimingScoringTimingSettings : TimingSettings
   {
     return new MyLapsTimingScoringTimingSettings()
     {
-      Serialization = Communication.Serialization.Lines,
+      Serialization = Serialization.Lines,
       LineEnd = new() { 13, 10 },
       Layer = Layer.TcpServer,
       TcpServer = new Tcp.TcpServerSettings()

@@ -10,6 +10,14 @@ public static class RaceResult
         return split.Length > index && int.TryParse(split[index], out var heartbeat) && heartbeat == 1;
     }
 
+    /// <summary>
+    /// The field at index, or "" when the line is shorter.
+    /// </summary>
+    internal static string GetPart(string[] split, int index)
+    {
+        return split.Length > index ? split[index] : "";
+    }
+
     public static string GetPassingsChannel(string channelId, string loopId, string defaultPassingChannel)
     {
         // A configured default channel overrides decoder IDs.

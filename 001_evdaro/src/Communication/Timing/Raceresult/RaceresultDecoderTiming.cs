@@ -172,7 +172,7 @@ public class RaceresultDecoderTiming : Timing
     {
       return new RaceresultDecoderTimingSettings()
       {
-        Serialization = Communication.Serialization.Lines,
+        Serialization = Serialization.Lines,
         Layer = Layer.TcpClient,
         TcpClient = new Tcp.TcpClientSettings()
         {

@@ -218,7 +218,7 @@ public class RaceresultRawDataExporterTimingSettings : TimingSettings
   {
     return new RaceresultRawDataExporterTimingSettings()
     {
-      Serialization = Communication.Serialization.Lines,
+      Serialization = Serialization.Lines,
       Layer = Layer.TcpServer,
       TcpServer = new Tcp.TcpServerSettings()
       {
