@@ -41,7 +41,7 @@ public class DocXmlReader
     {
         // <see cref="T:A.B"/> and similar read as their last name part.
         var text = string.Concat(element.Nodes().Select(n => n is XElement e
-            ? (e.Attribute("cref")?.Value.Split('.').Last() ?? e.Attribute("langword")?.Value ?? e.Value)
+            ? (e.Attribute("cref")?.Value.Split('(')[0].Split('.').Last() ?? e.Attribute("langword")?.Value ?? e.Value)
             : n.ToString()));
         return _unIndentText ? Regex.Replace(text.Trim(), @"\s*\n\s*", " ") : text;
     }
@@ -63,7 +63,8 @@ public class DocXmlReader
         if (type.IsArray) return GetTypeId(type.GetElementType()!) + "[" + new string(',', type.GetArrayRank() - 1) + "]";
         if (type.IsGenericParameter)
             return (type.DeclaringMethod != null ? "``" : "`") + type.GenericParameterPosition;
-        var name = type.IsNested ? GetTypeId(type.DeclaringType!) + "." + type.Name : type.Namespace + "." + type.Name;
+        var name = type.IsNested ? GetTypeId(type.DeclaringType!) + "." + type.Name
+            : type.Namespace == null ? type.Name : type.Namespace + "." + type.Name;
         if (type.IsGenericType && !type.IsGenericTypeDefinition)
             name = Regex.Replace(name, @"`\d+$", "") + "{" + string.Join(",", type.GetGenericArguments().Select(GetTypeId)) + "}";
         return name;
