@@ -97,9 +97,10 @@ public class TcpTransportTests
     }
 
     [Fact]
-    public void ClientToAClosedPortStaysConnectingAndRetries()
+    public void ClientToAClosedPortRetriesUntilDisconnected()
     {
-        var client = new Communication(CommunicationSettings.CreateTcpClient("127.0.0.1", Transport.FreeTcpPort()));
+        var port = Transport.FreeTcpPort();
+        var client = new Communication(CommunicationSettings.CreateTcpClient("127.0.0.1", port));
         var states = Transport.States(client);
 
         client.Connect();
@@ -108,7 +109,18 @@ public class TcpTransportTests
         Assert.Equal(ConnectionState.Connecting, states.Next(3000));
         Assert.Equal(ConnectionState.Connecting, client.ConnectionState);
 
+        Thread.Sleep(200); // the second attempt has been refused and waits to retry
         client.Disconnect();
         Assert.Equal(ConnectionState.Disconnected, states.Next());
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, port);
+        listener.Start();
+        try
+        {
+            Assert.False(listener.AcceptTcpClientAsync().Wait(1500), "the client kept retrying after Disconnect");
+        }
+        finally
+        {
+            listener.Stop();
+        }
     }
 }

@@ -157,7 +157,8 @@ namespace evdaro.Communication.Serial
         private void Run()
         {
             Thread.Sleep(5000);
-            Reconnect();
+            if (!_isDisconnecting)
+                Reconnect();
         }
     }
 

@@ -70,7 +70,9 @@ namespace evdaro.Communication.Tcp
                     // Waits one second before retrying, so an unreachable device does not cause a
                     // tight reconnect loop.
                     Thread.Sleep(1000);
-                    Reconnect();
+                    // A Disconnect during the wait ends the retries.
+                    if (!this._isDisconnecting)
+                        Reconnect();
                 }
                 return;
             }
