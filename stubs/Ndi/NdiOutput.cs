@@ -1,0 +1,46 @@
+// Stand-in for the NDI network video output (a device library that can't be had here): it keeps the frame size it is given and sends nothing.
+using System;
+using System.Windows;
+
+namespace evdaro.Ndi
+{
+    public enum NdiFramerates
+    {
+        Fps25,
+        PAL = Fps25,
+        Fps50
+    }
+
+    public interface INdiOutput
+    {
+        int FrameWidth { get; }
+        int FrameHeight { get; }
+        int Fps { get; }
+        TimeSpan FrameRenderDuration { get; }
+        void Start();
+    }
+
+    public class NdiOutput : INdiOutput
+    {
+        public NdiOutput(NdiFramerates framerate, string name, int frameWidth, int frameHeight, FrameworkElement renderControl)
+        {
+            Framerate = framerate;
+            Name = name;
+            FrameWidth = frameWidth;
+            FrameHeight = frameHeight;
+            RenderControl = renderControl;
+        }
+
+        public NdiFramerates Framerate { get; }
+        public string Name { get; }
+        public FrameworkElement RenderControl { get; }
+        public int FrameWidth { get; }
+        public int FrameHeight { get; }
+        public int Fps { get; private set; }
+        public TimeSpan FrameRenderDuration { get; private set; }
+
+        public void Start()
+        {
+        }
+    }
+}
