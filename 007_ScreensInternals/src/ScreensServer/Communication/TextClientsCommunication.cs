@@ -95,7 +95,7 @@ namespace ScreensServer.Communication
                 string layoutName = args[1];
                 if (!string.IsNullOrEmpty(layoutName))
                 {
-                    RenderLayoutControl layout = _renderManager.GetRenderLayoutControlForUniqueName(layoutName);
+                    RenderLayoutControl layout = _renderManager.GetRenderLayoutControlForUniqueName(RenderManager.SanitizeXamlElementName(layoutName));
                     if (layout != null)
                     {
                         await layout.UnloadLayoutAsync();

@@ -573,7 +573,7 @@ namespace ScreensServer.Presentation
             if (this.StoryboardOut != null)
             {
                 // The layout is removed once the out animation has completed
-                if (this.State <= LayoutStates.Showing)
+                if (this.State <= LayoutStates.Shown)
                 {
                     await this.OnStateAsync(LayoutStates.Hiding);
 
