@@ -9,14 +9,13 @@ namespace Program.Tests.Internals;
 internal static class Server
 {
     /// <summary>
-    /// The render manager the sources and protocols hand their results to. Its constructor builds WPF
+    /// The render manager the sources hand their results to. Its constructor builds WPF
     /// members, which can't load on Linux, so only what the sources read is set here.
     /// </summary>
     public static RenderManager RenderManager()
     {
         var renderManager = (RenderManager)RuntimeHelpers.GetUninitializedObject(typeof(RenderManager));
         renderManager.Log = new Logging("Internals", Path.GetTempPath());
-        renderManager.Globals = new ExpandoObject();
         renderManager.SourceGlobals = new ExpandoObject();
         return renderManager;
     }
