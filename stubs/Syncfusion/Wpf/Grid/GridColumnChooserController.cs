@@ -1,0 +1,12 @@
+// Stand-in for Syncfusion's GridColumnChooserController: joins a grid to its column chooser window.
+namespace Syncfusion.UI.Xaml.Grid;
+
+public class GridColumnChooserController : GridColumnDragDropController
+{
+    public GridColumnChooserController(SfDataGrid dataGrid, ColumnChooser columnChooser) : base(dataGrid)
+    {
+        ColumnChooser = columnChooser;
+    }
+
+    public ColumnChooser ColumnChooser { get; }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Syncfusion's ScrollBarMode.
+namespace Syncfusion.SfSkinManager;
+
+public enum ScrollBarMode
+{
+    Default,
+    Compact,
+}
