@@ -358,6 +358,14 @@ public class Time : IComparable, IComparable<Time>, IComparable<TimeSpan>
         return stringBuilder.ToString();
     }
 
+    /// <summary>
+    /// Time of day at full precision, as ToString gives it.
+    /// </summary>
+    public string ToTimeOfDayString()
+    {
+        return ToTimeOfDayString(Precision.Tenthousandths);
+    }
+
     public string ToTimeOfDayString(Precision precision)
     {
         StringBuilder stringBuilder = new StringBuilder();

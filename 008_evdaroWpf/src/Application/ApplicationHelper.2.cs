@@ -17,7 +17,7 @@ public class ApplicationHelper<TSettings> : ApplicationHelper
     public ApplicationHelper(string applicationName, string applicationId, string[] commandLineArguments, List<System.Text.Json.Serialization.JsonConverter> settingsConverters = null, System.Action<string> settingsPreJsonFix = null) : base(applicationName, applicationId, commandLineArguments)
     {
         // Loads settings alone, for applications that have no separate config file.
-        _settings = this.GetSettingsOnly<TSettings>(commandLineArguments, settingsConverters: settingsConverters, settingsPreJsonFix: settingsPreJsonFix);
+        _settings = this.GetSettingsOnly<TSettings>(commandLineArguments, converters: settingsConverters, preJsonFix: settingsPreJsonFix);
     }
 
     /// <summary>

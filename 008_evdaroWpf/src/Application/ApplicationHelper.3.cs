@@ -28,9 +28,9 @@ public class ApplicationHelper<TSettings, TConfig> : ApplicationHelper
     {
         // Settings load first because the config is located from the loaded settings value passed
         // in below.
-        _settings = this.GetSettings<TSettings>(commandLineArguments, settingsConverters: settingsConverters, settingsPreJsonFix: settingsPreJsonFix);
+        _settings = this.GetSettings<TSettings>(commandLineArguments, converters: settingsConverters, preJsonFix: settingsPreJsonFix);
 
-        _config = this.GetConfig<TConfig>(this.Settings.Value, commandLineArguments, configConverters: configConverters, configPreJsonFix: configPreJsonFix);
+        _config = this.GetConfig<TConfig>(this.Settings.Value, commandLineArguments, converters: configConverters, preJsonFix: configPreJsonFix);
 
         // Keeps the settings pointing at the config that was actually opened, so the next start
         // reopens it.

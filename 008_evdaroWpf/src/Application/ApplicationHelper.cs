@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using System.Text.Json.Serialization;
 
 namespace evdaro.Wpf.Application;
+using Settings = evdaro.Settings;
 
 /// <summary>
 /// This class sets up the per-user folders, settings/config resolution, logging and the component

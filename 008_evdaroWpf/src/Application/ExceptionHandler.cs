@@ -120,7 +120,7 @@ public class ExceptionHandler
     }
 
    
-    internal static string Logging(Exception e)
+    internal static string CreateErrorReportZipFile(Exception e)
     {
         // Uses a 12-hour clock without AM/PM, so a morning and an evening crash can get the same
         // name and collide.

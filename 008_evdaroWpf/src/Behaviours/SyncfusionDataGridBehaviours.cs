@@ -4,7 +4,6 @@ using System.Windows;
 using Syncfusion.UI.Xaml.Grid.Helpers;
 using Syncfusion.UI.Xaml.ScrollAxis;
 using Syncfusion.UI.Xaml.Grid;
-using Syncfusion.UI.Xaml.TreeGrid;
 
 /// <summary>
 /// Attached properties that let an SfDataGrid keep its vertical scroll offset when its ItemsSource
@@ -106,7 +105,7 @@ public class SyncfusionDataGridBehaviours
     /// runs at most once.
     /// </summary>
     static readonly DependencyProperty UnhookActionProperty =
-        DependencyProperty.RegisterAttached("UnhookAction", typeof(Action), typeof(AutoScrollToBottomBehavior),
+        DependencyProperty.RegisterAttached("UnhookAction", typeof(Action), typeof(SyncfusionDataGridBehaviours),
             new PropertyMetadata(null));
 
     static Action? GetUnhookAction(DependencyObject obj) => (Action?)obj.GetValue(UnhookActionProperty);

@@ -7,6 +7,7 @@ using evdaro.Settings;
 
 namespace evdaro.Wpf.CommandBindings
 {
+    using Application = System.Windows.Application;
     /// <summary>
     /// Manages a collection of <see cref="KeyboardBinding"/>.
     /// </summary>

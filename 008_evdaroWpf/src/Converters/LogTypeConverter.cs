@@ -20,11 +20,11 @@ namespace evdaro.Wpf.Converters
         {
             LogTypeConverter._Brushes = new();
 
-            // Transparent for Information and Debug leaves those rows without a highlight; Failure
+            // Transparent for Information and Debug leaves those rows without a highlight; Exception
             // and Error share the same dark red.
             LogTypeConverter._Brushes[LogTypes.Information] = new SolidColorBrush(Colors.Transparent);
             LogTypeConverter._Brushes[LogTypes.Success] = new SolidColorBrush(Colors.LightGreen);
-            LogTypeConverter._Brushes[LogTypes.Failure] = new SolidColorBrush(Colors.DarkRed);
+            LogTypeConverter._Brushes[LogTypes.Exception] = new SolidColorBrush(Colors.DarkRed);
             LogTypeConverter._Brushes[LogTypes.Error] = new SolidColorBrush(Colors.DarkRed);
             LogTypeConverter._Brushes[LogTypes.Warning] = new SolidColorBrush(Colors.Orange);
             LogTypeConverter._Brushes[LogTypes.Debug] = new SolidColorBrush(Colors.Transparent);

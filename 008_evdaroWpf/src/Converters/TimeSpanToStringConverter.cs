@@ -34,7 +34,7 @@ namespace evdaro.Wpf.Converters
                     if (precision == null)
                     {
                         // Hundreds is used when nothing in the parameter parses.
-                        precision = evdaro.Competition.Precision.Hundreds;
+                        precision = evdaro.Competition.Precision.Hundredths;
                         foreach (string s in ss)
                         {
                             Precision p;
@@ -45,7 +45,7 @@ namespace evdaro.Wpf.Converters
                             }
                         }
                     }
-                    return ts.ToRuntimeString(precision ?? evdaro.Competition.Precision.Hundreds);
+                    return ts.ToRuntimeString(precision ?? evdaro.Competition.Precision.Hundredths);
                 }
             }
             return "";

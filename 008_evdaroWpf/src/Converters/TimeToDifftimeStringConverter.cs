@@ -32,7 +32,7 @@ namespace evdaro.Wpf.Converters
                     // Words split by comma, space or semicolon; the first one that parses as
                     // Precision wins, otherwise Hundreds.
                     string[] ss = ((string)parameter).Split(new string[] { ",", " ", ";" }, StringSplitOptions.RemoveEmptyEntries);
-                    Precision precision = evdaro.Competition.Precision.Hundreds;
+                    Precision precision = evdaro.Competition.Precision.Hundredths;
                     foreach (string s in ss)
                     {
                         Precision p;

@@ -35,7 +35,7 @@ namespace evdaro.Wpf.Converters
                     Precision? precision = Precision;
                     if (precision == null)
                     {
-                        precision = evdaro.Competition.Precision.Hundreds;
+                        precision = evdaro.Competition.Precision.Hundredths;
                         foreach (string s in ss)
                         {
                             Precision p;
@@ -49,11 +49,11 @@ namespace evdaro.Wpf.Converters
                     // Keyword checks are substring matches on the lowered parameter, e.g. "Tenths
                     // totalseconds" gives seconds text in tenths.
                     if (f.ToLower().Contains("totalseconds"))
-                        return t.ToSecondsString(precision ?? evdaro.Competition.Precision.Hundreds);
+                        return t.ToSecondsString(precision ?? evdaro.Competition.Precision.Hundredths);
 
                     // A parameter containing "true" passes true as the second formatting flag; the
                     // same word drives forceRuntime in ConvertBack.
-                    return t.ToString(precision ?? evdaro.Competition.Precision.Hundreds, f.ToLower().Contains("true"));
+                    return t.ToString(precision ?? evdaro.Competition.Precision.Hundredths, f.ToLower().Contains("true"));
 
                 }
             }

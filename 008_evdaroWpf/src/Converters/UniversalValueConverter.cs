@@ -143,7 +143,7 @@ namespace evdaro.Wpf.Converters
             {
                 // Relative names resolve against the current working directory; a missing file
                 // gives null rather than an error.
-                var path = Path.Combine(Environment.CurrentDirectory, filename);
+                var path = Path.Combine(System.Environment.CurrentDirectory, filename);
                 if (File.Exists(path))
                     return new System.Windows.Media.Imaging.BitmapImage(new Uri(path));
                 return null;

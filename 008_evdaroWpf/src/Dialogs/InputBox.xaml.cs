@@ -6,6 +6,7 @@ using evdaro.Wpf.Localization;
 
 namespace evdaro.Wpf.Dialogs
 {
+    using Application = System.Windows.Application;
     /// <summary>
     /// Interaction logic for InputBox.xaml
     /// </summary>

@@ -11,6 +11,7 @@ using Syncfusion.Windows.Shared;
 
 namespace evdaro.Wpf.Dialogs
 {
+    using Application = System.Windows.Application;
     public partial class MessageBox : ChromelessWindow
     {
         /// <summary>

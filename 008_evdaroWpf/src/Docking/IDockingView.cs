@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using evdaro.Wpf.ViewModels;
 using System.Windows.Media;
 
 namespace evdaro.Wpf.Docking

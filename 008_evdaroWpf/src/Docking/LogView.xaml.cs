@@ -8,6 +8,7 @@ using evdaro.Logging;
 
 namespace evdaro.Wpf.Docking
 {
+    using Application = System.Windows.Application;
     /// <summary>
     /// Interaction logic for LogView.xaml
     /// </summary>

@@ -1,5 +1,4 @@
 using System.Windows;
-using evdaro.Application.Installer;
 
 namespace evdaro.Wpf.Extensions;
 

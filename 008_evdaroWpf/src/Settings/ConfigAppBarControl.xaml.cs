@@ -1,4 +1,3 @@
-using evdaro.Service;
 using evdaro.Settings;
 using evdaro.Wpf.Application;
 using evdaro.Wpf.Extensions;

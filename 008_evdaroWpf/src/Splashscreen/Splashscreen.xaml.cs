@@ -6,6 +6,7 @@ using System.Windows.Threading;
 
 namespace evdaro.Wpf.Splashscreen
 {
+    using Application = System.Windows.Application;
     /// <summary>
     /// Interaction logic for Splashscreen.xaml
     /// </summary>

@@ -1,4 +1,3 @@
-using evdaro.Common;
 using Syncfusion.SfSkinManager;
 using Syncfusion.Themes.Office2019HighContrast.WPF;
 using Syncfusion.Themes.Office2019HighContrastWhite.WPF;
@@ -8,6 +7,7 @@ using System.Windows;
 
 namespace evdaro.Wpf.Themes
 {
+    using Application = System.Windows.Application;
     public static class ThemeHelper
     {
         private static ThemeSettings _settings;

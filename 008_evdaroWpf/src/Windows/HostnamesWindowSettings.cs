@@ -1,5 +1,3 @@
-using evdaro.Networking;
-using evdaro.Windows;
 
 namespace evdaro.Wpf.Windows
 {

@@ -6,6 +6,7 @@ using System.Windows;
 
 namespace evdaro.Wpf.Windows
 {
+    using Application = System.Windows.Application;
     /// <summary>
     /// Interaction logic for SettingsWindow.xaml
     /// </summary>

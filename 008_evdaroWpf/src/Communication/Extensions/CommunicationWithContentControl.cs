@@ -13,6 +13,7 @@ using evdaro.Wpf.UserControls.Communication;
 #pragma warning disable VSTHRD100
 
 namespace evdaro.Wpf.Communication.Extensions;
+using Application = System.Windows.Application;
 
 /// <summary>
 /// Binds one communication port to a WPF element as a status indicator and a menu. Only one binding
@@ -223,9 +224,9 @@ public class CommunicationWithContentControl : CommunicationWithControlBase
             {
                 SetColor(_communication.ConnectionState);
 
-                // Layer 7 ports also show a badge with the connected client count next to the
+                // TCP server ports also show a badge with the connected client count next to the
                 // original text. A new panel is built on every refresh.
-                if (_communication.GetSettings() is CommunicationSettings settings && settings.Layer == Layer.Layer7)
+                if (_communication.GetSettings() is CommunicationSettings settings && settings.Layer == Layer.TcpServer)
                 {
                     var panel = new StackPanel() { Orientation = Orientation.Horizontal, VerticalAlignment = VerticalAlignment.Center };
                     panel.Children.Add(new TextBlock()

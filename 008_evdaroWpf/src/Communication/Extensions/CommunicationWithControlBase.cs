@@ -7,6 +7,7 @@ using evdaro.Communication;
 using evdaro.Wpf.Extensions;
 
 namespace evdaro.Wpf.Communication.Extensions;
+using Application = System.Windows.Application;
 
 /// <summary>
 /// Shared colouring and content helpers for elements bound to a communication state. The original

@@ -12,6 +12,7 @@ using evdaro.Wpf.UserControls.Communication;
 #pragma warning disable VSTHRD100
 
 namespace evdaro.Wpf.Communication.Extensions;
+using Application = System.Windows.Application;
 
 /// <summary>
 /// Same indicator as the base variant but for an ExtendedCommunication, watching its Port. It has
@@ -178,7 +179,7 @@ public class ExtendedCommunicationWithContentControl
 
                     // The client count badge assumes the port is a Communication; any other port
                     // type throws here.
-                    if (communicationSettings.Layer == Layer.Layer7)
+                    if (communicationSettings.Layer == Layer.TcpServer)
                     {
                         var panel = new StackPanel() { Orientation = Orientation.Horizontal, VerticalAlignment = VerticalAlignment.Center };
                         panel.Children.Add(new TextBlock()

@@ -8,6 +8,7 @@ using evdaro.Wpf.Localization;
 using evdaro.Wpf.UserControls.Communication;
 
 namespace evdaro.Wpf.Communication.Extensions;
+using Application = System.Windows.Application;
 
 /// <summary>
 /// Shows the combined state of several ports on one element and adds connect, reconnect, disconnect
@@ -152,16 +153,16 @@ internal class MultipleCommunicationWithContentControl : CommunicationWithContro
         // ports whose settings are not ICommunicationSettings count as disabled.
         if (_communication.Ports.Any(c => (c.GetSettings() as ICommunicationSettings)?.Enabled == true))
         {
-            SetConnectionState(_communication.ConnectionState);
+            SetColor(_communication.ConnectionState);
             // One tooltip line per port, for example "COM3 -> Connected", giving each port's own
             // state beside the combined one.
-            SetToolTip(string.Join(Environment.NewLine,
+            SetToolTip(string.Join(System.Environment.NewLine,
                 _communication.Ports.Select(c => $"{c.GetSettings()?.ToString()} -> {c.ConnectionState}")));
         }
         else
         {
-            SetContent(_initialContent ?? "");
-            ClearBackground();
+            SetContentControlContent(_initialContent ?? "");
+            ClearBrush();
         }
     }
 }

@@ -9,6 +9,7 @@ using evdaro.Wpf.Localization;
 using evdaro.Wpf.UserControls.Communication;
 
 namespace evdaro.Wpf.Communication.Extensions;
+using Application = System.Windows.Application;
 
 /// <summary>
 /// Same behaviour as the internal multi-port variant, but it colours the Control directly with
@@ -168,7 +169,7 @@ public class MultipleExtendedCommunicationWithContentControl
             };
 
             _element.Background = color;
-            _element.ToolTip = string.Join(Environment.NewLine,
+            _element.ToolTip = string.Join(System.Environment.NewLine,
                 _communication.Ports.Select(c => $"{c.Port.GetSettings()?.ToString()} -> {c.Port.ConnectionState}"));
         }
         else

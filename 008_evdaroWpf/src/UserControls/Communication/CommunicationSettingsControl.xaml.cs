@@ -2,7 +2,6 @@ using evdaro.Communication;
 using evdaro.Communication.Serial;
 using evdaro.Wpf.Extensions;
 using evdaro.Wpf.Localization;
-using evdaro.Wpf.UserControls.Files.Browser;
 using evdaro.Wpf.Windows;
 using Microsoft.Win32;
 using Syncfusion.SfSkinManager;

@@ -35,7 +35,7 @@ internal class CompetitionTimeEditor : ITypeEditor
             UpdateSourceTrigger = UpdateSourceTrigger.LostFocus,
             Converter = new TimeValueConverter
             {
-                Precision = Precision.Milliseconds,
+                Precision = Precision.Thousandths,
             },
         };
 
@@ -99,7 +99,7 @@ internal class CompetitionTimeSpanEditor : ITypeEditor
             ValidatesOnDataErrors = true,
             Converter = new TimeSpanToStringConverter
             {
-                Precision = Precision.Milliseconds,
+                Precision = Precision.Thousandths,
             },
         };
 

@@ -28,7 +28,7 @@ internal class FdsMledBrushConverter : IValueConverter
                 MledColor.Cyan => new SolidColorBrush(Colors.Cyan),
                 MledColor.White => new SolidColorBrush(Colors.White),
                 MledColor.Orange => new SolidColorBrush(Colors.Orange),
-                MledColor.Pink => new SolidColorBrush(Colors.DeepPink),
+                MledColor.DeepPink => new SolidColorBrush(Colors.DeepPink),
                 MledColor.LightBlue => new SolidColorBrush(Colors.LightBlue),
                 _ => throw new ArgumentOutOfRangeException()
             };

@@ -9,6 +9,7 @@ using evdaro.Wpf.Localization;
 #pragma warning disable VSTHRD100
 
 namespace evdaro.Wpf.Communication.Extensions.MainBackup;
+using Application = System.Windows.Application;
 
 /// <summary>
 /// Main/backup indicator: the colour and upper-case text follow the handler state, and the menu
@@ -103,7 +104,7 @@ internal class CommunicationWithContentControl : CommunicationWithControlBase
             // the cast throw.
             brushColor = _mainBackupHandler.State switch
             {
-                MainBackupStates.Disconnected => (Color)(Application.Current.TryFindResource("BackgroundColor") ?? Colors.White),
+                MainBackupStates.None => (Color)(Application.Current.TryFindResource("BackgroundColor") ?? Colors.White),
                 MainBackupStates.Main => (Color)(Application.Current.TryFindResource("ConnectedColor") ?? Colors.LightGreen),
                 MainBackupStates.Backup => (Color)(Application.Current.TryFindResource("ConnectingColor") ?? Colors.Orange),
                 _ => brushColor,

@@ -12,7 +12,7 @@ public static class CommunicationExtensions
     /// </summary>
     public static void AddElement(this MultipleCommunication communication, FrameworkElement element)
     {
-        new CommunicationMultipleWithContentControl(communication, element);
+        new MultipleCommunicationWithContentControl(communication, element);
     }
 
     public static void AddElement(this Communication communication, FrameworkElement element)
@@ -31,6 +31,6 @@ public static class CommunicationExtensions
 
     public static void AddElement(this MainBackupHandler mainBackupHandler, FrameworkElement element)
     {
-        new CommunicationMainBackupHandlerWithContentControl(mainBackupHandler, element);
+        new evdaro.Wpf.Communication.Extensions.MainBackup.CommunicationWithContentControl(mainBackupHandler, element);
     }
 }

@@ -131,7 +131,7 @@ public class SerialPortPortInformation
             Logging.Logging.Default?.Log(ex, "Error reading Serial Port from Win32_PnPEntity Registry: " + ex.Message);
         }
 
-        var portsList = SerialPort.GetPortNames().ToList();
+        var portsList = System.IO.Ports.SerialPort.GetPortNames().ToList();
 
         foreach (var port in portsList)
         {
