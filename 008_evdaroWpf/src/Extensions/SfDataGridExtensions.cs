@@ -1,4 +1,5 @@
 using evdaro.Settings;
+using System.IO;
 using Syncfusion.UI.Xaml.Grid;
 
 namespace evdaro.Wpf.Extensions;

@@ -16,4 +16,8 @@ public partial class DaldemexGazDlineLineUserControl : UserControl
     private void OnInitialized(object? sender, EventArgs e)
     {
     }
+
+    private void OnDataContextChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e)
+    {
+    }
 }
