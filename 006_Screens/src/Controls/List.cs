@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Threading;
-using transitionals;
 
 namespace Screens.Controls
 {

@@ -7,5 +7,13 @@ public enum States
 {
     None,
     Preview,
-    OnAir
+    OnAir,
+
+    // The names the layouts and elements use for the same states: a layout is unloaded (None), loaded
+    // (Preview) and shown (OnAir).
+    Unloaded = None,
+    Off = None,
+    Done = None,
+    FadeIn = Preview,
+    Shown = OnAir
 }

@@ -32,11 +32,10 @@ namespace Screens.Controls.Transitions
 			NewContentStoryboard = (Storyboard)_resources.FindResource("NewContentStoryboard");
 		}
 		/// <summary>
-		/// Any change to Duration throws, so this transition keeps the timing its storyboards set.
+		/// Left empty, so a Duration change does not alter the storyboard timing.
 		/// </summary>
 		protected override void OnDurationChanged(Duration oldDuration, Duration newDuration)
 		{
-			throw new NotSupportedException("CTP1 does not support changing the duration of this transition");
 		}
 	}
 }

@@ -1,0 +1,69 @@
+using System.ComponentModel;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using System.Windows.Media.Imaging;
+
+namespace Screens.Controls;
+
+/// <summary>
+/// Plays the frames of the GIF in Filename in a loop, each for the delay the file gives it
+/// (100 ms when it gives none).
+/// </summary>
+public class AnimatedGifElement : Image, IScreensElement
+{
+    public static readonly DependencyProperty FilenameProperty = DependencyProperty.Register("Filename", typeof(string), typeof(AnimatedGifElement),
+        new FrameworkPropertyMetadata(null, (d, e) => ((AnimatedGifElement)d).LoadGif()));
+    public static readonly RoutedEvent LogOccuredEvent = BaseWindow.LogOccuredEvent.AddOwner(typeof(AnimatedGifElement));
+
+    string _xamlFilename = null!;
+
+    [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+    public string XamlFilename
+    {
+        get => _xamlFilename;
+        set => _xamlFilename = value;
+    }
+
+    public Task OnStateChangedAsync(States previous, States current) => Task.CompletedTask;
+
+    public string Filename
+    {
+        get => (string)GetValue(FilenameProperty);
+        set => SetValue(FilenameProperty, value);
+    }
+
+    void LoadGif()
+    {
+        BeginAnimation(SourceProperty, null);
+        if (string.IsNullOrEmpty(Filename))
+        {
+            Source = null;
+            return;
+        }
+        try
+        {
+            var decoder = new GifBitmapDecoder(new Uri(Path.GetFullPath(Filename)), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad);
+            Source = decoder.Frames[0];
+            if (decoder.Frames.Count < 2)
+                return;
+
+            var animation = new ObjectAnimationUsingKeyFrames { RepeatBehavior = RepeatBehavior.Forever };
+            var time = TimeSpan.Zero;
+            foreach (var frame in decoder.Frames)
+            {
+                animation.KeyFrames.Add(new DiscreteObjectKeyFrame(frame, KeyTime.FromTimeSpan(time)));
+                // The delay is stored in hundredths of a second.
+                var delay = (frame.Metadata as BitmapMetadata)?.GetQuery("/grctlext/Delay") is ushort hundredths && hundredths > 0 ? hundredths : 10;
+                time += TimeSpan.FromMilliseconds(delay * 10);
+            }
+            animation.Duration = time;
+            BeginAnimation(SourceProperty, animation);
+        }
+        catch (Exception ex)
+        {
+            RaiseEvent(new LogOccuredRoutedEventArgs(LogOccuredEvent, this, ex, $"Unable to load animated GIF {Filename}: {ex.Message}"));
+        }
+    }
+}
