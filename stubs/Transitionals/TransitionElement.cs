@@ -108,8 +108,11 @@ namespace Transitionals.Controls
             var oldPresenter = _currentPresenter;
             for (int i = _host.Children.Count - 1; i >= 0; i--)
             {
-                if (_host.Children[i] != oldPresenter)
+                if (_host.Children[i] is ContentPresenter presenter && presenter != oldPresenter)
+                {
                     _host.Children.RemoveAt(i);
+                    presenter.Content = null;
+                }
             }
 
             var newPresenter = new ContentPresenter { Content = newContent };

@@ -12,7 +12,7 @@ public static class TemplateGenerator
     {
         var elementFactory = new FrameworkElementFactory(typeof(TemplateGeneratorControl));
         elementFactory.SetValue(TemplateGeneratorControl.FactoryProperty, factory);
-        return new DataTemplate(typeof(DependencyObject)) { VisualTree = elementFactory };
+        return new DataTemplate { VisualTree = elementFactory };
     }
 
     /// <summary>
