@@ -66,9 +66,9 @@ public class SlideshowElement : TransitionElement, IScreensElement
 
     public Task OnStateChangedAsync(States previous, States current)
     {
-        if (current == States.Shown && _timer == null)
+        if (current == States.OnAir && _timer == null)
             Start();
-        else if (current == States.Unloaded)
+        else if (current == States.None)
             Stop();
         return Task.CompletedTask;
     }

@@ -9,11 +9,7 @@ public enum States
     Preview,
     OnAir,
 
-    // The names the layouts and elements use for the same states: a layout is unloaded (None), loaded
-    // (Preview) and shown (OnAir).
-    Unloaded = None,
+    // The names ItemsElement and ListElement use for an unloaded screen (None), where they stop.
     Off = None,
-    Done = None,
-    FadeIn = Preview,
-    Shown = OnAir
+    Done = None
 }

@@ -44,9 +44,9 @@ public class VideoElement : MediaElement, IScreensElement
 
     public Task OnStateChangedAsync(States previous, States current)
     {
-        if (current == States.Shown)
+        if (current == States.OnAir)
             Play();
-        else if (current == States.Unloaded)
+        else if (current == States.None)
             Stop();
         return Task.CompletedTask;
     }

@@ -40,9 +40,9 @@ public class VideoElementFfmpeg : ContentControl, IScreensElement
     {
         if (Content is MediaElement player)
         {
-            if (current == States.Shown)
+            if (current == States.OnAir)
                 player.Play();
-            else if (current == States.Unloaded)
+            else if (current == States.None)
                 player.Stop();
         }
         return Task.CompletedTask;
