@@ -1,4 +1,3 @@
-using evdaro.Common;
 using System;
 using System.ComponentModel;
 using System.Data;

@@ -1,4 +1,3 @@
-using evdaro.Common;
 using Microsoft.Web.WebView2.Core;
 using System;
 using System.ComponentModel;
