@@ -12,6 +12,8 @@ internal sealed class AttributePart : NodeConverter, ILicenseEventSink
         rule = instance;
     }
 
+    void ILicenseEventSink.OnLicenseLoaded(object reader) => ReadXml(reader);
+
     public void ReadXml(object reader)
     {
         XmlReader xmlReader = reader as XmlReader;

@@ -13,6 +13,8 @@ internal sealed class ElementPart : NodeConverter, ILicenseEventSink
         rule = instance;
     }
 
+    void ILicenseEventSink.OnLicenseLoaded(object reader) => ReadXml(reader);
+
     public void ReadXml(object reader)
     {
         XmlReader xmlReader = reader as XmlReader;

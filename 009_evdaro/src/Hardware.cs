@@ -1,3 +1,4 @@
+using System.Text.Json.Nodes;
 /// <summary>
 /// Adds one hardware node, wrapped in a single-element array, to the output; nothing is added when
 /// no ISystemInfo service is registered.

@@ -14,6 +14,8 @@ internal sealed class InnerXmlPart : NodeConverter, ILicenseEventSink
         settings = instance;
     }
 
+    void ILicenseEventSink.OnLicenseLoaded(object reader) => ReadXml(reader);
+
     public void ReadXml(object reader)
     {
         XmlReader xmlReader = reader as XmlReader;

@@ -134,6 +134,8 @@ internal sealed class KeyBlob : ISignatureVerifier, ILicenseEventSink, IStreamWr
 
 	public bool HasPublicKey => !string.IsNullOrEmpty(PublicKeyText);
 
+	void IStreamWriter.Write(System.IO.Stream stream, bool publicOnly) => SaveToStream(stream, publicOnly);
+
 	public bool HasPrivateKey => !string.IsNullOrEmpty(PrivateKeyText);
 
 	internal PayloadProtocol Engine => protocol;

@@ -16,7 +16,7 @@ internal sealed class License4 : ILicense
     private DateTime? issueDate;
     private DateTime? expiryDate;
     private DateTime? supportExpiryDate;
-    private Babel.Licensing.Licensee licensee;
+    private Licensee licensee;
     private string type;
     private int? licensedSeats;
     private string licenseKey;
@@ -112,6 +112,18 @@ internal sealed class License4 : ILicense
     public bool HasProductFeature => components.Find("@TRIAL") != null;
 
     public bool HasAddonFeature => components.Find("@FRAMEWORK") != null;
+
+    // ILicense under the names that the licence store and builder use.
+    string ILicense.Product { get => DisplayName; set => DisplayName = value; }
+    int? ILicense.LicenseVersion { get => LicensedSeats; set => LicensedSeats = value; }
+    DateTime? ILicense.ExpiryDate { get => ExpiryDate3; set => ExpiryDate3 = value; }
+    DateTime? ILicense.LastValidatedDate { get => SupportExpiryDate; set => SupportExpiryDate = value; }
+    ProductSettings ILicense.Restrictions { get => Edition; set => Edition = value; }
+    ICollection<string> ILicense.Features => Features2;
+    ICollection<string> ILicense.Tags => Restrictions2;
+    ICollection<KeyedNode> ILicense.Signatures => Products;
+    ICollection<NameValueNode> ILicense.Components => Addons;
+    ICollection<PackageBase> ILicense.Extensions => Components2;
 
     public License4()
     {

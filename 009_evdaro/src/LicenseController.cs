@@ -103,6 +103,16 @@ internal sealed class LicenseController : LicenseGuard
     }
 
     /// <summary>
+    /// Method to save the settings that hold the online activation.
+    /// </summary>
+    /// <returns>The task of the process.</returns>
+    public override Task SaveSettingsAsync()
+    {
+        this.app.Helper.Settings.Serialize();
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
     /// Method to apply a changed activation state.
     /// </summary>
     public override void OnStateChanged()

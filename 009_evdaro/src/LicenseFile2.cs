@@ -41,6 +41,12 @@ internal class LicenseFile2 : ILicenseStore, ILicenseSigner, ILicenseIO, ISecret
         }
     }
 
+    ISignatureVerifier ILicenseStore.Settings
+    {
+        get { return License; }
+        set { License = value; }
+    }
+
     /// <summary>
     /// Gets a value indicating whether a signature is present.
     /// </summary>
@@ -438,7 +444,7 @@ internal class LicenseFile2 : ILicenseStore, ILicenseSigner, ILicenseIO, ISecret
             return null;
         }
         XElement licensesElement = new XElement(StringDecoder.Decode(StringTable.Get(67161), 58802));
-        XElement keyElement = new XElement(StringDecoder.Decode(StringTable.Get(67091), 61758), new XAttribute(StringDecoder.Decode(StringTable.Get(68984), 59842), _license.PublicKey));
+        XElement keyElement = new XElement(StringDecoder.Decode(StringTable.Get(67091), 61758), new XAttribute(StringDecoder.Decode(StringTable.Get(68984), 59842), _license.AlgorithmName));
         licensesElement.Add(keyElement);
         // The writer must be disposed before the value element is added, so the verifier's output
         // lands between the key and the value.

@@ -71,6 +71,23 @@ abstract class LicenseGuard
         Activation = new LicenseManager(this, info);
     }
 
+    public virtual async Task Initialize()
+    {
+        await UpdateLicensing();
+    }
+
+    public virtual async Task CheckLicense()
+    {
+        await DoUpdateLicensing();
+    }
+
+    public async Task CheckCurrentLicenseAsync()
+    {
+        await CheckLicense();
+    }
+
+    public abstract Task SaveSettingsAsync();
+
     public virtual async Task UpdateLicensing()
     {
         lastCheck = DateTime.Now;
@@ -149,11 +166,11 @@ abstract class LicenseGuard
         XmlLicense?.LoadLicense();
 
         if (IsDongleValid.GetValueOrDefault())
-            Mode = ActivationMethod.UsbDongle;
+            Mode = ActivationMethod.Dongle;
         else if (IsActivationLicensed.GetValueOrDefault())
             Mode = ActivationMethod.OnlineActivation;
         else if (IsXmlLicensed.GetValueOrDefault())
-            Mode = ActivationMethod.XmlLicense;
+            Mode = ActivationMethod.ActivationFile;
         else if (IsDaldemexDongleValid.GetValueOrDefault())
             Mode = ActivationMethod.DaldemexDongle;
         else if (isRestricted)

@@ -170,13 +170,13 @@ internal abstract class LicenseResolver
     }
 
     /// <summary>
-    /// Throws Code10, which maps to NoPublicKey, when the status info reports not expired.
+    /// Throws Code10, which maps to NoPublicKey, when the key reports no public key.
     /// </summary>
     public static void EnsureLicensed(ISignatureVerifier value)
     {
         if (value is ILicenseStatusInfo)
         {
-            if (!((ILicenseStatusInfo)value).IsExpired)
+            if (!((ILicenseStatusInfo)value).HasPublicKey)
             {
                 throw StatusCodes.Code10.ToException(null);
             }

@@ -47,7 +47,10 @@ internal interface ILicenseEventSink
 {
     void OnLicenseAdded(object license);
 
-    void OnLicenseRemoved(object license);
+    void OnLicenseLoaded(object license);
+
+    // The binary licence reader calls the load under this name.
+    void __n7251274eafa01bbf49e54d46(object license) => OnLicenseLoaded(license);
 }
 
 internal interface ILicenseProvider
@@ -208,19 +211,11 @@ internal interface ILicenseResolver : ILicenseLookup, ILicenseFinder
 
 internal interface ILicenseStatusInfo
 {
-    string StatusText { get; }
+    int KeySize { get; }
 
-    bool IsValid { get; }
+    bool HasPublicKey { get; }
 
-    bool IsExpired { get; }
-
-    bool IsTrial { get; }
-
-    /// <summary>
-    /// IsOnline is the only settable member, so status text and validity come from the
-    /// implementation.
-    /// </summary>
-    bool IsOnline { get; set; }
+    bool HasPrivateKey { get; }
 }
 
 /// <summary>
@@ -228,7 +223,7 @@ internal interface ILicenseStatusInfo
 /// </summary>
 internal interface ISignatureVerifier
 {
-    string PublicKey { get; }
+    string AlgorithmName { get; }
 
     byte[] Sign(byte[] data);
 
@@ -431,4 +426,41 @@ internal enum SignatureFormat
     Ascii = 2,
     [OriginalName("Base32")]
     Base32 = 3
+}
+
+/// <summary>
+/// Marks a licence store or resolver that signs or checks licences with a key it holds.
+/// </summary>
+internal interface ILicenseSigner
+{
+}
+
+/// <summary>
+/// Marks a licence store or resolver that reads licence text.
+/// </summary>
+internal interface ILicenseIO
+{
+}
+
+/// <summary>
+/// A key that a licence text can carry and that a loaded key blob can replace.
+/// </summary>
+internal interface ContextEntry
+{
+    byte[] KeyBlob { get; set; }
+}
+
+/// <summary>
+/// Encodes bytes as text and back. The encryption helpers call the two directions under their own
+/// names.
+/// </summary>
+internal interface BaseCodec
+{
+    string Encode(byte[] data);
+
+    byte[] Decode(string text);
+
+    string __n77e3f65c8beb6a0d577f0884(byte[] data) => Encode(data);
+
+    byte[] __n0c9f7be7687e1dd140a43c90(string text) => Decode(text);
 }

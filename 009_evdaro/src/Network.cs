@@ -1,3 +1,4 @@
+using System.Text.Json.Nodes;
 /// <summary>
 /// The network section is always added, even if it is empty because neither service is registered.
 /// </summary>

@@ -1,3 +1,4 @@
+using System.Text.Json.Nodes;
 /// <summary>
 /// Adds total and free memory directly to the output node; nothing is added when no ISystemInfo
 /// service is registered.

@@ -290,6 +290,8 @@ internal sealed class RsaKey : ISignatureVerifier, ILicenseEventSink, IStreamWri
         }
     }
 
+    void IStreamWriter.Write(Stream stream, bool publicKey) => WritePem(stream, publicKey);
+
     public void WritePem(Stream stream, bool publicKey)
     {
         if (stream == null)

@@ -119,6 +119,10 @@ internal class XmlRsaKey : ISignatureVerifier, IStreamWriter, ContextEntry, ILic
 		}
 	}
 
+	string ISignatureVerifier.AlgorithmName => RootName;
+
+	void IStreamWriter.Write(System.IO.Stream stream, bool includePrivate) => __nff8c0dca41cfb35f2bafe21d(stream, includePrivate);
+
 	public void __nff8c0dca41cfb35f2bafe21d(System.IO.Stream stream, bool includePrivate)
 	{
 		if (stream == null)

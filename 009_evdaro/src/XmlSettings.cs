@@ -270,6 +270,8 @@ internal class XmlSettings : PackageBase, ILicenseEventSink
             writer.Write(_content);
         }
     }
+    void ILicenseEventSink.OnLicenseLoaded(object source) => UnPack(source);
+
     public void UnPack(object source)
     {
         var xmlReader = source as XmlReader;

@@ -155,7 +155,7 @@ public partial class MainWindow : ChromelessWindow
             renderTimer.Start();
 
             //Dongle
-            await _app.LicenseController.InitializeAsync();
+            await _app.LicenseController.Initialize();
             _ = Task.Run(LoopTask);
 
             //SoftwareUpdate
@@ -284,11 +284,11 @@ public partial class MainWindow : ChromelessWindow
 
     internal void CheckLicense()
     {
-        // A null licence state falls back to the enum default. Dongle, SoftwareKey and Online all
-        // count as licensed.
+        // A null licence state falls back to the enum default (Trial). The dongle, a valid licence
+        // file and a valid online activation count as licensed.
         LicenseMode state = _app.LicenseController.State.GetValueOrDefault();
-        bool dongleAttached = state == LicenseMode.Dongle || state == LicenseMode.SoftwareKey ||
-                              state == LicenseMode.Online;
+        bool dongleAttached = state == LicenseMode.Dongle || state == LicenseMode.ActivationFileValidLicense ||
+                              state == LicenseMode.OnlineActivationValidLicensePresent;
 
         Dispatcher.Invoke(() =>
         {
@@ -573,7 +573,7 @@ public partial class MainWindow : ChromelessWindow
 
     private async void LicenseMenuItem_Click(object sender, RoutedEventArgs e)
     {
-        await _app.LicenseController.ShowDialog();
+        await _app.LicenseController.ShowLicenseInfo();
     }
 
     private void ConfigAppBarControl_Loaded(object sender, RoutedEventArgs e)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using evdaro.Extensions;
 
 namespace evdaro.Licensing.Xml {
 	internal class XmlLicense {
@@ -534,8 +535,8 @@ namespace evdaro.Licensing.Xml {
 					if (fields.Any()) {
 						List<string> parts = new List<string>();
 
-						foreach (var field in fields) {
-							parts.Add($"{field.Name}={field.Value}");
+						foreach (var @field in fields) {
+							parts.Add($"{@field.Name}={@field.Value}");
 						}
 
 						return String.Join(", ", parts);

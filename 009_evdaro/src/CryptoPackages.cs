@@ -1,0 +1,157 @@
+// The licensing code's own names for the crypto it hands on to BouncyCastle.Cryptography and
+// System.Security.Cryptography.Xml (served packages): aliases for the types, and the members that
+// the code calls under other names.
+global using BigInteger = Org.BouncyCastle.Math.BigInteger;
+global using RsaParameterHolder = Org.BouncyCastle.Crypto.Parameters.RsaKeyParameters;
+global using RsaPrivateKey = Org.BouncyCastle.Crypto.Parameters.RsaPrivateCrtKeyParameters;
+global using AsymmetricPair = Org.BouncyCastle.Crypto.AsymmetricCipherKeyPair;
+global using KeyPairGenerator = Org.BouncyCastle.Crypto.Generators.RsaKeyPairGenerator;
+global using KeyGenParams = Org.BouncyCastle.Crypto.Parameters.RsaKeyGenerationParameters;
+global using NonceSource = Org.BouncyCastle.Security.SecureRandom;
+global using air = Org.BouncyCastle.Crypto.IDigest;
+global using PemWriter = Org.BouncyCastle.OpenSsl.PemWriter;
+global using PemObject = Org.BouncyCastle.OpenSsl.MiscPemGenerator;
+global using Asn1Sequence = Org.BouncyCastle.Asn1.Asn1Sequence;
+global using PrivateKeyInfoReader = Org.BouncyCastle.Asn1.Pkcs.RsaPrivateKeyStructure;
+global using KeyFactory = Org.BouncyCastle.X509.SubjectPublicKeyInfoFactory;
+global using KeyInfoFactory = Org.BouncyCastle.Pkcs.PrivateKeyInfoFactory;
+global using SignedXmlVerifier = System.Security.Cryptography.Xml.SignedXml;
+global using XmlObjectList = System.Security.Cryptography.Xml.Reference;
+global using KeyInfoNode = System.Security.Cryptography.Xml.XmlDsigXPathTransform;
+global using XmlEmptyItem = System.Security.Cryptography.Xml.XmlDsigEnvelopedSignatureTransform;
+global using KeyInfoBuilder = System.Security.Cryptography.Xml.KeyInfo;
+global using RsaKeyValueElement = System.Security.Cryptography.Xml.RSAKeyValue;
+global using KeyValueWrapper = System.Security.Cryptography.Xml.KeyInfoNode;
+
+using System.Security.Cryptography;
+using System.Security.Cryptography.Xml;
+using System.Xml;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Security;
+
+/// <summary>
+/// The digest that the RSA signer uses.
+/// </summary>
+internal sealed class EntropySource
+{
+    public air CreateSource() => new Org.BouncyCastle.Crypto.Digests.Sha256Digest();
+}
+
+/// <summary>
+/// RSA signature (PKCS#1 v1.5) over the digest that the entropy source gives.
+/// </summary>
+internal sealed class RsaSigner : Org.BouncyCastle.Crypto.Signers.RsaDigestSigner
+{
+    public RsaSigner(EntropySource source) : base(source.CreateSource())
+    {
+    }
+}
+
+internal static class KeyDecoder
+{
+    public static AsymmetricKeyParameter DecodePublicKey(byte[] blob) => PublicKeyFactory.CreateKey(blob);
+}
+
+internal static class Asn1Decoder
+{
+    public static Asn1Object Decode(byte[] blob) => Asn1Object.FromByteArray(blob);
+}
+
+/// <summary>
+/// Converts between .NET RSA keys and the BouncyCastle key parameters.
+/// </summary>
+internal static class RsaKeyConverter
+{
+    public static AsymmetricPair GetRsaKeyPair(RSA rsa) => DotNetUtilities.GetRsaKeyPair(rsa);
+
+    public static RsaParameterHolder GetRsaPublicKey(RSA rsa) => DotNetUtilities.GetRsaPublicKey(rsa);
+
+    public static RSA ToRsa(RsaParameterHolder key) => DotNetUtilities.ToRSA(key);
+
+    public static RSA ToRsa(RsaPrivateKey key) => DotNetUtilities.ToRSA(key);
+}
+
+/// <summary>
+/// A strong-name public key blob (12-byte header, then the RSA PUBLICKEYBLOB): Payload is the
+/// modulus and Checksum the public exponent, both big-endian.
+/// </summary>
+internal sealed class LicenseBlob
+{
+    public LicenseBlob(byte[] blob)
+    {
+        if (blob == null || blob.Length < 32)
+        {
+            throw new System.ArgumentException("Not a public key blob.");
+        }
+        int bits = System.BitConverter.ToInt32(blob, 24);
+        int length = bits / 8;
+        if (length <= 0 || blob.Length < 32 + length)
+        {
+            throw new System.ArgumentException("Not a public key blob.");
+        }
+        Payload = new byte[length];
+        System.Array.Copy(blob, 32, Payload, 0, length);
+        System.Array.Reverse(Payload);
+        Checksum = System.BitConverter.GetBytes(System.BitConverter.ToUInt32(blob, 28));
+        System.Array.Reverse(Checksum);
+    }
+
+    public byte[] Payload { get; }
+
+    public byte[] Checksum { get; }
+}
+
+internal static class CryptoPackageNames
+{
+    extension(Org.BouncyCastle.OpenSsl.PemWriter writer)
+    {
+        public void klb(Org.BouncyCastle.Utilities.IO.Pem.PemObjectGenerator item) => writer.WriteObject(item);
+    }
+
+    extension(SignedXml xml)
+    {
+        public void bvs(XmlElement element) => xml.LoadXml(element);
+        public bool bvu(AsymmetricAlgorithm key) => xml.CheckSignature(key);
+        public AsymmetricAlgorithm mlq { get => xml.SigningKey; set => xml.SigningKey = value; }
+        public SignedInfo mls => xml.SignedInfo;
+        public void bvt(Reference reference) => xml.AddReference(reference);
+        public KeyInfo mlv { get => xml.KeyInfo; set => xml.KeyInfo = value; }
+        public void bvv() => xml.ComputeSignature();
+        public byte[] mlu => xml.SignatureValue;
+        public XmlElement bvr() => xml.GetXml();
+    }
+
+    extension(SignedInfo info)
+    {
+        public string mli { get => info.CanonicalizationMethod; set => info.CanonicalizationMethod = value; }
+        public string mlk { get => info.SignatureMethod; set => info.SignatureMethod = value; }
+    }
+
+    extension(Reference reference)
+    {
+        public string mks { get => reference.Uri; set => reference.Uri = value; }
+        public void bsw(Transform transform) => reference.AddTransform(transform);
+    }
+
+    extension(XmlDsigXPathTransform transform)
+    {
+        public void __naa52cd823b66ae2f51565341(XmlNodeList nodes) => transform.LoadInnerXml(nodes);
+    }
+
+    extension(KeyInfo keyInfo)
+    {
+        public void bqn(KeyInfoClause clause) => keyInfo.AddClause(clause);
+    }
+
+    extension(RSAKeyValue keyValue)
+    {
+        public RSA mkh => keyValue.Key;
+        public void __nbc4142b606ddbf000b649052(XmlElement element) => keyValue.LoadXml(element);
+    }
+
+    extension(System.Security.Cryptography.Xml.KeyInfoNode node)
+    {
+        public XmlElement mkq => node.Value;
+    }
+}
