@@ -12,7 +12,6 @@ global using air = Org.BouncyCastle.Crypto.IDigest;
 global using PemWriter = Org.BouncyCastle.OpenSsl.PemWriter;
 global using PemObject = Org.BouncyCastle.OpenSsl.MiscPemGenerator;
 global using Asn1Sequence = Org.BouncyCastle.Asn1.Asn1Sequence;
-global using PrivateKeyInfoReader = Org.BouncyCastle.Asn1.Pkcs.RsaPrivateKeyStructure;
 global using KeyFactory = Org.BouncyCastle.X509.SubjectPublicKeyInfoFactory;
 global using KeyInfoFactory = Org.BouncyCastle.Pkcs.PrivateKeyInfoFactory;
 global using SignedXmlVerifier = System.Security.Cryptography.Xml.SignedXml;
@@ -48,6 +47,28 @@ internal sealed class RsaSigner : Org.BouncyCastle.Crypto.Signers.RsaDigestSigne
     }
 }
 
+/// <summary>
+/// The fields of an RSA private key record (PKCS#1).
+/// </summary>
+internal sealed class PrivateKeyInfoReader
+{
+    private readonly Org.BouncyCastle.Asn1.Pkcs.RsaPrivateKeyStructure key;
+
+    public PrivateKeyInfoReader(Asn1Sequence sequence)
+    {
+        key = Org.BouncyCastle.Asn1.Pkcs.RsaPrivateKeyStructure.GetInstance(sequence);
+    }
+
+    public BigInteger Modulus => key.Modulus;
+    public BigInteger PublicExponent => key.PublicExponent;
+    public BigInteger PrivateExponent => key.PrivateExponent;
+    public BigInteger Prime1 => key.Prime1;
+    public BigInteger Prime2 => key.Prime2;
+    public BigInteger Exponent1 => key.Exponent1;
+    public BigInteger Exponent2 => key.Exponent2;
+    public BigInteger Coefficient => key.Coefficient;
+}
+
 internal static class KeyDecoder
 {
     public static AsymmetricKeyParameter DecodePublicKey(byte[] blob) => PublicKeyFactory.CreateKey(blob);
@@ -68,6 +89,11 @@ internal static class RsaKeyConverter
     public static RsaParameterHolder GetRsaPublicKey(RSA rsa) => DotNetUtilities.GetRsaPublicKey(rsa);
 
     public static RSA ToRsa(RsaParameterHolder key) => DotNetUtilities.ToRSA(key);
+
+    // The XML key writes its PEM through these: the key pair, and the private key.
+    public static AsymmetricPair kuf(RSA rsa) => DotNetUtilities.GetRsaKeyPair(rsa);
+
+    public static RsaParameterHolder kuh(RSA rsa) => (RsaParameterHolder)DotNetUtilities.GetRsaKeyPair(rsa).Private;
 
     public static RSA ToRsa(RsaPrivateKey key) => DotNetUtilities.ToRSA(key);
 }
@@ -107,6 +133,11 @@ internal static class CryptoPackageNames
     extension(Org.BouncyCastle.OpenSsl.PemWriter writer)
     {
         public void klb(Org.BouncyCastle.Utilities.IO.Pem.PemObjectGenerator item) => writer.WriteObject(item);
+    }
+
+    extension(AsymmetricPair pair)
+    {
+        public AsymmetricKeyParameter ous => pair.Public;
     }
 
     extension(SignedXml xml)

@@ -8,6 +8,79 @@ internal class CacheOptions
     public bool AllowOffline { get; set; }
 
     public bool CheckOnlineActivation { get; set; }
+
+    /// <summary>
+    /// Only a certificate licence counts: an expiring licence reported by the info provider is a
+    /// time rollback.
+    /// </summary>
+    public bool m_LcOnlyCert { get; set; }
+
+    /// <summary>
+    /// A usage limit counts as expired when the info provider reports a reset usage record.
+    /// </summary>
+    public bool msf { get; set; }
+}
+
+/// <summary>
+/// Facts about this installation that the host program can hand to a licence source as a
+/// service; without it the checks that need it are skipped.
+/// </summary>
+internal abstract class InfoProviderBase
+{
+    public abstract bool IsOffline { get; }
+
+    public abstract bool m_HasExpiration { get; }
+
+    public abstract bool mro { get; }
+
+    public abstract int mrp { get; }
+
+    public abstract string MachineId { get; }
+
+    public abstract string RoleName { get; }
+
+    public abstract bool? IsAuthenticated { get; }
+
+    public abstract string GetUserName(ILicenseSource source);
+}
+
+/// <summary>
+/// The numbered outcomes of the licence checks (see LicenseOutcome.GetStatus); Code1 is success.
+/// </summary>
+internal static class StatusCodes
+{
+    public static readonly LicenseOutcome Code1 = new LicenseOutcome(1);
+    public static readonly LicenseOutcome Code2 = new LicenseOutcome(2);
+    public static readonly LicenseOutcome Code4 = new LicenseOutcome(4);
+    public static readonly LicenseOutcome Code5 = new LicenseOutcome(5);
+    public static readonly LicenseOutcome Code6 = new LicenseOutcome(6);
+    public static readonly LicenseOutcome Code8 = new LicenseOutcome(8);
+    public static readonly LicenseOutcome Code9 = new LicenseOutcome(9);
+    public static readonly LicenseOutcome Code10 = new LicenseOutcome(10);
+    public static readonly LicenseOutcome Code12 = new LicenseOutcome(12);
+    public static readonly LicenseOutcome Code13 = new LicenseOutcome(13);
+}
+
+/// <summary>
+/// Values of the platform the licence checks read: kernel (mua), architecture (mub), processor
+/// count (muc), and the build time of the program (mud) that a maximum age counts from.
+/// </summary>
+internal static class PlatformValues
+{
+    public static string mua => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
+
+    public static string mub => System.Runtime.InteropServices.RuntimeInformation.OSArchitecture.ToString();
+
+    public static int muc => System.Environment.ProcessorCount;
+
+    public static System.DateTime mud
+    {
+        get
+        {
+            string location = (System.Reflection.Assembly.GetEntryAssembly() ?? typeof(PlatformValues).Assembly).Location;
+            return string.IsNullOrEmpty(location) ? System.DateTime.UtcNow : System.IO.File.GetLastWriteTimeUtc(location);
+        }
+    }
 }
 
 /// <summary>

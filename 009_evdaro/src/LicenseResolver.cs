@@ -74,7 +74,7 @@ internal abstract class LicenseResolver
             // expiration, the check stops with Code13, which maps to TimeRollback.
             if (license.Settings != null && license.Settings.m_LcOnlyCert)
             {
-                InfoProviderBase lc = (InfoProviderBase)license.GetProvider(typeof(InfoProviderBase));
+                InfoProviderBase lc = (InfoProviderBase)license.GetService(typeof(InfoProviderBase));
                 if (lc != null)
                 {
                     if (lc.m_HasExpiration)

@@ -64,10 +64,10 @@ internal class LicenseSession2
 
     public LicenseSession2(LicenseAudit test)
     {
-        maxDevices = test.njp;
-        maxSeats = test.njo;
+        maxDevices = test.Level;
+        maxSeats = test.MaxUsers;
         licenseToken = test.LicenseToken;
-        expiresAt = test.njn?.ToDateTime();
+        expiresAt = test.ExpiryTime?.ToDateTime();
         // Plan is read from the nested licence, so it must be present.
         plan = test.License.nhn;
     }

@@ -328,7 +328,13 @@ internal enum ActivationState
     Unknown = 0,
     Pending = 1,
     Active = 2,
-    Expired = 3
+    Expired = 3,
+    // The results of a licence package's check; only Valid passes it.
+    None = 4,
+    Valid = 5,
+    BadFormat = 6,
+    Invalid = 7,
+    FailedExpectations = 8
 }
 
 /// <summary>
@@ -463,4 +469,11 @@ internal interface BaseCodec
     string __n77e3f65c8beb6a0d577f0884(byte[] data) => Encode(data);
 
     byte[] __n0c9f7be7687e1dd140a43c90(string text) => Decode(text);
+}
+
+/// <summary>
+/// Marks the factory registered for a licence type T (see LicenseBuilderExtensions).
+/// </summary>
+internal interface IFactory<T>
+{
 }

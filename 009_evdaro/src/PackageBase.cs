@@ -82,6 +82,11 @@ internal abstract class PackageBase : ILicenseObserver
 		_observers.Remove(updater);
 	}
 
+	// The packages report property reads under these names.
+	protected void __neac246d156cce3167223053c(params object[] args) => Notify(args);
+
+	protected void TraceAccess(params object[] args) => Notify(args);
+
 	public virtual void Notify(params object[] args)
 	{
 		foreach (var observer in _observers)

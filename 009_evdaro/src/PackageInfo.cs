@@ -82,7 +82,7 @@ internal class PackageInfo
 				{
 					statement_singlet = (JsonObject)JsonNode.Parse(x);
 
-					jsoaFarr[StringDecoder.Decode(StringTable.Get(43481), 62717)] = statement_singlet;
+					jsoaFarr[StringDecoder.Decode(StringTable.Get(43481), 62717)] = (JsonNode)statement_singlet;
 
 					jsoaFarr[StringDecoder.Decode(StringTable.Get(44597), 61405)] = false;
 					jsoaFarr.IsLegacyFormat = x.Contains(StringDecoder.Decode(StringTable.Get(43319), 59666));

@@ -249,6 +249,18 @@ internal class License2 : ILicense
 
     public System.Collections.Generic.ICollection<PackageBase> Entries => (System.Collections.Generic.ICollection<PackageBase>)this.entries;
 
+    // ILicense under the names that the licence store and builder use.
+    string ILicense.Product { get => this.Product2; set => this.Product2 = value; }
+    System.Nullable<int> ILicense.LicenseVersion { get => this.SeatCount; set => this.SeatCount = value; }
+    System.Nullable<System.DateTime> ILicense.ExpiryDate { get => this.ExpiryDate2; set => this.ExpiryDate2 = value; }
+    System.Nullable<System.DateTime> ILicense.LastValidatedDate { get => this.SupportEndDate; set => this.SupportEndDate = value; }
+    ProductSettings ILicense.Restrictions { get => this.Source; set => this.Source = value; }
+    System.Collections.Generic.ICollection<string> ILicense.Features => this.Tags2;
+    System.Collections.Generic.ICollection<string> ILicense.Tags => this.Notes;
+    System.Collections.Generic.ICollection<KeyedNode> ILicense.Signatures => this.Activations;
+    System.Collections.Generic.ICollection<NameValueNode> ILicense.Components => this.Limits;
+    System.Collections.Generic.ICollection<PackageBase> ILicense.Extensions => this.Entries;
+
     public License2()
       : this(string.Empty, (System.Type)null, (object)null)
     {
@@ -491,6 +503,11 @@ internal sealed class LicenseContainer : ILicenseStore, ILicenseSigner, ILicense
     public ISignatureVerifier Signer {
         get => this.signer;
         set => this.signer = value;
+    }
+
+    ISignatureVerifier ILicenseStore.Settings {
+        get => this.Signer;
+        set => this.Signer = value;
     }
 
     public System.Collections.Generic.IEnumerable<ILicense> ToLicenses() => (System.Collections.Generic.IEnumerable<ILicense>)this.licenses;

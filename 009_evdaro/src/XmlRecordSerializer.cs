@@ -10,6 +10,8 @@ internal sealed class XmlRecordSerializer : NodeConverter, ILicenseEventSink
 		this.package = package;
 	}
 
+	void ILicenseEventSink.OnLicenseLoaded(object A_0) => __n7251274eafa01bbf49e54d46(A_0);
+
 	public void __n7251274eafa01bbf49e54d46(object A_0)
 	{
 		XmlReader reader = A_0 as XmlReader;
