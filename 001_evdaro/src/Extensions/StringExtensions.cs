@@ -475,4 +475,25 @@ public static class StringExtensions
 
         return new( chars );
     }
+
+    /// <summary>
+    /// string.Format that never throws: a null format gives "", and a format that does not fit its
+    /// arguments is returned as it is.
+    /// </summary>
+    public static string SafeFormat( string? format, params object?[] args )
+    {
+        if (format == null)
+        {
+            return "";
+        }
+
+        try
+        {
+            return string.Format( format, args );
+        }
+        catch (FormatException)
+        {
+            return format;
+        }
+    }
 }

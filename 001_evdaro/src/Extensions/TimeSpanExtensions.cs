@@ -337,4 +337,24 @@ public static class TimeSpanExtensions
             _ => null,
         };
     }
+
+    /// <summary>
+    /// Days, hours, minutes and seconds that are not zero, e.g. "2 days 3 hours 5 minutes"; a zero
+    /// span gives "0 seconds" and a null span the default text.
+    /// </summary>
+    public static string ToReadableStringOrDefault(this TimeSpan? timespan, string defaultText = "")
+    {
+        if (timespan == null)
+        {
+            return defaultText;
+        }
+
+        var value = timespan.Value.Duration();
+        var parts = new List<string>();
+        if (value.Days > 0) parts.Add($"{value.Days} days");
+        if (value.Hours > 0) parts.Add($"{value.Hours} hours");
+        if (value.Minutes > 0) parts.Add($"{value.Minutes} minutes");
+        if (value.Seconds > 0 || parts.Count == 0) parts.Add($"{value.Seconds} seconds");
+        return (timespan.Value.Ticks < 0 ? "-" : "") + string.Join(" ", parts);
+    }
 }

@@ -433,7 +433,7 @@ namespace evdaro.Licensing.Xml {
 
 				}
 
-				return System.String.Join(Environment.NewLine, result);
+				return System.String.Join(System.Environment.NewLine, result);
 			}
 			catch (global::LicenseException e) {
 				if (e.InnerException is System.IO.FileNotFoundException) {
