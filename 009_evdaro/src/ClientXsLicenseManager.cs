@@ -22,7 +22,18 @@ internal abstract class ClientBase2 : IDisposable
     protected ClientOptions context;
     private bool isDisposed;
 
-    protected abstract ClientOptions CreateContext();
+    protected virtual ClientOptions CreateContext() => __n1ffad09302ebe76872c58430();
+
+    // The licensing client makes and configures its options, and reaches them, under these names.
+    protected virtual ClientOptions __n1ffad09302ebe76872c58430() => new ClientOptions();
+
+    protected virtual void ApplyConfiguration(ClientOptions settings)
+    {
+    }
+
+    protected ClientOptions dyb { get => context; set => context = value; }
+
+    protected ClientOptions nae => Current;
 
     public virtual ClientOptions Current
     {
@@ -98,6 +109,7 @@ internal abstract class ClientBase2 : IDisposable
 
     protected virtual void OnContextCreated(ClientOptions context)
     {
+        ApplyConfiguration(context);
     }
 }
 

@@ -9,6 +9,26 @@ internal class ClientSettings : ClientOptions
     public ISignatureVerifier Secondary { get => secondary; set => secondary = value; }
 
     public string LicenseKey { get => licenseKey; set => licenseKey = value; }
+
+    /// <summary>
+    /// The licence server's address; none is set by default.
+    /// </summary>
+    public string Address { get; set; }
+
+    public string DeviceName { get; set; }
+
+    public ILicenseResolver Resolver { get => Primary; set => Primary = value; }
+
+    public ISignatureVerifier ResolverSettings { get => Secondary; set => Secondary = value; }
+
+    // The licensing clients read these settings under these names.
+    internal System.Action<HttpOptions> dyo => httpConfigure;
+
+    internal ILicenseResolver mzv => Primary;
+
+    internal ISignatureVerifier mzw => Secondary;
+
+    internal string nai => DeviceName;
 }
 
 internal class ClientIdentity : ClientOptions

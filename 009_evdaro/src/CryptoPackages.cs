@@ -9,6 +9,14 @@ global using KeyPairGenerator = Org.BouncyCastle.Crypto.Generators.RsaKeyPairGen
 global using KeyGenParams = Org.BouncyCastle.Crypto.Parameters.RsaKeyGenerationParameters;
 global using NonceSource = Org.BouncyCastle.Security.SecureRandom;
 global using air = Org.BouncyCastle.Crypto.IDigest;
+global using akz = Org.BouncyCastle.Crypto.IDigest;
+global using aku = Org.BouncyCastle.Crypto.ICipherParameters;
+global using ajs = Org.BouncyCastle.Math.EC.Multiplier.PreCompInfo;
+global using aln = Org.BouncyCastle.Crypto.Parameters.DHParameters;
+global using amu = Org.BouncyCastle.Asn1.Asn1Encodable;
+global using Asn1Decoder = Org.BouncyCastle.Asn1.Asn1Object;
+global using EncryptionMethodInfo = System.Security.Cryptography.Xml.EncryptionMethod;
+global using CipherDataBuilder = System.Security.Cryptography.Xml.CipherData;
 global using PemWriter = Org.BouncyCastle.OpenSsl.PemWriter;
 global using PemObject = Org.BouncyCastle.OpenSsl.MiscPemGenerator;
 global using Asn1Sequence = Org.BouncyCastle.Asn1.Asn1Sequence;
@@ -74,10 +82,6 @@ internal static class KeyDecoder
     public static AsymmetricKeyParameter DecodePublicKey(byte[] blob) => PublicKeyFactory.CreateKey(blob);
 }
 
-internal static class Asn1Decoder
-{
-    public static Asn1Object Decode(byte[] blob) => Asn1Object.FromByteArray(blob);
-}
 
 /// <summary>
 /// Converts between .NET RSA keys and the BouncyCastle key parameters.
@@ -128,8 +132,86 @@ internal sealed class LicenseBlob
     public byte[] Checksum { get; }
 }
 
+/// <summary>
+/// A key of the key-agreement group aln: public or private, compared with kuw.
+/// </summary>
+internal abstract class akl : AsymmetricKeyParameter
+{
+    protected akl(bool isPrivate) : base(isPrivate)
+    {
+    }
+
+    protected bool kuw(akl other) => base.Equals((object)other);
+}
+
+/// <summary>
+/// Writes ASN.1 objects in DER to its output; Visit writes one value.
+/// </summary>
+internal abstract class aos
+{
+    protected aos() : this(new System.IO.MemoryStream())
+    {
+    }
+
+    protected aos(System.IO.Stream output)
+    {
+        Output = output;
+    }
+
+    public System.IO.Stream Output { get; }
+
+    public abstract void Visit(object value);
+
+    public void Write(byte[] encoded) => Output.Write(encoded, 0, encoded.Length);
+
+    /// <summary>
+    /// Writes the DER null.
+    /// </summary>
+    protected void lkw() => Write(Org.BouncyCastle.Asn1.DerNull.Instance.GetDerEncoded());
+}
+
+/// <summary>
+/// A stream that reads and writes through to the stream it wraps.
+/// </summary>
+internal class arh : System.IO.Stream
+{
+    protected arh(System.IO.Stream inner)
+    {
+        Inner = inner ?? throw new System.ArgumentNullException(nameof(inner));
+    }
+
+    protected System.IO.Stream Inner { get; }
+
+    public override bool CanRead => Inner.CanRead;
+    public override bool CanSeek => false;
+    public override bool CanWrite => Inner.CanWrite;
+    public override long Length => throw new System.NotSupportedException();
+    public override long Position { get => throw new System.NotSupportedException(); set => throw new System.NotSupportedException(); }
+    public override void Flush() => Inner.Flush();
+    public override int Read(byte[] buffer, int offset, int count) => Inner.Read(buffer, offset, count);
+    public override int ReadByte() => Inner.ReadByte();
+    public override long Seek(long offset, System.IO.SeekOrigin origin) => throw new System.NotSupportedException();
+    public override void SetLength(long value) => throw new System.NotSupportedException();
+    public override void Write(byte[] buffer, int offset, int count) => Inner.Write(buffer, offset, count);
+}
+
 internal static class CryptoPackageNames
 {
+    extension(Asn1Object)
+    {
+        public static Asn1Object Decode(byte[] blob) => Asn1Object.FromByteArray(blob);
+    }
+
+    extension(Asn1Object value)
+    {
+        public void __ne7245f46996b207d1aaf27ef(aos writer) => writer.Write(value.GetDerEncoded());
+    }
+
+    extension(Asn1Encodable value)
+    {
+        public Asn1Object GetVisitor() => value.ToAsn1Object();
+    }
+
     extension(Org.BouncyCastle.OpenSsl.PemWriter writer)
     {
         public void klb(Org.BouncyCastle.Utilities.IO.Pem.PemObjectGenerator item) => writer.WriteObject(item);

@@ -11,17 +11,17 @@ internal sealed class LicenseActivation : pb::IMessage<LicenseActivation>, pb::I
     private pb::UnknownFieldSet _unknownFields;
 
     public const int LicenseTokenFieldNumber = 1;
-    public const int nhwFieldNumber = 2;
-    public const int nhxFieldNumber = 3;
-    public const int nhyFieldNumber = 4;
-    public const int nhzFieldNumber = 5;
+    public const int ExpiresAtFieldNumber = 2;
+    public const int ValidForFieldNumber = 3;
+    public const int MaxUsersFieldNumber = 4;
+    public const int MaxDevicesFieldNumber = 5;
     public const int LicenseFieldNumber = 6;
 
     private string licenseToken_ = "";
-    private global::Google.Protobuf.WellKnownTypes.Timestamp nhw_ = null;
-    private global::Google.Protobuf.WellKnownTypes.Duration nhx_ = null;
-    private int nhy_ = 0;
-    private int nhz_ = 0;
+    private global::Google.Protobuf.WellKnownTypes.Timestamp expiresAt_ = null;
+    private global::Google.Protobuf.WellKnownTypes.Duration validFor_ = null;
+    private int maxUsers_ = 0;
+    private int maxDevices_ = 0;
     private global::Babel.Licensing.Service.License license_ = null;
 
     [DebuggerNonUserCode]
@@ -47,10 +47,10 @@ internal sealed class LicenseActivation : pb::IMessage<LicenseActivation>, pb::I
     public LicenseActivation(LicenseActivation other) : this()
     {
         licenseToken_ = other.licenseToken_;
-        nhw_ = other.nhw_ != null ? other.nhw_.Clone() : null;
-        nhx_ = other.nhx_ != null ? other.nhx_.Clone() : null;
-        nhy_ = other.nhy_;
-        nhz_ = other.nhz_;
+        expiresAt_ = other.expiresAt_ != null ? other.expiresAt_.Clone() : null;
+        validFor_ = other.validFor_ != null ? other.validFor_.Clone() : null;
+        maxUsers_ = other.maxUsers_;
+        maxDevices_ = other.maxDevices_;
         license_ = other.license_ != null ? other.license_.Clone() : null;
         _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
@@ -72,34 +72,34 @@ internal sealed class LicenseActivation : pb::IMessage<LicenseActivation>, pb::I
 
     [DebuggerNonUserCode]
     [GeneratedCode("protoc", null)]
-    public global::Google.Protobuf.WellKnownTypes.Timestamp nhw
+    public global::Google.Protobuf.WellKnownTypes.Timestamp ExpiresAt
     {
-        get { return nhw_; }
-        set { nhw_ = value; }
+        get { return expiresAt_; }
+        set { expiresAt_ = value; }
     }
 
     [DebuggerNonUserCode]
     [GeneratedCode("protoc", null)]
-    public global::Google.Protobuf.WellKnownTypes.Duration nhx
+    public global::Google.Protobuf.WellKnownTypes.Duration ValidFor
     {
-        get { return nhx_; }
-        set { nhx_ = value; }
+        get { return validFor_; }
+        set { validFor_ = value; }
     }
 
     [DebuggerNonUserCode]
     [GeneratedCode("protoc", null)]
-    public int nhy
+    public int MaxUsers
     {
-        get { return nhy_; }
-        set { nhy_ = value; }
+        get { return maxUsers_; }
+        set { maxUsers_ = value; }
     }
 
     [DebuggerNonUserCode]
     [GeneratedCode("protoc", null)]
-    public int nhz
+    public int MaxDevices
     {
-        get { return nhz_; }
-        set { nhz_ = value; }
+        get { return maxDevices_; }
+        set { maxDevices_ = value; }
     }
 
     [DebuggerNonUserCode]
@@ -130,10 +130,10 @@ internal sealed class LicenseActivation : pb::IMessage<LicenseActivation>, pb::I
             return true;
         }
         if (LicenseToken != other.LicenseToken) return false;
-        if (!Equals(nhw, other.nhw)) return false;
-        if (!Equals(nhx, other.nhx)) return false;
-        if (nhy != other.nhy) return false;
-        if (nhz != other.nhz) return false;
+        if (!Equals(ExpiresAt, other.ExpiresAt)) return false;
+        if (!Equals(ValidFor, other.ValidFor)) return false;
+        if (MaxUsers != other.MaxUsers) return false;
+        if (MaxDevices != other.MaxDevices) return false;
         if (!Equals(License, other.License)) return false;
         return Equals(_unknownFields, other._unknownFields);
     }
@@ -144,10 +144,10 @@ internal sealed class LicenseActivation : pb::IMessage<LicenseActivation>, pb::I
     {
         int hash = 1;
         if (LicenseToken.Length != 0) hash ^= LicenseToken.GetHashCode();
-        if (nhw != null) hash ^= nhw.GetHashCode();
-        if (nhx != null) hash ^= nhx.GetHashCode();
-        if (nhy != 0) hash ^= nhy.GetHashCode();
-        if (nhz != 0) hash ^= nhz.GetHashCode();
+        if (ExpiresAt != null) hash ^= ExpiresAt.GetHashCode();
+        if (ValidFor != null) hash ^= ValidFor.GetHashCode();
+        if (MaxUsers != 0) hash ^= MaxUsers.GetHashCode();
+        if (MaxDevices != 0) hash ^= MaxDevices.GetHashCode();
         if (License != null) hash ^= License.GetHashCode();
         if (_unknownFields != null)
         {
@@ -179,25 +179,25 @@ internal sealed class LicenseActivation : pb::IMessage<LicenseActivation>, pb::I
             output.WriteRawTag(10);
             output.WriteString(LicenseToken);
         }
-        if (nhw != null)
+        if (ExpiresAt != null)
         {
             output.WriteRawTag(18);
-            output.WriteMessage(nhw);
+            output.WriteMessage(ExpiresAt);
         }
-        if (nhx != null)
+        if (ValidFor != null)
         {
             output.WriteRawTag(26);
-            output.WriteMessage(nhx);
+            output.WriteMessage(ValidFor);
         }
-        if (nhy != 0)
+        if (MaxUsers != 0)
         {
             output.WriteRawTag(32);
-            output.WriteInt32(nhy);
+            output.WriteInt32(MaxUsers);
         }
-        if (nhz != 0)
+        if (MaxDevices != 0)
         {
             output.WriteRawTag(40);
-            output.WriteInt32(nhz);
+            output.WriteInt32(MaxDevices);
         }
         if (License != null)
         {
@@ -219,21 +219,21 @@ internal sealed class LicenseActivation : pb::IMessage<LicenseActivation>, pb::I
         {
             size += 1 + pb::CodedOutputStream.ComputeStringSize(LicenseToken);
         }
-        if (nhw != null)
+        if (ExpiresAt != null)
         {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(nhw);
+            size += 1 + pb::CodedOutputStream.ComputeMessageSize(ExpiresAt);
         }
-        if (nhx != null)
+        if (ValidFor != null)
         {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(nhx);
+            size += 1 + pb::CodedOutputStream.ComputeMessageSize(ValidFor);
         }
-        if (nhy != 0)
+        if (MaxUsers != 0)
         {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(nhy);
+            size += 1 + pb::CodedOutputStream.ComputeInt32Size(MaxUsers);
         }
-        if (nhz != 0)
+        if (MaxDevices != 0)
         {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(nhz);
+            size += 1 + pb::CodedOutputStream.ComputeInt32Size(MaxDevices);
         }
         if (License != null)
         {
@@ -258,29 +258,29 @@ internal sealed class LicenseActivation : pb::IMessage<LicenseActivation>, pb::I
         {
             LicenseToken = other.LicenseToken;
         }
-        if (other.nhw_ != null)
+        if (other.expiresAt_ != null)
         {
-            if (nhw_ == null)
+            if (expiresAt_ == null)
             {
-                nhw = new global::Google.Protobuf.WellKnownTypes.Timestamp();
+                ExpiresAt = new global::Google.Protobuf.WellKnownTypes.Timestamp();
             }
-            nhw.MergeFrom(other.nhw);
+            ExpiresAt.MergeFrom(other.ExpiresAt);
         }
-        if (other.nhx_ != null)
+        if (other.validFor_ != null)
         {
-            if (nhx_ == null)
+            if (validFor_ == null)
             {
-                nhx = new global::Google.Protobuf.WellKnownTypes.Duration();
+                ValidFor = new global::Google.Protobuf.WellKnownTypes.Duration();
             }
-            nhx.MergeFrom(other.nhx);
+            ValidFor.MergeFrom(other.ValidFor);
         }
-        if (other.nhy != 0)
+        if (other.MaxUsers != 0)
         {
-            nhy = other.nhy;
+            MaxUsers = other.MaxUsers;
         }
-        if (other.nhz != 0)
+        if (other.MaxDevices != 0)
         {
-            nhz = other.nhz;
+            MaxDevices = other.MaxDevices;
         }
         if (other.license_ != null)
         {
@@ -320,24 +320,24 @@ internal sealed class LicenseActivation : pb::IMessage<LicenseActivation>, pb::I
                     LicenseToken = input.ReadString();
                     break;
                 case 18:
-                    if (nhw_ == null)
+                    if (expiresAt_ == null)
                     {
-                        nhw = new global::Google.Protobuf.WellKnownTypes.Timestamp();
+                        ExpiresAt = new global::Google.Protobuf.WellKnownTypes.Timestamp();
                     }
-                    input.ReadMessage(nhw);
+                    input.ReadMessage(ExpiresAt);
                     break;
                 case 26:
-                    if (nhx_ == null)
+                    if (validFor_ == null)
                     {
-                        nhx = new global::Google.Protobuf.WellKnownTypes.Duration();
+                        ValidFor = new global::Google.Protobuf.WellKnownTypes.Duration();
                     }
-                    input.ReadMessage(nhx);
+                    input.ReadMessage(ValidFor);
                     break;
                 case 32:
-                    nhy = input.ReadInt32();
+                    MaxUsers = input.ReadInt32();
                     break;
                 case 40:
-                    nhz = input.ReadInt32();
+                    MaxDevices = input.ReadInt32();
                     break;
                 case 50:
                     if (license_ == null)

@@ -316,7 +316,7 @@ internal sealed class LicenseApiClient : LicenseClientBase, IWebLicenseClient
         // per-key setup that method does is not applied. ConfigureChannel is optional, and when it
         // is null the default options are used.
         GrpcChannelOptions options = new GrpcChannelOptions();
-        settings.ConfigureChannel?.Invoke(options);
+        settings.channelConfigure?.Invoke(options);
         RpcServiceBinding.ServiceClient service = new RpcServiceBinding.ServiceClient(GrpcChannel.ForAddress(settings.Address, options));
         LicenseResponse5 response = await service.EighthCallAsync(key, null, null, cancellationToken);
         return new LicenseDetails2(response);

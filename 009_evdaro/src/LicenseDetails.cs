@@ -32,7 +32,7 @@ class LicenseDetails
     /// No initializers, so these lists may be null.
     /// </summary>
     public List<string> Tags { get; set; }
-    public List<ProfileInfo> Products { get; set; }
+    public List<ProductSummary> Products { get; set; }
     public List<ConfigEntry> Activations { get; set; }
     public List<SignedLicenseFile> Devices { get; set; }
     public List<LicenseDocument> Notes { get; set; }

@@ -27,21 +27,33 @@ internal class CacheOptions
 /// </summary>
 internal abstract class InfoProviderBase
 {
-    public abstract bool IsOffline { get; }
+    /// <summary>
+    /// The program runs without its licence server.
+    /// </summary>
+    public virtual bool IsOffline => false;
 
-    public abstract bool m_HasExpiration { get; }
+    /// <summary>
+    /// The clock stands before the program's build time (see PlatformValues.czg).
+    /// </summary>
+    public virtual bool m_HasExpiration => PlatformValues.czg(this);
 
-    public abstract bool mro { get; }
+    /// <summary>
+    /// The usage records were reset; none are kept here.
+    /// </summary>
+    public virtual bool mro => false;
 
-    public abstract int mrp { get; }
+    /// <summary>
+    /// The number of uses recorded; none are kept here.
+    /// </summary>
+    public virtual int mrp => 0;
 
-    public abstract string MachineId { get; }
+    public virtual string MachineId => MachineKey.DetectFromHardware().ToMachineKey(5);
 
-    public abstract string RoleName { get; }
+    public virtual string RoleName => null;
 
-    public abstract bool? IsAuthenticated { get; }
+    public virtual bool? IsAuthenticated => null;
 
-    public abstract string GetUserName(ILicenseSource source);
+    public virtual string GetUserName(ILicenseSource source) => System.Environment.UserName;
 }
 
 /// <summary>
@@ -72,6 +84,11 @@ internal static class PlatformValues
     public static string mub => System.Runtime.InteropServices.RuntimeInformation.OSArchitecture.ToString();
 
     public static int muc => System.Environment.ProcessorCount;
+
+    /// <summary>
+    /// The clock stands before the program's build time, so it was set back.
+    /// </summary>
+    public static bool czg(object source) => System.DateTime.UtcNow < mud;
 
     public static System.DateTime mud
     {

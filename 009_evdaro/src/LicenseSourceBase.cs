@@ -316,6 +316,12 @@ internal abstract partial class LicenseSourceBase : IAsyncLicenseResolver, ILice
 
         public virtual string LicenseMessage => clRequest.Message;
 
+        string ILicenseSource.Message => LicenseMessage;
+
+        ILicenseSource ILicenseSource.Parent { get => Request; set => Request = value; }
+
+        void ILicenseContext.Refresh() => Release();
+
         public virtual string UserKey
         {
             get

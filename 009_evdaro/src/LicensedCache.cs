@@ -24,6 +24,19 @@ internal sealed class LicensedCache : IsolatedCache, ILicenseData {
     set => version = value;
   }
   public bool HasUserKey => UserKey != null;
+  // ILicenseData under the names of the cache: the stored lifetime, write time and version.
+  TimeSpan? ILicenseData.Lifetime {
+    get => Lifetime2;
+    set => Lifetime2 = value;
+  }
+  DateTime? ILicenseData.ActivatedOn => LastWriteTime;
+  int ILicenseData.ActivationCount {
+    get => Version;
+    set => Version = value;
+  }
+  bool ILicenseData.IsActivated => HasUserKey;
+  bool ILicenseData.IsRevoked => IsExpired;
+  void ILicenseData.Remove() => Delete();
   public void Deactivate() {
     using (MemoryStream buffer = new MemoryStream()) {
       using (BinaryWriter writer = new BinaryWriter((Stream) buffer)) {

@@ -173,13 +173,13 @@ internal interface ILicenseData
 
     bool IsRevoked { get; }
 
-    bool CheckActivation();
+    bool Exists();
 
     void Activate();
 
     void Deactivate();
 
-    void Reset();
+    void Remove();
 }
 
 /// <summary>
@@ -349,7 +349,7 @@ internal interface IWebLicenseClient
 
     Task<LicenseResult> GetTrialAsync(string key, CancellationToken cancellationToken = default);
 
-    Task<LicenseInfo4> ActivateUserKeyAsync(string key, string userKey, Type type = null, object instance = null, CancellationToken cancellationToken = default);
+    Task<LicenseInfo4> ActivateLicenseAsync(string key, string userKey, Type type = null, object instance = null, CancellationToken cancellationToken = default);
 
     Task<LicenseInfo4> ActivateKeyAsync(string key, Type type = null, object instance = null, CancellationToken cancellationToken = default);
 

@@ -31,6 +31,22 @@ internal static class JsonObjectExtensions
         }
     }
 
+    /// <summary>
+    /// Adds a value only when there is one; an empty list or node is left out.
+    /// </summary>
+    public static void AddEntry(this JsonObject node, string key, object value)
+    {
+        if (value is System.Collections.IEnumerable items && value is not string && !items.GetEnumerator().MoveNext())
+        {
+            return;
+        }
+        if (value is JsonObject child && child.Count == 0)
+        {
+            return;
+        }
+        node.AddValue(key, value);
+    }
+
     public static void AddVersion(this JsonObject node, string key, int? version)
     {
         if (version.HasValue)

@@ -8,6 +8,10 @@ using System.Runtime.Versioning;
 [SupportedOSPlatform("Linux")]
 internal sealed class LinuxNetworkInfo : ILicenseLists
 {
+    IEnumerable<string> ILicenseLists.AllowedNames => DomainNames;
+
+    IEnumerable<string> ILicenseLists.BlockedNames => HostAddresses;
+
     /// <summary>
     /// Holds at most one entry; any failure or an empty domain name yields an empty list instead of
     /// an exception.

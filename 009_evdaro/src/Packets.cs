@@ -219,7 +219,7 @@ class UserProfile {
 }
 
 /// <summary>
-/// Holds one page of ProfileInfo items. TotalCount is a plain int, so a missing total reads as 0,
+/// Holds one page of ProductSummary items. TotalCount is a plain int, so a missing total reads as 0,
 /// while Cursor stays null to mark that no next position exists.
 /// </summary>
 class BatchResult2 {
@@ -233,7 +233,7 @@ class BatchResult2 {
     /// This list may be null as well as empty. Callers should treat both the same way before
     /// iterating.
     /// </summary>
-    private System.Collections.Generic.List<ProfileInfo> items;
+    private System.Collections.Generic.List<ProductSummary> items;
 
     private int totalCount;
 
@@ -264,7 +264,7 @@ class BatchResult2 {
         }
     }
 
-    public System.Collections.Generic.List<ProfileInfo> Items {
+    public System.Collections.Generic.List<ProductSummary> Items {
         get {
             return items;
         }
@@ -293,9 +293,9 @@ class PageRequest {
     private int pageSize;
 
     /// <summary>
-    /// An optional ProfileInfo sent along with the page request. It may be null.
+    /// An optional ProductSummary sent along with the page request. It may be null.
     /// </summary>
-    private ProfileInfo record;
+    private ProductSummary record;
 
     public int PageIndex {
         get {
@@ -315,7 +315,7 @@ class PageRequest {
         }
     }
 
-    public ProfileInfo Record {
+    public ProductSummary Record {
         get {
             return record;
         }
@@ -382,9 +382,9 @@ class TransferResult {
 /// A single-body wrapper. Body may be null.
 /// </summary>
 class Envelope {
-    private ProfileInfo body;
+    private ProductSummary body;
 
-    public ProfileInfo Body {
+    public ProductSummary Body {
         get {
             return body;
         }

@@ -49,7 +49,7 @@ namespace Babel.Licensing.Service.Management
         /// Collections have no initializer, so each may be null rather than empty.
         /// </summary>
         public List<string> Tags { get; set; }
-        public List<ProfileInfo> Products { get; set; }
+        public List<ProductSummary> Products { get; set; }
         public List<ConfigEntry> Activations { get; set; }
         public List<SignedLicenseFile> Devices { get; set; }
         public List<LicenseDocument> Notes { get; set; }
