@@ -20,6 +20,11 @@ internal class ClientOptions
 
     public string MachineId { get => machineId; set => machineId = value; }
 
+    public string DeviceName { get; set; }
+
+    // The licensing clients read the device name under this name.
+    internal string nai => DeviceName;
+
     /// <summary>
     /// A null action is replaced by a no-op, so httpConfigure is never null after this call.
     /// GetStore treats that as a request for the online store.

@@ -33,7 +33,7 @@ internal abstract class ClientBase2 : IDisposable
 
     protected ClientOptions dyb { get => context; set => context = value; }
 
-    protected ClientOptions nae => Current;
+    internal ClientOptions nae => Current;
 
     public virtual ClientOptions Current
     {

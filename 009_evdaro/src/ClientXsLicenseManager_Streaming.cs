@@ -15,8 +15,6 @@ internal class ClientSettings : ClientOptions
     /// </summary>
     public string Address { get; set; }
 
-    public string DeviceName { get; set; }
-
     public ILicenseResolver Resolver { get => Primary; set => Primary = value; }
 
     public ISignatureVerifier ResolverSettings { get => Secondary; set => Secondary = value; }
@@ -27,8 +25,6 @@ internal class ClientSettings : ClientOptions
     internal ILicenseResolver mzv => Primary;
 
     internal ISignatureVerifier mzw => Secondary;
-
-    internal string nai => DeviceName;
 }
 
 internal class ClientIdentity : ClientOptions

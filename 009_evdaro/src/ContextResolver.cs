@@ -14,14 +14,14 @@ internal class ContextResolver : LicenseResolver
 }
 
 /// <summary>
-/// Resolves a licence in the extended (binary, License3) form, marked in its text. That form's
-/// reader (License3, ComponentResolver, ScreensProServer.cs) is not built yet, so such a licence is
-/// refused as a bad licence format.
+/// Resolves a licence in the extended (binary, License3) form, marked in its text, through
+/// ComponentResolver.
 /// </summary>
 internal class ExtendedContextResolver : LicenseResolver
 {
     public override ILicense Process(string key, ILicenseSource source, Type type, object component)
     {
-        throw StatusCodes.Code4.ToException(null);
+        ComponentResolver resolver = new ComponentResolver { Fallback = Resolver, Current = Settings, Policy = source };
+        return resolver.Resolve(key, type, component);
     }
 }

@@ -165,7 +165,7 @@ internal interface IChecksumProvider
     void Reset();
 }
 
-internal interface IBlockWriter
+internal interface IBlockWriter : Org.BouncyCastle.Crypto.Prng.IRandomGenerator
 {
     void Write(byte[] data);
 

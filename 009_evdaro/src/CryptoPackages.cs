@@ -15,6 +15,7 @@ global using ajs = Org.BouncyCastle.Math.EC.Multiplier.PreCompInfo;
 global using aln = Org.BouncyCastle.Crypto.Parameters.DHParameters;
 global using amu = Org.BouncyCastle.Asn1.Asn1Encodable;
 global using Asn1Decoder = Org.BouncyCastle.Asn1.Asn1Object;
+global using CryptoException = Org.BouncyCastle.Crypto.CryptoException;
 global using EncryptionMethodInfo = System.Security.Cryptography.Xml.EncryptionMethod;
 global using CipherDataBuilder = System.Security.Cryptography.Xml.CipherData;
 global using PemWriter = Org.BouncyCastle.OpenSsl.PemWriter;
@@ -75,6 +76,40 @@ internal sealed class PrivateKeyInfoReader
     public BigInteger Exponent1 => key.Exponent1;
     public BigInteger Exponent2 => key.Exponent2;
     public BigInteger Coefficient => key.Coefficient;
+}
+
+/// <summary>
+/// A random generator fed by a digest (DigestRandomGenerator) under the licensing code's
+/// block-writer names.
+/// </summary>
+internal sealed class SecureRandomProvider : IBlockWriter
+{
+    private readonly Org.BouncyCastle.Crypto.Prng.DigestRandomGenerator generator;
+
+    public SecureRandomProvider(EntropySource source)
+    {
+        generator = new Org.BouncyCastle.Crypto.Prng.DigestRandomGenerator(source.CreateSource());
+    }
+
+    public void AddSeedMaterial(byte[] seed) => generator.AddSeedMaterial(seed);
+
+    public void AddSeedMaterial(ReadOnlySpan<byte> seed) => generator.AddSeedMaterial(seed);
+
+    public void AddSeedMaterial(long seed) => generator.AddSeedMaterial(seed);
+
+    public void NextBytes(byte[] bytes) => generator.NextBytes(bytes);
+
+    public void NextBytes(byte[] bytes, int start, int len) => generator.NextBytes(bytes, start, len);
+
+    public void NextBytes(Span<byte> bytes) => generator.NextBytes(bytes);
+
+    public void Write(byte[] data) => AddSeedMaterial(data);
+
+    public void Write(long value) => AddSeedMaterial(value);
+
+    public void WriteBlock(byte[] data) => NextBytes(data);
+
+    public void WriteBlock(byte[] data, int offset, int length) => NextBytes(data, offset, length);
 }
 
 internal static class KeyDecoder
@@ -215,6 +250,14 @@ internal static class CryptoPackageNames
     extension(Org.BouncyCastle.OpenSsl.PemWriter writer)
     {
         public void klb(Org.BouncyCastle.Utilities.IO.Pem.PemObjectGenerator item) => writer.WriteObject(item);
+    }
+
+    extension(SecureRandom random)
+    {
+        /// <summary>
+        /// A double in [0, 1).
+        /// </summary>
+        public double NextUnitDouble() => random.NextDouble();
     }
 
     extension(AsymmetricPair pair)

@@ -91,6 +91,10 @@ internal class IsolatedCache {
     }
     return false;
   }
+  // The licence clients remove and test the entry, and release the cache, under these names.
+  public void __nb50c70715eb4c08cb9cacfe3() => Delete();
+  public bool __n7097acaff887f30a1ada2cdc() => Exists();
+  public void Dispose() => gate.Dispose();
   public void Delete() {
     gate.Wait();
     try {

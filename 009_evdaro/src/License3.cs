@@ -838,7 +838,7 @@ internal sealed class License3 : ILicenseCollection
 
         if (parameter != null)
         {
-            if (parameter.PublicKey != model)
+            if (parameter.AlgorithmName != model)
             {
                 parameter = null;
             }

@@ -71,6 +71,17 @@ internal static class StatusCodes
     public static readonly LicenseOutcome Code10 = new LicenseOutcome(10);
     public static readonly LicenseOutcome Code12 = new LicenseOutcome(12);
     public static readonly LicenseOutcome Code13 = new LicenseOutcome(13);
+
+    /// <summary>
+    /// Throws the outcome's exception unless it is the success.
+    /// </summary>
+    public static void ThrowIfNotOk(LicenseOutcome outcome)
+    {
+        if (!outcome.IsSuccess())
+        {
+            throw outcome.ToException(null);
+        }
+    }
 }
 
 /// <summary>

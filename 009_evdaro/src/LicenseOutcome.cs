@@ -78,6 +78,9 @@ internal sealed class LicenseOutcome
         return m_Code == 1;
     }
 
+    // The binary licence reader wraps a failure under this name.
+    public Exception crm(Exception inner) => ToException(inner);
+
     public Exception ToException(Exception inner = null)
     {
         if (inner != null)

@@ -128,6 +128,10 @@ internal abstract class ClientPoolBase
         this.client = client ?? throw new ArgumentNullException(nameof(client));
     }
 
+    protected LicensingClient Configuration => client;
+
+    protected HttpClient CreateClient() => GetClientAsync(null).GetAwaiter().GetResult();
+
     protected Task<HttpClient> GetClientAsync(string userKey)
     {
         ClientSettings settings = client.Settings;

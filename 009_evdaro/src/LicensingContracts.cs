@@ -180,6 +180,9 @@ internal interface ILicenseData
     void Deactivate();
 
     void Remove();
+
+    // The licence handlers remove the record under this name.
+    void DestroyLicense() => Remove();
 }
 
 /// <summary>
@@ -360,6 +363,10 @@ internal interface IWebLicenseClient
     Task<LicenseSummary2> GetActivationsAsync(string key, CancellationToken cancellationToken = default);
 
     Task<LicenseDetails2> ResetAsync(string key, CancellationToken cancellationToken = default);
+
+    // The licensing client activates a licence it holds under this name.
+    Task<LicenseInfo4> __n5f4ccc7f5a249fe3e80d6add(string key, string userKey, Type type = null, object instance = null, CancellationToken cancellationToken = default) =>
+        ActivateLicenseAsync(key, userKey, type, instance, cancellationToken);
 }
 
 internal interface IWebRequestBuilder
@@ -377,7 +384,10 @@ internal interface IHttpTransport : IDisposable
 internal enum ActivationResult5
 {
     Success = 0,
-    Failure = 1
+    Failure = 1,
+    // The text encodings of a licence container.
+    Base32 = 2,
+    Ascii85 = 3
 }
 
 internal interface ILicenseFinderEx : ILicenseResolver, ILicenseLookup, ILicenseFinder
@@ -401,7 +411,19 @@ internal enum WebStatusCode
     ServerFault = 526,
     ConnectionFailed = 527,
     ConnectionTimeout = 528,
-    NetworkUnreachable = 529
+    NetworkUnreachable = 529,
+    // The codes the gRPC status maps to, and the local failure kinds under the names the error
+    // classifier reads.
+    NotFound = 404,
+    PermissionDenied = 403,
+    AlreadyExists = 409,
+    FailedPrecondition = 412,
+    ResourceExhausted = 429,
+    InternalServerError = InternalError,
+    Unknown = 520,
+    SslHandshakeFailed = ProtocolError,
+    RailgunError = ConnectionFailed,
+    SiteOverloaded = NetworkUnreachable
 }
 
 /// <summary>
@@ -454,6 +476,9 @@ internal interface ILicenseIO
 internal interface ContextEntry
 {
     byte[] KeyBlob { get; set; }
+
+    // The component resolver hands the key blob on under this name.
+    byte[] mpx { get => KeyBlob; set => KeyBlob = value; }
 }
 
 /// <summary>
@@ -469,6 +494,8 @@ internal interface BaseCodec
     string __n77e3f65c8beb6a0d577f0884(byte[] data) => Encode(data);
 
     byte[] __n0c9f7be7687e1dd140a43c90(string text) => Decode(text);
+
+    bool IsValidChar(char value);
 }
 
 /// <summary>

@@ -36,11 +36,21 @@ internal class InfoException : Exception
 }
 
 /// <summary>
-/// The named semaphore does not exist.
+/// The semaphore handle is not valid (EINVAL).
 /// </summary>
 internal sealed class MissingInfoException : InfoException
 {
-    public MissingInfoException() : base("The named semaphore does not exist.")
+    public MissingInfoException() : base("The semaphore is not valid.")
+    {
+    }
+}
+
+/// <summary>
+/// The named semaphore does not exist (ENOENT).
+/// </summary>
+internal sealed class AccessDeniedInfoException : InfoException
+{
+    public AccessDeniedInfoException() : base("The named semaphore does not exist.")
     {
     }
 }

@@ -9,6 +9,18 @@ internal static class ServiceMessageNames
         public int nhz => activation.MaxDevices;
     }
 
+    extension(ActivateRequest request)
+    {
+        public string DeviceName { get => request.DisplayName; set => request.DisplayName = value; }
+        public string nit { get => request.DisplayName; set => request.DisplayName = value; }
+    }
+
+    extension(LicenseQuota quota)
+    {
+        public string DeviceName { get => quota.SecondaryKey; set => quota.SecondaryKey = value; }
+        public string njj { get => quota.SecondaryKey; set => quota.SecondaryKey = value; }
+    }
+
     extension(ActivateResponse response)
     {
         public Google.Protobuf.WellKnownTypes.Timestamp nix => response.ExpiresAt;

@@ -12,6 +12,28 @@ namespace Babel.Licensing
         public string Email { get; set; }
         public byte[] Data { get; set; }
 
+        public string OrganisationUnit { get; set; }
+
+        // The licence builder sets the fields under these names.
+        public string EmailAddress { get => Email; set => Email = value; }
+        public string Organisation { get => Company; set => Company = value; }
+        public byte[] Key { get => Data; set => Data = value; }
+
+        public Licensee()
+        {
+        }
+
+        public Licensee(Licensee other)
+        {
+            Id = other.Id;
+            Name = other.Name;
+            Country = other.Country;
+            Company = other.Company;
+            Email = other.Email;
+            Data = (byte[])other.Data?.Clone();
+            OrganisationUnit = other.OrganisationUnit;
+        }
+
         // The binary licence reader sets the fields under these names.
         internal string mto { set => Id = value; }
         internal string mtr { set => Country = value; }

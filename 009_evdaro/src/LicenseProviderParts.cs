@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+
+/// <summary>
+/// A .NET licence context seen as a licence source: saved keys per type, its services, and the
+/// parent source (muh) for the rest.
+/// </summary>
+internal sealed class LicenseContextAdapter : ILicenseSource
+{
+    private readonly System.ComponentModel.LicenseContext context;
+
+    public LicenseContextAdapter(System.ComponentModel.LicenseContext context)
+    {
+        this.context = context ?? throw new ArgumentNullException(nameof(context));
+    }
+
+    public ILicenseSource muh { get => Parent; set => Parent = value; }
+
+    public string Message => Parent?.Message ?? string.Empty;
+
+    public ILicenseSource Parent { get; set; }
+
+    public CacheOptions Settings
+    {
+        get => Parent?.Settings;
+        set
+        {
+            if (Parent != null)
+            {
+                Parent.Settings = value;
+            }
+        }
+    }
+
+    public string GetValue(Type type) => context.GetSavedLicenseKey(type, null) ?? Parent?.GetValue(type);
+
+    public void SetValue(Type type, string value) => context.SetSavedLicenseKey(type, value);
+
+    public object GetService(Type serviceType) => context.GetService(serviceType) ?? Parent?.GetService(serviceType);
+}
+
+/// <summary>
+/// An ILicense handed out as a .NET License.
+/// </summary>
+internal sealed class LicenseWrapper : System.ComponentModel.License
+{
+    private ILicense license;
+
+    public LicenseWrapper(ILicense license)
+    {
+        this.license = license ?? throw new ArgumentNullException(nameof(license));
+    }
+
+    public ILicense License => license;
+
+    public override string LicenseKey => license?.LicenseKey;
+
+    public override void Dispose()
+    {
+        (license as IDisposable)?.Dispose();
+        license = null;
+    }
+}
+
+/// <summary>
+/// The licence key a program carries: the text of its embedded licence resource (a resource whose
+/// name ends with ".licenses" or ".license"), or null when it has none.
+/// </summary>
+internal sealed class LicenseRegistry
+{
+    public string GetLicenseKey(Assembly assembly)
+    {
+        if (assembly == null)
+        {
+            throw new ArgumentNullException(nameof(assembly));
+        }
+        string name = assembly.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith(".licenses", StringComparison.OrdinalIgnoreCase) || n.EndsWith(".license", StringComparison.OrdinalIgnoreCase));
+        if (name == null)
+        {
+            return null;
+        }
+        using Stream stream = assembly.GetManifestResourceStream(name);
+        using StreamReader reader = new StreamReader(stream, Encoding.UTF8);
+        return reader.ReadToEnd();
+    }
+}
+
+/// <summary>
+/// Makes identifiers: the prefix followed by random capitals and digits, up to the given length.
+/// </summary>
+internal static class TokenGenerator
+{
+    private const string Characters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+
+    public static string Generate(string prefix, int length)
+    {
+        StringBuilder builder = new StringBuilder(prefix ?? string.Empty);
+        while (builder.Length < length)
+        {
+            builder.Append(Characters[RandomNumberGenerator.GetInt32(Characters.Length)]);
+        }
+        return builder.ToString();
+    }
+}
+
+/// <summary>
+/// Splits a key into groups of the given size joined by '-': "ABCDEFGH" with 4 gives "ABCD-EFGH".
+/// </summary>
+internal static class HexGrouping
+{
+    public static string Group(string text, int size)
+    {
+        if (string.IsNullOrEmpty(text) || size <= 0)
+        {
+            return text;
+        }
+        return string.Join("-", Enumerable.Range(0, (text.Length + size - 1) / size).Select(i => text.Substring(i * size, Math.Min(size, text.Length - i * size))));
+    }
+}
