@@ -388,5 +388,59 @@ namespace ScreensServer.Localization {
                 return ResourceManager.GetString("WorkingDirectory", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to  items.
+        /// </summary>
+        public static string Items {
+            get {
+                return ResourceManager.GetString("Items", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error rendering the layout: .
+        /// </summary>
+        public static string LayoutRenderingError {
+            get {
+                return ResourceManager.GetString("LayoutRenderingError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to List with .
+        /// </summary>
+        public static string NumberOfItems {
+            get {
+                return ResourceManager.GetString("NumberOfItems", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 0.
+        /// </summary>
+        public static string NumberOfItemsEmpty {
+            get {
+                return ResourceManager.GetString("NumberOfItemsEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Screenshot.
+        /// </summary>
+        public static string Screenshot {
+            get {
+                return ResourceManager.GetString("Screenshot", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Value: .
+        /// </summary>
+        public static string Value {
+            get {
+                return ResourceManager.GetString("Value", resourceCulture);
+            }
+        }
     }
 }
