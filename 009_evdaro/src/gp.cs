@@ -255,7 +255,19 @@ internal class LicenseManager : INotifyPropertyChanged
     {
         if (!string.IsNullOrEmpty(Settings.License))
         {
-            License = XmlLicense.FromContent(Settings.License, guard.ProductName);
+            try
+            {
+                License = XmlLicense.FromContent(Settings.License, guard.ProductName);
+            }
+            catch (Exception ex)
+            {
+                // A stored licence that cannot even be read (no verification key) is a parsing
+                // error, so the guard still decides and arms the trial exit.
+                License = null;
+                State = LicensingStates.LicenseParsingError;
+                StateText = ex.Message;
+                return;
+            }
         }
         else
         {

@@ -40,6 +40,19 @@ public class LicenseGuardTests
     }
 
     [Fact]
+    public async Task MadeUpStoredOnlineLicenceIsRefusedAndTheGuardStillDecides()
+    {
+        var guard = new ServerGuard("LicenseGuardTests" + Guid.NewGuid().ToString("N"));
+        guard.Activation.Settings.License = "<Licenses><License id=\"1\" /></Licenses>";
+
+        await guard.CheckLicense();
+
+        Assert.Equal(ActivationMethod.None, guard.Mode);
+        Assert.Equal(LicensingStates.LicenseParsingError, guard.Activation.State);
+        Assert.Equal(1, guard.StateChanges);
+    }
+
+    [Fact]
     public async Task MadeUpLicenceFileIsRefused()
     {
         string product = "LicenseGuardTests" + Guid.NewGuid().ToString("N");
