@@ -7,7 +7,7 @@ public class LicenseGuardTests
 {
     /// <summary>
     /// The guard with the sources the server's LicenseController registers: online activation
-    /// (no key code), the USB dongle and the licence file.
+    /// (no key code), the USB dongle, the other dongle (with no licence file) and the licence file.
     /// </summary>
     private sealed class ServerGuard : LicenseGuard
     {
@@ -17,6 +17,7 @@ public class LicenseGuardTests
         {
             AddOnlineActivation(new LicenseSettings());
             CreateDongleLicensing(1);
+            CreateDaldemexDongleLicensing(Path.Combine(Path.GetTempPath(), productName + ".dongles"), 2);
             CreateXmlLicensing(null, null);
         }
 
@@ -34,6 +35,7 @@ public class LicenseGuardTests
 
         Assert.Equal(ActivationMethod.None, guard.Mode);
         Assert.False(guard.IsDongleValid);
+        Assert.False(guard.IsDaldemexDongleValid);
         Assert.Equal(LicensingStates.NoLicenseFilePresent, guard.XmlLicense.State);
         Assert.Equal(LicensingStates.NoLicenseFilePresent, guard.Activation.State);
         Assert.Equal(1, guard.StateChanges);
