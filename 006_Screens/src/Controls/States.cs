@@ -7,5 +7,9 @@ public enum States
 {
     None,
     Preview,
-    OnAir
+    OnAir,
+
+    // The names ItemsElement and ListElement use for an unloaded screen (None), where they stop.
+    Off = None,
+    Done = None
 }
