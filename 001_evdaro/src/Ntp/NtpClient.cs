@@ -286,6 +286,11 @@ public class NtpClient
     /// </summary>
     public DateTime DestinationTimestamp;
 
+    /// <summary>
+    /// The UDP port that Connect sends to.
+    /// </summary>
+    public static int Port { get; set; } = 123;
+
     private DateTime ComputeDate(ulong milliseconds)
     {
         var span = TimeSpan.FromMilliseconds(milliseconds);
@@ -387,9 +392,9 @@ public class NtpClient
         {
             var socket = new Socket(AddressFamily.InterNetwork,
                 SocketType.Dgram, ProtocolType.Udp);
-            // The request goes to the first address in the host's DNS entry, on UDP port 123, and
-            // the socket is IPv4 only.
-            var ep = new IPEndPoint(Dns.GetHostEntry(Host).AddressList[0], 123);
+            // The request goes to the first address in the host's DNS entry, on UDP Port (123 by
+            // default), and the socket is IPv4 only.
+            var ep = new IPEndPoint(Dns.GetHostEntry(Host).AddressList[0], Port);
             EndPoint Remote = ep;
             try
             {
@@ -400,12 +405,12 @@ public class NtpClient
                 // requests. Zero or less sends nothing and ends in a timeout.
                 for (var i = 0; !attempt && i < TimeOut; i += 500)
                 {
-                    // Each pass resends the request, so a reply that arrives during the sleep is
-                    // read on the next pass after another send.
+                    // Each pass resends the request and waits up to 500 ms for a reply, which is read
+                    // as soon as it arrives, so the destination timestamp is not delayed.
                     socket.SendTo(_timestamp, _timestamp.Length, SocketFlags.None, ep);
 
                     //Check if there is data
-                    if (socket.Available > 0)
+                    if (socket.Poll(500 * 1000, SelectMode.SelectRead))
                     {
                         // The reply overwrites the request in the buffer.
                         socket.ReceiveFrom(_timestamp, ref Remote);
@@ -416,8 +421,6 @@ public class NtpClient
                         attempt = true;
                         break;
                     }
-                    else
-                        Thread.Sleep(500);
                 }
 
                 if (!attempt)

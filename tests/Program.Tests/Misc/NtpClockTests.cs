@@ -1,0 +1,76 @@
+using System.Net;
+using System.Net.Sockets;
+using evdaro.Competition;
+using evdaro.Ntp;
+using Xunit;
+
+namespace Program.Tests.Misc;
+
+[Collection("Clock")]
+public class NtpClockTests
+{
+    // Answers every request as an NTP server whose clock runs `ahead` in front of this machine's.
+    private static UdpClient StartResponder(TimeSpan ahead)
+    {
+        var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        _ = Task.Run(async () =>
+        {
+            try
+            {
+                while (true)
+                {
+                    var request = await udp.ReceiveAsync();
+                    var reply = new byte[48];
+                    reply[0] = 0x1C; // version 3, mode 4 (server)
+                    reply[1] = 1;
+                    Array.Copy(request.Buffer, 40, reply, 24, 8);
+                    var seconds = (DateTime.UtcNow + ahead - new DateTime(1900, 1, 1)).TotalSeconds;
+                    var stamp = ((ulong)seconds << 32) | (ulong)((seconds % 1) * 0x100000000L);
+                    for (var i = 0; i < 8; i++)
+                        reply[32 + i] = reply[40 + i] = (byte)(stamp >> (56 - 8 * i));
+                    await udp.SendAsync(reply, request.RemoteEndPoint);
+                }
+            }
+            catch (ObjectDisposedException) { }
+        });
+        return udp;
+    }
+
+    [Fact]
+    public async Task NtpOffsetIsLearnedAndKeptByTheClock()
+    {
+        using var responder = StartResponder(TimeSpan.FromSeconds(2));
+        NtpClient.Port = ((IPEndPoint)responder.Client.LocalEndPoint!).Port;
+
+        var client = new NtpClient();
+        client.Connect("127.0.0.1", 2000);
+        Assert.Equal(Mode.Server, client.Mode);
+        Assert.Equal(Stratum.PrimaryReference, client.Stratum);
+        Assert.InRange(client.LocalClockOffset, 1900, 2100);
+
+        Clock._ntpServer = "127.0.0.1";
+        try
+        {
+            var internet = await Clock.GetTimeFromInternetAsync();
+            Assert.NotNull(internet);
+            Clock.Set(internet!.Value.ToLocalTime().DateTime);
+            Assert.True(Clock.IsLocallySynced);
+            Assert.InRange((Clock.DateTimeNow - DateTime.Now).TotalMilliseconds, 1900, 2100);
+            Assert.InRange((Clock.Now - Time.FromDateTime(DateTime.Now)).TotalMilliseconds, 1900, 2100);
+        }
+        finally
+        {
+            Clock.Reset();
+            Clock._ntpServer = null;
+        }
+        Assert.False(Clock.IsLocallySynced);
+    }
+
+    [Fact]
+    public void NtpSilenceEndsInTimeout()
+    {
+        using var silent = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        NtpClient.Port = ((IPEndPoint)silent.Client.LocalEndPoint!).Port;
+        Assert.Throws<TimeoutException>(() => new NtpClient().Connect("127.0.0.1", 1000));
+    }
+}
