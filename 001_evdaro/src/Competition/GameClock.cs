@@ -640,7 +640,7 @@ public class GameClock : IDisposable
         }
         else
         {
-            _whenFinished = Clock.Now - _elapsedSinceStarted;
+            _whenFinished = CurrentClock;
         }
         Mode = GameClockModes.Stopped;
 

@@ -290,9 +290,9 @@ namespace evdaro.Competition
 		{
 			if (x != null && y != null)
 			{
-				// Sorts in ascending order, so the shorter time comes first. Times are scaled to
-				// 1/100000 of a second, which keeps int results only up to about 21474 s.
-				return ((int)(x.Value.TotalSeconds * 100000.0) - (int)(y.Value.TotalSeconds * 100000.0));
+				// Sorts in ascending order, so the shorter time comes first. Times are compared in
+				// 1/100000 of a second.
+				return ((long)(x.Value.TotalSeconds * 100000.0)).CompareTo((long)(y.Value.TotalSeconds * 100000.0));
 			}
 			else if (x != null)
 			{
