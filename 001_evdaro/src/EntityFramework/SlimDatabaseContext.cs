@@ -24,6 +24,7 @@ public class SlimDatabaseContext : DbContext
     public SlimDatabaseContext(string filename, bool useLazyLoadingProxies = true)
     {
         _filename = filename;
+        _useLazyLoadingProxies = useLazyLoadingProxies;
     }
 
     /// <inheritdoc />
