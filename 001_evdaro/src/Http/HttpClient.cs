@@ -38,11 +38,10 @@ public abstract class HttpClient
     public HttpClient(HttpClientSettings settings)
     {
         _settings = settings;
-        var limiter = TimeLimiter.GetFromMaxCountByInterval(1, TimeSpan.FromSeconds(0.1));
+        var limiter = TimeLimiter.GetFromMaxCountByInterval(settings.RequestsPerSecond ?? 1, TimeSpan.FromSeconds(1));
 
         // A null or non-positive RequestsPerSecond gives a plain handler with no throttling.
-        // Otherwise requests pass the limiter, which allows one request per 0.1 second, so at most
-        // ten per second.
+        // Otherwise requests pass the limiter, which allows RequestsPerSecond requests per second.
         HttpMessageHandler handler = settings.RequestsPerSecond > 0
             ? limiter.AsDelegatingHandler()
             : new HttpClientHandler();
@@ -62,13 +61,17 @@ public abstract class HttpClient
     public async Task<HttpResponseMessage> ExecuteThrottledAsync(Func<Task<HttpResponseMessage>> context)
     {
         // The header sits on the shared client, so it applies to every later request until another
-        // token replaces it. A null token leaves any earlier header in place.
-        if (_jwtBearerToken != null)
+        // token replaces it. A null token leaves any earlier header in place. It is set on each
+        // try, so the retry after OnAuthorizeAsync carries the new token.
+        return await _policy.ExecuteAsync(async () =>
         {
-            _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", _jwtBearerToken);
-        }
+            if (_jwtBearerToken != null)
+            {
+                _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", _jwtBearerToken);
+            }
 
-        return await _policy.ExecuteAsync(context);
+            return await context();
+        });
     }
 
     public async Task<HttpResponseMessage> GetAsync(string requestUri)
