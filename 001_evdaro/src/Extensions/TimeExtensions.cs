@@ -488,14 +488,16 @@ public static class TimeExtensions
         var hasMinutes = IsMatchTo(raceResultFormat, MinutesRegex);
         var hasSeconds = IsMatchTo(raceResultFormat, SecondsRegex);
         var hasTenthousands = IsMatchTo(raceResultFormat, TenthousandsRegex);
+        // A negative time prints as an empty string unless the format has an unescaped '-'. The
+        // sign is printed by '-' or '+', so the parts are taken from the absolute value.
+        var isNegative = time.Ticks < 0;
+        time = time.Duration();
         var days = time.Days;
         var hours = time.Hours;
         var minutes = time.Minutes;
         var seconds = time.Seconds;
         // Holds milliseconds, 0 to 999, despite its name.
         var tenthousands = time.Milliseconds;
-        // A negative time prints as an empty string unless the format has an unescaped '-'.
-        var isNegative = time.Ticks < 0;
 
         // Don't output anything if these are the rules
         if (isNegative && !hasNegative)
@@ -698,7 +700,7 @@ public static class TimeExtensions
                             skipping = true;
                         }
                     }
-                    else if (currentToken == "Mm")
+                    else if (currentToken == "Mm" || currentToken == "m" || currentToken == "M")
                     {
                         if (days > 0 || hours > 0)
                         {

@@ -17,6 +17,7 @@ public class CompetitionTests
         Assert.Equal("+1.5", Time.FromSeconds(1.5m).ToDifferenceString(Precision.Tenths));
         Assert.Equal(12300, new Time(12345).Subtract(new Time(0), Precision.Hundredths).Value);
         Assert.Equal(Time.FromSeconds(23 * 60 + 34L).Value, Time.Parse("23:34").Value);
+        Assert.Equal(Time.Create(1, 23, 45, 0).Value, Time.Parse("12345").Value);
         Assert.Equal(Time.FromSeconds(23 * 3600 + 34 * 60L).Value, Time.Parse("23:34", isTimeOfDay: true).Value);
         Assert.Equal(Precision.Thousandths, Time.GetPrecisionFromString("12.345"));
         Assert.True(Time.FromSeconds(2L) > Time.FromSeconds(1L) && Time.FromSeconds(2L) > TimeSpan.FromSeconds(1.5));

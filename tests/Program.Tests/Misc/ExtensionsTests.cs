@@ -1,0 +1,21 @@
+using evdaro.Competition;
+using evdaro.Extensions;
+using Xunit;
+
+namespace Program.Tests.Misc;
+
+public class ExtensionsTests
+{
+    [Fact]
+    public void TimeFormatsDropEmptyLeadingUnits()
+    {
+        Assert.Equal("5:07.23", new Time(0, 0, 5, 7, 2345).ToFormattedString("hh:mm:ss.ff"));
+        Assert.Equal("1:05:07.23", new Time(0, 1, 5, 7, 2345).ToFormattedString("hh:mm:ss.ff"));
+        Assert.Equal("00:05:07", new Time(0, 0, 5, 7, 0).ToFormattedString("HH:MM:SS"));
+        Assert.Equal("1:05 PM", new Time(0, 13, 5, 0, 0).ToFormattedString("gG:MM A"));
+        Assert.Equal("65.43", TimeExtensions.ToFormattedRaceResultString(TimeSpan.FromSeconds(65.432), "Ss.kk"));
+        Assert.Equal("1:05.4", TimeExtensions.ToFormattedRaceResultString(TimeSpan.FromSeconds(65.432), "M:Ss.k"));
+        Assert.Equal("-1:05", TimeExtensions.ToFormattedRaceResultString(TimeSpan.FromSeconds(-65), "-M:Ss"));
+        Assert.Equal("", TimeExtensions.ToFormattedRaceResultString(TimeSpan.FromSeconds(-65), "M:Ss"));
+    }
+}
