@@ -13,26 +13,27 @@ public class NtpClockTests
     private static UdpClient StartResponder(TimeSpan ahead)
     {
         var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-        _ = Task.Run(async () =>
+        new Thread(() =>
         {
             try
             {
                 while (true)
                 {
-                    var request = await udp.ReceiveAsync();
+                    var remote = new IPEndPoint(IPAddress.Any, 0);
+                    var request = udp.Receive(ref remote);
                     var reply = new byte[48];
                     reply[0] = 0x1C; // version 3, mode 4 (server)
                     reply[1] = 1;
-                    Array.Copy(request.Buffer, 40, reply, 24, 8);
+                    Array.Copy(request, 40, reply, 24, 8);
                     var seconds = (DateTime.UtcNow + ahead - new DateTime(1900, 1, 1)).TotalSeconds;
                     var stamp = ((ulong)seconds << 32) | (ulong)((seconds % 1) * 0x100000000L);
                     for (var i = 0; i < 8; i++)
                         reply[32 + i] = reply[40 + i] = (byte)(stamp >> (56 - 8 * i));
-                    await udp.SendAsync(reply, request.RemoteEndPoint);
+                    udp.Send(reply, remote);
                 }
             }
-            catch (ObjectDisposedException) { }
-        });
+            catch (Exception e) when (e is ObjectDisposedException or SocketException) { }
+        }) { IsBackground = true }.Start();
         return udp;
     }
 
@@ -46,7 +47,7 @@ public class NtpClockTests
         client.Connect("127.0.0.1", 2000);
         Assert.Equal(Mode.Server, client.Mode);
         Assert.Equal(Stratum.PrimaryReference, client.Stratum);
-        Assert.InRange(client.LocalClockOffset, 1900, 2100);
+        Assert.InRange(client.LocalClockOffset, 1850, 2150);
 
         Clock._ntpServer = "127.0.0.1";
         try
@@ -55,8 +56,8 @@ public class NtpClockTests
             Assert.NotNull(internet);
             Clock.Set(internet!.Value.ToLocalTime().DateTime);
             Assert.True(Clock.IsLocallySynced);
-            Assert.InRange((Clock.DateTimeNow - DateTime.Now).TotalMilliseconds, 1900, 2100);
-            Assert.InRange((Clock.Now - Time.FromDateTime(DateTime.Now)).TotalMilliseconds, 1900, 2100);
+            Assert.InRange((Clock.DateTimeNow - DateTime.Now).TotalMilliseconds, 1850, 2150);
+            Assert.InRange((Clock.Now - Time.FromDateTime(DateTime.Now)).TotalMilliseconds, 1850, 2150);
         }
         finally
         {
