@@ -21,6 +21,7 @@ public class NtpClockTests
                 {
                     var remote = new IPEndPoint(IPAddress.Any, 0);
                     var request = udp.Receive(ref remote);
+                    if (request.Length < 48) continue;
                     var reply = new byte[48];
                     reply[0] = 0x1C; // version 3, mode 4 (server)
                     reply[1] = 1;
