@@ -18,4 +18,23 @@ public class ExtensionsTests
         Assert.Equal("-1:05", TimeExtensions.ToFormattedRaceResultString(TimeSpan.FromSeconds(-65), "-M:Ss"));
         Assert.Equal("", TimeExtensions.ToFormattedRaceResultString(TimeSpan.FromSeconds(-65), "M:Ss"));
     }
+
+    [Fact]
+    public void DisplayFieldsPadAndSettingsChangesAreFound()
+    {
+        Assert.Equal("   1:05.43", "1:05.43".TrimPad(10, TextAlignment.Right));
+        Assert.Equal("def", "abcdef".TrimPad(3, TextAlignment.Right));
+        Assert.Equal(" ab  ", "ab".TrimPad(5, TextAlignment.Center));
+        Assert.Equal(new[] { "1st", "2nd", "11th", "13th", "22nd", "103rd" },
+            new[] { 1, 2, 11, 13, 22, 103 }.Select(n => n.ToOrdinalString()));
+
+        var a = new AppSettings { Best = Time.FromSeconds(1L), Interval = TimeSpan.FromSeconds(1) };
+        var b = a.DeepCopy()!;
+        Assert.False(a.HasChangesWith(b));
+        b.Best!.Value++;
+        Assert.True(a.HasChangesWith(b));
+        b = a.DeepCopy()!;
+        b.Interval = TimeSpan.FromSeconds(2);
+        Assert.True(a.HasChangesWith(b));
+    }
 }

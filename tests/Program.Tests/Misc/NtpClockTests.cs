@@ -59,6 +59,10 @@ public class NtpClockTests
             Assert.True(Clock.IsLocallySynced);
             Assert.InRange((Clock.DateTimeNow - DateTime.Now).TotalMilliseconds, 1850, 2150);
             Assert.InRange((Clock.Now - Time.FromDateTime(DateTime.Now)).TotalMilliseconds, 1850, 2150);
+
+            // An impulse that says the time is 3 s behind this machine replaces the NTP offset.
+            Clock.Set(Time.FromDateTime(DateTime.Now) - Time.FromSeconds(3L));
+            Assert.InRange((Clock.DateTimeNow - DateTime.Now).TotalMilliseconds, -3050, -2950);
         }
         finally
         {
