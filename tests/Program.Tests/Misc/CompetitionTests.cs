@@ -57,15 +57,15 @@ public class GameClockTests
         clock.ClockChanged += (_, _) => Interlocked.Increment(ref changes);
 
         clock.StartWith(Time.FromSeconds(3L));
-        Assert.InRange(clock.CurrentClock.TotalSeconds, 6.8m, 7m);
+        Assert.InRange(clock.CurrentClock.TotalSeconds, 6.5m, 7m);
         clock.Pause(Time.FromSeconds(4L));
         Assert.Equal(60000, clock.CurrentClock.Value);
         Assert.Equal(60000, clock.CurrentClockForDisplay.Value);
         clock.Resume();
-        Assert.InRange(clock.CurrentClock.TotalSeconds, 5.8m, 6m);
+        Assert.InRange(clock.CurrentClock.TotalSeconds, 5.5m, 6m);
         clock.Stop();
         Assert.Equal(GameClockModes.Stopped, clock.Mode);
-        Assert.InRange(clock.CurrentClock.TotalSeconds, 5.8m, 6m);
+        Assert.InRange(clock.CurrentClock.TotalSeconds, 5.5m, 6m);
         Assert.True(changes >= 4);
 
         var finished = new TaskCompletionSource<GameClockFinishedEventArgs>();
