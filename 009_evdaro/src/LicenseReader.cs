@@ -184,7 +184,7 @@ internal sealed class LicenseReader
 
     private void ReadSignature(XElement element)
     {
-        XElement keyElement = element.Element(Name(67091, 58802));
+        XElement keyElement = element.Element(Name(67091, 61758));
         string type = keyElement == null ? null : Attribute(keyElement, 68984, 59842);
         ISignatureVerifier verifier = type == null ? null : host.LookupKey(type);
         if (verifier is ILicenseEventSink sink)
