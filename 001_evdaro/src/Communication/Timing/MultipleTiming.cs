@@ -36,8 +36,9 @@ public class MultipleTiming : MultipleCommunication
             return;
         }
 
-        // Runtime and totaltime events of ports are not subscribed, so they are not forwarded.
         port.ImpulseReceived += Port_ImpulseReceived;
+        port.RuntimeReceived += Port_RuntimeReceived;
+        port.TotaltimeReceived += Port_TotaltimeReceived;
         port.ChannelStatesReceived += Port_ChannelStatesReceived;
         port.HeartbeatReceived += Port_HeartbeatReceived;
         port.StageReceived += Port_StageReceived;
@@ -58,6 +59,8 @@ public class MultipleTiming : MultipleCommunication
         }
 
         port.ImpulseReceived -= Port_ImpulseReceived;
+        port.RuntimeReceived -= Port_RuntimeReceived;
+        port.TotaltimeReceived -= Port_TotaltimeReceived;
         port.ChannelStatesReceived -= Port_ChannelStatesReceived;
         port.HeartbeatReceived -= Port_HeartbeatReceived;
         port.StageReceived -= Port_StageReceived;
@@ -94,6 +97,10 @@ public class MultipleTiming : MultipleCommunication
     {
         ImpulseReceived?.Invoke(sender, e);
     }
+
+    private void Port_RuntimeReceived(object sender, RuntimeEventArgs e) => RuntimeReceived?.Invoke(sender, e);
+
+    private void Port_TotaltimeReceived(object sender, TotaltimeEventArgs e) => TotaltimeReceived?.Invoke(sender, e);
 
     private void Port_SpeedReceived(object sender, SpeedEventArgs e)
     {

@@ -42,7 +42,7 @@ public class MyLapsP3Protocol : Timing
   // ----------------------- Incoming
   public override void OnBytesReceived(BytesReceivedEventArgs e)
   {
-    ParseBytes(e);
+    ParseBytes(e.Bytes);
     base.OnBytesReceived(e);
   }
 
@@ -56,11 +56,11 @@ public class MyLapsP3Protocol : Timing
     String = 0x02  // A String field. The length of the string will determine the length of the field.
   }
 
-  public bool ParseBytes(BytesReceivedEventArgs e)
+  public override bool ParseBytes(byte[] bytes)
   {
     // --------------- Packetierung
     // entfernt am Anfang und Ende die Protokoll Marker:
-    _pendingBytes.AddRange(e.Bytes);
+    _pendingBytes.AddRange(bytes);
     int offset = _pendingBytes.IndexOf(FlagStart);
     int length = _pendingBytes.IndexOf(FlagStop);
 
@@ -213,7 +213,7 @@ class Passing
         case EnumPassing.Channel:
           if (index < bytes.Length)
           {
-            Channel = BitConverter.ToString(bytes, index);
+            Channel = BitConverter.ToString(bytes, index, recordLemgth);
           }
           break;
         case EnumPassing.Transponder:
