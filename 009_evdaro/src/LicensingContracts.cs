@@ -47,7 +47,10 @@ internal interface ILicenseEventSink
 {
     void OnLicenseAdded(object license);
 
-    void OnLicenseRemoved(object license);
+    void OnLicenseLoaded(object license);
+
+    // The binary licence reader calls the load under this name.
+    void __n7251274eafa01bbf49e54d46(object license) => OnLicenseLoaded(license);
 }
 
 internal interface ILicenseProvider
@@ -170,13 +173,16 @@ internal interface ILicenseData
 
     bool IsRevoked { get; }
 
-    bool CheckActivation();
+    bool Exists();
 
     void Activate();
 
     void Deactivate();
 
-    void Reset();
+    void Remove();
+
+    // The licence handlers remove the record under this name.
+    void DestroyLicense() => Remove();
 }
 
 /// <summary>
@@ -208,19 +214,11 @@ internal interface ILicenseResolver : ILicenseLookup, ILicenseFinder
 
 internal interface ILicenseStatusInfo
 {
-    string StatusText { get; }
+    int KeySize { get; }
 
-    bool IsValid { get; }
+    bool HasPublicKey { get; }
 
-    bool IsExpired { get; }
-
-    bool IsTrial { get; }
-
-    /// <summary>
-    /// IsOnline is the only settable member, so status text and validity come from the
-    /// implementation.
-    /// </summary>
-    bool IsOnline { get; set; }
+    bool HasPrivateKey { get; }
 }
 
 /// <summary>
@@ -228,7 +226,7 @@ internal interface ILicenseStatusInfo
 /// </summary>
 internal interface ISignatureVerifier
 {
-    string PublicKey { get; }
+    string AlgorithmName { get; }
 
     byte[] Sign(byte[] data);
 
@@ -333,7 +331,13 @@ internal enum ActivationState
     Unknown = 0,
     Pending = 1,
     Active = 2,
-    Expired = 3
+    Expired = 3,
+    // The results of a licence package's check; only Valid passes it.
+    None = 4,
+    Valid = 5,
+    BadFormat = 6,
+    Invalid = 7,
+    FailedExpectations = 8
 }
 
 /// <summary>
@@ -348,7 +352,7 @@ internal interface IWebLicenseClient
 
     Task<LicenseResult> GetTrialAsync(string key, CancellationToken cancellationToken = default);
 
-    Task<LicenseInfo4> ActivateUserKeyAsync(string key, string userKey, Type type = null, object instance = null, CancellationToken cancellationToken = default);
+    Task<LicenseInfo4> ActivateLicenseAsync(string key, string userKey, Type type = null, object instance = null, CancellationToken cancellationToken = default);
 
     Task<LicenseInfo4> ActivateKeyAsync(string key, Type type = null, object instance = null, CancellationToken cancellationToken = default);
 
@@ -359,6 +363,10 @@ internal interface IWebLicenseClient
     Task<LicenseSummary2> GetActivationsAsync(string key, CancellationToken cancellationToken = default);
 
     Task<LicenseDetails2> ResetAsync(string key, CancellationToken cancellationToken = default);
+
+    // The licensing client activates a licence it holds under this name.
+    Task<LicenseInfo4> __n5f4ccc7f5a249fe3e80d6add(string key, string userKey, Type type = null, object instance = null, CancellationToken cancellationToken = default) =>
+        ActivateLicenseAsync(key, userKey, type, instance, cancellationToken);
 }
 
 internal interface IWebRequestBuilder
@@ -376,7 +384,10 @@ internal interface IHttpTransport : IDisposable
 internal enum ActivationResult5
 {
     Success = 0,
-    Failure = 1
+    Failure = 1,
+    // The text encodings of a licence container.
+    Base32 = 2,
+    Ascii85 = 3
 }
 
 internal interface ILicenseFinderEx : ILicenseResolver, ILicenseLookup, ILicenseFinder
@@ -400,7 +411,19 @@ internal enum WebStatusCode
     ServerFault = 526,
     ConnectionFailed = 527,
     ConnectionTimeout = 528,
-    NetworkUnreachable = 529
+    NetworkUnreachable = 529,
+    // The codes the gRPC status maps to, and the local failure kinds under the names the error
+    // classifier reads.
+    NotFound = 404,
+    PermissionDenied = 403,
+    AlreadyExists = 409,
+    FailedPrecondition = 412,
+    ResourceExhausted = 429,
+    InternalServerError = InternalError,
+    Unknown = 520,
+    SslHandshakeFailed = ProtocolError,
+    RailgunError = ConnectionFailed,
+    SiteOverloaded = NetworkUnreachable
 }
 
 /// <summary>
@@ -431,4 +454,53 @@ internal enum SignatureFormat
     Ascii = 2,
     [OriginalName("Base32")]
     Base32 = 3
+}
+
+/// <summary>
+/// Marks a licence store or resolver that signs or checks licences with a key it holds.
+/// </summary>
+internal interface ILicenseSigner
+{
+}
+
+/// <summary>
+/// Marks a licence store or resolver that reads licence text.
+/// </summary>
+internal interface ILicenseIO
+{
+}
+
+/// <summary>
+/// A key that a licence text can carry and that a loaded key blob can replace.
+/// </summary>
+internal interface ContextEntry
+{
+    byte[] KeyBlob { get; set; }
+
+    // The component resolver hands the key blob on under this name.
+    byte[] mpx { get => KeyBlob; set => KeyBlob = value; }
+}
+
+/// <summary>
+/// Encodes bytes as text and back. The encryption helpers call the two directions under their own
+/// names.
+/// </summary>
+internal interface BaseCodec
+{
+    string Encode(byte[] data);
+
+    byte[] Decode(string text);
+
+    string __n77e3f65c8beb6a0d577f0884(byte[] data) => Encode(data);
+
+    byte[] __n0c9f7be7687e1dd140a43c90(string text) => Decode(text);
+
+    bool IsValidChar(char value);
+}
+
+/// <summary>
+/// Marks the factory registered for a licence type T (see LicenseBuilderExtensions).
+/// </summary>
+internal interface IFactory<T>
+{
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using evdaro.Extensions;
 
 namespace evdaro.Licensing.Xml {
 	internal class XmlLicense {
@@ -432,7 +433,7 @@ namespace evdaro.Licensing.Xml {
 
 				}
 
-				return System.String.Join(Environment.NewLine, result);
+				return System.String.Join(System.Environment.NewLine, result);
 			}
 			catch (global::LicenseException e) {
 				if (e.InnerException is System.IO.FileNotFoundException) {
@@ -534,8 +535,8 @@ namespace evdaro.Licensing.Xml {
 					if (fields.Any()) {
 						List<string> parts = new List<string>();
 
-						foreach (var field in fields) {
-							parts.Add($"{field.Name}={field.Value}");
+						foreach (var @field in fields) {
+							parts.Add($"{@field.Name}={@field.Value}");
 						}
 
 						return String.Join(", ", parts);
