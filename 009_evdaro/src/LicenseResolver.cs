@@ -74,7 +74,7 @@ internal abstract class LicenseResolver
             // expiration, the check stops with Code13, which maps to TimeRollback.
             if (license.Settings != null && license.Settings.m_LcOnlyCert)
             {
-                InfoProviderBase lc = (InfoProviderBase)license.GetProvider(typeof(InfoProviderBase));
+                InfoProviderBase lc = (InfoProviderBase)license.GetService(typeof(InfoProviderBase));
                 if (lc != null)
                 {
                     if (lc.m_HasExpiration)
@@ -170,13 +170,13 @@ internal abstract class LicenseResolver
     }
 
     /// <summary>
-    /// Throws Code10, which maps to NoPublicKey, when the status info reports not expired.
+    /// Throws Code10, which maps to NoPublicKey, when the key reports no public key.
     /// </summary>
     public static void EnsureLicensed(ISignatureVerifier value)
     {
         if (value is ILicenseStatusInfo)
         {
-            if (!((ILicenseStatusInfo)value).IsExpired)
+            if (!((ILicenseStatusInfo)value).HasPublicKey)
             {
                 throw StatusCodes.Code10.ToException(null);
             }

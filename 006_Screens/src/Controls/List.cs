@@ -1,4 +1,3 @@
-using evdaro.Common;
 using System;
 using System.ComponentModel;
 using System.Data;
@@ -8,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Threading;
-using transitionals;
 
 namespace Screens.Controls
 {

@@ -1,4 +1,3 @@
-using evdaro.Common;
 using Microsoft.Web.WebView2.Core;
 using System;
 using System.ComponentModel;
@@ -6,7 +5,6 @@ using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
-using transitionals;
 
 namespace Screens.Controls
 {
