@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows;
 using evdaro.Extensions;
 using evdaro.Logging;
+using Screens.Controls;
 using Screens.Packets;
 using ScreensInternals.Localization;
 
@@ -14,6 +15,14 @@ namespace ScreensServer.Presentation
         ///     Counts the finished elements of this layout since it was loaded; the sequence dispatcher reads it.
         /// </summary>
         internal int FinishedCount;
+
+        static RenderLayoutControl()
+        {
+            // Elements raise Finished without the name of their layout; it is filled in as the event
+            // passes the layout on its way to the render window, which sends it to the clients.
+            EventManager.RegisterClassHandler(typeof(RenderLayoutControl), BaseWindow.FinishedEvent,
+                new FinishedRoutedEventHandler((sender, e) => e.LayoutName ??= ((RenderLayoutControl)sender).Name));
+        }
 
         /// <summary>
         ///     Sets the packet's property on the element, converting the value to the property's type.
