@@ -43,13 +43,19 @@ namespace Transitionals.Controls
         private readonly Grid _host = new Grid();
         private ContentPresenter _currentPresenter;
 
-        public TransitionElement()
+        static TransitionElement()
         {
-            var template = new ControlTemplate(typeof(TransitionElement))
+            // The template is the default value, not a local one, so a layout saved from the
+            // designer doesn't carry it.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(TransitionElement), new FrameworkPropertyMetadata(typeof(TransitionElement)));
+            TemplateProperty.OverrideMetadata(typeof(TransitionElement), new FrameworkPropertyMetadata(new ControlTemplate(typeof(TransitionElement))
             {
                 VisualTree = new FrameworkElementFactory(typeof(Border), "PART_Host")
-            };
-            Template = template;
+            }));
+        }
+
+        public TransitionElement()
+        {
             _currentPresenter = new ContentPresenter();
             _host.Children.Add(_currentPresenter);
         }
