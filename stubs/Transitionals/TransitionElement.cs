@@ -102,8 +102,9 @@ namespace Transitionals.Controls
             if (!TransitionsEnabled || transition == null || !transition.IsNullContentAccepted(oldContent, newContent))
             {
                 // No transition: the new content replaces the old one at once.
+                foreach (ContentPresenter presenter in _host.Children)
+                    presenter.Content = null;
                 _host.Children.Clear();
-                _currentPresenter.Content = null;
                 _currentPresenter = new ContentPresenter { Content = newContent };
                 _host.Children.Add(_currentPresenter);
                 return;
