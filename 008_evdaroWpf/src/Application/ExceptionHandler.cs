@@ -122,9 +122,8 @@ public class ExceptionHandler
    
     internal static string CreateErrorReportZipFile(Exception e)
     {
-        // Uses a 12-hour clock without AM/PM, so a morning and an evening crash can get the same
-        // name and collide.
-        string filename = $"{DateTime.Now:yyyy-MM-dd hh-mm-ss} Application Exception {System.Reflection.Assembly.GetEntryAssembly().GetName().Name}.zip".ToSafeFilename('_');
+        // Uses a 24-hour clock, so a morning and an evening crash get different names.
+        string filename = $"{DateTime.Now:yyyy-MM-dd HH-mm-ss} Application Exception {System.Reflection.Assembly.GetEntryAssembly().GetName().Name}.zip".ToSafeFilename('_');
         string file = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop), filename);
 
 
