@@ -12,7 +12,8 @@ namespace ScreensServer.Presentation
     public partial class RenderLayoutControl
     {
         /// <summary>
-        ///     Counts the finished elements of this layout since it was loaded; the sequence dispatcher reads it.
+        ///     Counted up by the render window each time an element finishes while this is the current layout;
+        ///     the sequence dispatcher reads it.
         /// </summary>
         internal int FinishedCount;
 
