@@ -8,9 +8,9 @@ namespace evdaro.Screens
     {
         public ScreensPortSettings()
         {
-            this.Layer = Layer.TCPClient;
+            this.Layer = Layer.TcpClient;
             this.TcpClient.RemotePort = 6610;
-            this.Serialization = Serialization.BinaryFormatter;
+            this.Serialization = Serialization.Json;
         }
 
         public string Tag { get; set; } = "";

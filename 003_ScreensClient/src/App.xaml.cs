@@ -15,7 +15,7 @@ namespace ScreensClient
         private ApplicationHelper<Settings, Config> helper;
         private evdaro.Logging.Logging log;
         private Screens.ScreensClient  screensClient;
-        private AppKeyboardBindings keyBindings;
+        private ScreensKeyboardBindings keyBindings;
         #endregion
 
         #region Properties
@@ -46,7 +46,7 @@ namespace ScreensClient
         /// <value>
         /// The keyboard bindings.
         /// </value>
-        internal AppKeyboardBindings KeyBindings { get => keyBindings; set => keyBindings = value; }
+        internal ScreensKeyboardBindings KeyBindings { get => keyBindings; set => keyBindings = value; }
         #endregion
 
         /// <summary>

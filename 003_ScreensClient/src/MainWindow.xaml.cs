@@ -85,7 +85,7 @@ namespace ScreensClient
 
             this.LoadLayouts();
 
-            app.KeyBindings = new AppKeyboardBindings();
+            app.KeyBindings = new ScreensKeyboardBindings();
             app.KeyBindings.Start(app.Helper.KeyboardBindingsFilename, this);
 
             // Any failure in the update check is swallowed so the window still finishes loading;

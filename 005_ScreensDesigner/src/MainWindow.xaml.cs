@@ -57,7 +57,7 @@ public partial class MainWindow : ChromelessWindow
         Screens.Controls.StopwatchElement.IsInDesignMode = true;
 
         // Logging
-        _App.Log.LogOccured += (a, b) => LogListBox.Items.Insert(0, b.Message);
+        _App.Log.LogOccured += (a, b) => LogListBox.Dispatcher.Invoke(() => LogListBox.Items.Insert(0, b.Message));
 
         // Only a single argument is taken as a layout path; with zero or several arguments no
         // layout is opened.

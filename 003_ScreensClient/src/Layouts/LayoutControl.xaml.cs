@@ -42,7 +42,7 @@ namespace ScreensClient.Layouts
         /// </summary>
         private void btnLoad_Click(object sender, RoutedEventArgs e)
         {
-            if (Layout.State == LayoutStates.NoWindow)
+            if (Layout.State == LayoutStates.None)
             {
                 if (app.Helper.Config.Value.ShowWithoutLoading)
                 {
@@ -57,7 +57,7 @@ namespace ScreensClient.Layouts
             {
                 Layout.Show();
             }
-            else if (Layout.State == LayoutStates.Visible)
+            else if (Layout.State == LayoutStates.Shown)
             {
                 Layout.SendProps();
             }
