@@ -1,0 +1,37 @@
+// Stand-in for the SoftwareUpdate service: its update server can't be had, so every check finds no newer version.
+using System.Windows;
+
+namespace SoftwareUpdate;
+
+public class SoftwareUpdateServiceSettings
+{
+    public string ServicePrefix { get; set; }
+
+    public static SoftwareUpdateServiceSettings ForEvdaroAppService(string servicePrefix)
+    {
+        return new SoftwareUpdateServiceSettings { ServicePrefix = servicePrefix };
+    }
+}
+
+public class SoftwareUpdateService
+{
+    public SoftwareUpdateServiceSettings Settings { get; }
+
+    public SoftwareUpdateService(SoftwareUpdateServiceSettings settings)
+    {
+        Settings = settings;
+    }
+
+    /// <summary>
+    /// True asks the caller to close for an update; with no newer version no dialog is shown and the answer is false.
+    /// </summary>
+    public bool? AutomaticallyCheckForUpdatesAndShowDialog(Action<Window> setTheme, bool includePrereleases = false)
+    {
+        return false;
+    }
+
+    public bool? CheckForUpdatesAndShowDialog(Action<Window> setTheme)
+    {
+        return false;
+    }
+}
