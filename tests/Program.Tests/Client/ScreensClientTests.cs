@@ -1,7 +1,7 @@
 namespace Program.Tests.Client;
 
 using System.Collections.Concurrent;
-using System.Dynamic;
+using System.Runtime.CompilerServices;
 using System.Net;
 using System.Net.Sockets;
 using evdaro.Communication;
@@ -186,5 +186,37 @@ public class ScreensClientTests : IDisposable
         Assert.Equal(new byte[] { 1, 2, 3 }, Assert.IsType<PreviewPacket>(Take()).Screenshot);
         Assert.Equal(new byte[] { 4 }, Assert.IsType<OnAirPacket>(Take()).Screenshot);
         Assert.Equal("old", Assert.IsType<ServerLogPacket>(Take()).Message);
+    }
+
+    [Fact]
+    public void GenericLayout_LoadAndShow_SendsItsPropertiesMethodsAndDataContext()
+    {
+        // 003's client takes its settings from the running App; here its base constructor is given them.
+        var client = (global::ScreensClient.Screens.ScreensClient)RuntimeHelpers.GetUninitializedObject(typeof(global::ScreensClient.Screens.ScreensClient));
+        typeof(ScreensClient).GetConstructor([typeof(ScreensClientSettings)])!.Invoke(client, [Settings(port)]);
+        Connect(client);
+        var layout = new global::ScreensClient.Screens.GenericLayout(client, new LayoutPacket
+        {
+            LayoutName = "Board",
+            Filename = "board.xaml",
+            Properties =
+            {
+                new SetPropertyPacket { ElementName = "Title", PropertyName = "Text", Value = "Hello" },
+                new SetPropertyPacket { ElementName = "Clock", PropertyName = "Start()", Value = "a|b" },
+                new SetPropertyPacket { ElementName = "Name", Value = "Ann" },
+            }
+        });
+
+        layout.LoadAndShow();
+
+        var packets = Next<BatchPacket>().Packets;
+        Assert.All(packets.Cast<BaseLayoutPacket>(), p => Assert.Equal("Board", p.LayoutName));
+        Assert.Collection(packets,
+            p => Assert.Equal("board.xaml", Assert.IsType<LoadLayoutPacket>(p).Filename),
+            p => Assert.Equal(("Title", "Text", (object)"Hello"), (((SetPropertyPacket)p).ElementName, ((SetPropertyPacket)p).PropertyName, ((SetPropertyPacket)p).Value)),
+            p => Assert.Equal(("Clock", "Start", "a,b"), (((CallMethodPacket)p).ElementName, ((CallMethodPacket)p).MethodName, string.Join(",", ((CallMethodPacket)p).Values))),
+            p => Assert.Equal("Ann", ((IDictionary<string, object>)Assert.IsType<SetDataContextPropertyPacket>(p).DataContext)["Name"]),
+            p => Assert.IsType<ShowLayoutPacket>(p));
+        Assert.Equal(LayoutStates.Shown, layout.State);
     }
 }
