@@ -121,11 +121,11 @@ namespace ScreensServer.Presentation
         /// <summary>
         /// The settings that will be used for the ClientConnectionManager
         /// </summary>
-        public CommunicationSettings ScreensClientPort { get; set; } = CommunicationSettings.CreateTcpServer(6610, Serialization.Binary);
+        public CommunicationSettings ScreensClientPort { get; set; } = CommunicationSettings.CreateTcpServer(6610, Serialization.Bytes);
         /// <summary>
         /// The settings that will be used for the TextClientConnectionManager
         /// </summary>
-        public CommunicationSettings TextClientPort { get; set; } = CommunicationSettings.CreateTcpServer(6611, Serialization.String);
+        public CommunicationSettings TextClientPort { get; set; } = CommunicationSettings.CreateTcpServer(6611, Serialization.Lines);
         /// <summary>
         /// NDI output is enabled by a non-empty name alone. A null or empty NdiName turns it off,
         /// whatever the frame rate is set to.
@@ -144,7 +144,7 @@ namespace ScreensServer.Presentation
         /// <summary>
         /// The output resolution to be used when playing out on Decklink.
         /// </summary>
-        public DecklinkOutputFormats DecklinkFormat { get; set; } = DecklinkOutputFormats.HD1080i50;
+        public DecklinkOutputFormats DecklinkFormat { get; set; } = DecklinkOutputFormats.Format1080i50;
         /// <summary>
         /// The height of the frames to be rendered to NDI.
         /// </summary>
