@@ -1,7 +1,4 @@
-using System.ComponentModel;
 using System.IO;
-using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 
@@ -11,30 +8,9 @@ namespace Screens.Controls;
 /// Plays the frames of the GIF in Filename in a loop, each for the delay the file gives it
 /// (100 ms when it gives none).
 /// </summary>
-public class AnimatedGifElement : Image, IScreensElement
+public class AnimatedGifElement : ImageElement
 {
-    public static readonly DependencyProperty FilenameProperty = DependencyProperty.Register("Filename", typeof(string), typeof(AnimatedGifElement),
-        new FrameworkPropertyMetadata(null, (d, e) => ((AnimatedGifElement)d).LoadGif()));
-    public static readonly RoutedEvent LogOccuredEvent = BaseWindow.LogOccuredEvent.AddOwner(typeof(AnimatedGifElement));
-
-    string _xamlFilename = null!;
-
-    [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    public string XamlFilename
-    {
-        get => _xamlFilename;
-        set => _xamlFilename = value;
-    }
-
-    public Task OnStateChangedAsync(States previous, States current) => Task.CompletedTask;
-
-    public string Filename
-    {
-        get => (string)GetValue(FilenameProperty);
-        set => SetValue(FilenameProperty, value);
-    }
-
-    void LoadGif()
+    protected override void LoadImage()
     {
         BeginAnimation(SourceProperty, null);
         if (string.IsNullOrEmpty(Filename))

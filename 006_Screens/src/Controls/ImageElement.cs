@@ -33,7 +33,7 @@ public class ImageElement : Image, IScreensElement
         set => SetValue(FilenameProperty, value);
     }
 
-    void LoadImage()
+    protected virtual void LoadImage()
     {
         if (string.IsNullOrEmpty(Filename))
         {
