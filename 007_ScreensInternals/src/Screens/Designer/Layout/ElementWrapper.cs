@@ -72,13 +72,13 @@ public class ElementWrapper
             {
                 return Strings.AdvancedText;
             }
-            if (Element is Image)
-            {
-                return Strings.Image;
-            }
             if (Element is ImageElement)
             {
                 return Strings.AdvancedImage;
+            }
+            if (Element is Image)
+            {
+                return Strings.Image;
             }
             if (Element is VideoElement)
             {
