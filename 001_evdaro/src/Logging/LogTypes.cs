@@ -5,5 +5,5 @@ namespace evdaro.Logging;
 /// </summary>
 public enum LogTypes
 {
-    Information, Success, Warning, Error, Exception, Raw, Debug
+    Information, Success, Warning, Error, Exception, Raw, Debug, Trace
 }

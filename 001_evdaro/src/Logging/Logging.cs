@@ -64,6 +64,11 @@ namespace evdaro.Logging
             Log(new LoggingEventArgs() { Type = type, Message = message });
         }
 
+        public void Log(Exception ex)
+        {
+            Log(ex, ex.Message);
+        }
+
         public void Log(Exception ex, string message)
         {
             Log(new LoggingEventArgs() { Exception = ex, Type = LogTypes.Exception, Message = message });

@@ -300,7 +300,7 @@ public partial class MainWindow : ChromelessWindow
                 if (_dongleAttached != dongleAttached)
                 {
                     ((Application.Current as ScreensServer.App)!).Log.Log(
-                        dongleAttached ? LogTypes.Info : LogTypes.Warning,
+                        dongleAttached ? LogTypes.Information : LogTypes.Warning,
                         dongleAttached
                             ? Strings.DongleAttached
                             : _dongleAttached.HasValue
@@ -842,7 +842,7 @@ public partial class MainWindow : ChromelessWindow
         // Exceptions are always listed and forwarded to clients whatever the checkboxes say. Debug
         // is grouped with Info, and Trace with Error.
         if (e.Type == LogTypes.Exception ||
-            (((e.Type == LogTypes.Info || e.Type == LogTypes.Debug) && InfoCheckBox.IsChecked == true) ||
+            (((e.Type == LogTypes.Information || e.Type == LogTypes.Debug) && InfoCheckBox.IsChecked == true) ||
              (e.Type == LogTypes.Warning && WarningsCheckBox.IsChecked == true) ||
              ((e.Type == LogTypes.Error || e.Type == LogTypes.Trace) && ErrorsCheckBox.IsChecked == true)))
         {
@@ -874,7 +874,7 @@ public partial class MainWindow : ChromelessWindow
             WarningsCountTextBlock.Text = _warningCount.ToString();
         }
 
-        if (e.Type == LogTypes.Info || e.Type == LogTypes.Debug)
+        if (e.Type == LogTypes.Information || e.Type == LogTypes.Debug)
         {
             _infoCount++;
             InfoCountTextBlock.Text = _infoCount.ToString();
