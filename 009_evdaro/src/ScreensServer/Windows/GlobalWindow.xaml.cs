@@ -42,7 +42,7 @@ namespace ScreensServer.Windows
 
 		private void Refresh()
 		{
-			TreeNode tree = TreeNode.GetChildren((dynamic)this.global.Value);
+			TreeNode tree = TreeNode.CreateTree((dynamic)this.global.Value);
 			// Detaching the top-level nodes from the synthetic root keeps that root out of each
 			// node's path.
 			tree.Children.ForEach(c => c.Parent = null);

@@ -36,8 +36,8 @@ namespace ScreensServer.Windows
 
 		private void Refresh()
 		{
-			// The dynamic cast picks the GetChildren overload from the object's runtime type.
-			TreeNode tree = TreeNode.GetChildren((dynamic)this.local);
+			// The dynamic cast hands CreateTree the object's runtime type.
+			TreeNode tree = TreeNode.CreateTree((dynamic)this.local);
 			tree.Children.ForEach(c => c.Parent = null);
 
 			this.ObjectTreeView.ItemsSource = tree.Children;
