@@ -43,13 +43,19 @@ namespace Transitionals.Controls
         private readonly Grid _host = new Grid();
         private ContentPresenter _currentPresenter;
 
-        public TransitionElement()
+        static TransitionElement()
         {
-            var template = new ControlTemplate(typeof(TransitionElement))
+            // The template is the default value, not a local one, so a layout saved from the
+            // designer doesn't carry it.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(TransitionElement), new FrameworkPropertyMetadata(typeof(TransitionElement)));
+            TemplateProperty.OverrideMetadata(typeof(TransitionElement), new FrameworkPropertyMetadata(new ControlTemplate(typeof(TransitionElement))
             {
                 VisualTree = new FrameworkElementFactory(typeof(Border), "PART_Host")
-            };
-            Template = template;
+            }));
+        }
+
+        public TransitionElement()
+        {
             _currentPresenter = new ContentPresenter();
             _host.Children.Add(_currentPresenter);
         }
@@ -96,8 +102,9 @@ namespace Transitionals.Controls
             if (!TransitionsEnabled || transition == null || !transition.IsNullContentAccepted(oldContent, newContent))
             {
                 // No transition: the new content replaces the old one at once.
+                foreach (ContentPresenter presenter in _host.Children)
+                    presenter.Content = null;
                 _host.Children.Clear();
-                _currentPresenter.Content = null;
                 _currentPresenter = new ContentPresenter { Content = newContent };
                 _host.Children.Add(_currentPresenter);
                 return;
