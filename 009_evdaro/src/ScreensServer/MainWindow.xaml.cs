@@ -839,6 +839,14 @@ public partial class MainWindow : ChromelessWindow
 
     private void Log_LogOccured(object? sender, LoggingEventArgs e)
     {
+        // Entries logged on other threads (clients, sources) are handled on the UI thread, which
+        // owns the list and the checkboxes.
+        if (!Dispatcher.CheckAccess())
+        {
+            Dispatcher.BeginInvoke(() => Log_LogOccured(sender, e));
+            return;
+        }
+
         // Exceptions are always listed and forwarded to clients whatever the checkboxes say. Debug
         // is grouped with Info, and Trace with Error.
         if (e.Type == LogTypes.Exception ||
