@@ -213,14 +213,14 @@ public partial class MainWindow : ChromelessWindow
 
     private void MainWindow_Activated(object sender, EventArgs e)
     {
-        TitleBarBackground = FindResource("AppSpecificTitleBarBackgroundBrushActivated") as System.Windows.Media.Brush;
-        TitleBarForeground = FindResource("AppSpecificTitleBarForegroundBrushActivated") as System.Windows.Media.Brush;
+        TitleBarBackground = FindResource("TitleBrushActive") as System.Windows.Media.Brush;
+        TitleBarForeground = FindResource("TitleForegroundBrushActive") as System.Windows.Media.Brush;
     }
 
     private void MainWindow_Deactivated(object sender, EventArgs e)
     {
-        TitleBarBackground = FindResource("AppSpecificTitleBarBackgroundBrushDeactivated") as System.Windows.Media.Brush;
-        TitleBarForeground = FindResource("AppSpecificTitleBarForegroundBrushDeactivated") as System.Windows.Media.Brush;
+        TitleBarBackground = FindResource("TitleBrushDeactive") as System.Windows.Media.Brush;
+        TitleBarForeground = FindResource("TitleForegroundBrushDeactive") as System.Windows.Media.Brush;
     }
 
     private async void Config_SettingsLoaded(object? sender, evdaro.Settings.SettingsLoadedEventArgs e)
