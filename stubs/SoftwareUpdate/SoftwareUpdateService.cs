@@ -30,7 +30,7 @@ public class SoftwareUpdateService
         return false;
     }
 
-    public bool? CheckForUpdatesAndShowDialog(Action<Window> setTheme)
+    public bool? CheckForUpdatesAndShowDialog(Action<Window> setTheme, bool includePrereleases = false)
     {
         return false;
     }

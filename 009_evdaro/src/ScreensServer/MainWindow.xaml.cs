@@ -300,7 +300,7 @@ public partial class MainWindow : ChromelessWindow
                 if (_dongleAttached != dongleAttached)
                 {
                     ((Application.Current as ScreensServer.App)!).Log.Log(
-                        dongleAttached ? LogTypes.Info : LogTypes.Warning,
+                        dongleAttached ? LogTypes.Information : LogTypes.Warning,
                         dongleAttached
                             ? Strings.DongleAttached
                             : _dongleAttached.HasValue
@@ -839,10 +839,18 @@ public partial class MainWindow : ChromelessWindow
 
     private void Log_LogOccured(object? sender, LoggingEventArgs e)
     {
+        // Entries logged on other threads (clients, sources) are handled on the UI thread, which
+        // owns the list and the checkboxes.
+        if (!Dispatcher.CheckAccess())
+        {
+            Dispatcher.BeginInvoke(() => Log_LogOccured(sender, e));
+            return;
+        }
+
         // Exceptions are always listed and forwarded to clients whatever the checkboxes say. Debug
         // is grouped with Info, and Trace with Error.
         if (e.Type == LogTypes.Exception ||
-            (((e.Type == LogTypes.Info || e.Type == LogTypes.Debug) && InfoCheckBox.IsChecked == true) ||
+            (((e.Type == LogTypes.Information || e.Type == LogTypes.Debug) && InfoCheckBox.IsChecked == true) ||
              (e.Type == LogTypes.Warning && WarningsCheckBox.IsChecked == true) ||
              ((e.Type == LogTypes.Error || e.Type == LogTypes.Trace) && ErrorsCheckBox.IsChecked == true)))
         {
@@ -874,7 +882,7 @@ public partial class MainWindow : ChromelessWindow
             WarningsCountTextBlock.Text = _warningCount.ToString();
         }
 
-        if (e.Type == LogTypes.Info || e.Type == LogTypes.Debug)
+        if (e.Type == LogTypes.Information || e.Type == LogTypes.Debug)
         {
             _infoCount++;
             InfoCountTextBlock.Text = _infoCount.ToString();
