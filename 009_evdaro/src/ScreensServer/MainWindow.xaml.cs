@@ -75,6 +75,10 @@ public partial class MainWindow : ChromelessWindow
 
             _app = Application.Current as App;
 
+            // The licence check starts first and is awaited below, so a start that fails later
+            // (render manager, counters) still arms the unlicensed 15-minute exit.
+            Task licenseCheck = _app.LicenseController.Initialize();
+
             // A non-empty description is added to the window title.
             if (!_app.Helper.Config.Value.RenderManager.Description.IsNullOrEmpty())
             {
@@ -155,7 +159,7 @@ public partial class MainWindow : ChromelessWindow
             renderTimer.Start();
 
             //Dongle
-            await _app.LicenseController.Initialize();
+            await licenseCheck;
             _ = Task.Run(LoopTask);
 
             //SoftwareUpdate

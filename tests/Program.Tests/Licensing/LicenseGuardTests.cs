@@ -42,6 +42,17 @@ public class LicenseGuardTests
     }
 
     [Fact]
+    public async Task FirstCheckWithTheHiddenKeyCombinationIsRestrictedNotALicenceSource()
+    {
+        var guard = new ServerGuard("LicenseGuardTests" + Guid.NewGuid().ToString("N"));
+        guard.isRestricted = true;
+
+        await guard.Initialize();
+
+        Assert.Equal(ActivationMethod.Restricted, guard.Mode);
+    }
+
+    [Fact]
     public async Task MadeUpStoredOnlineLicenceIsRefusedAndTheGuardStillDecides()
     {
         var guard = new ServerGuard("LicenseGuardTests" + Guid.NewGuid().ToString("N"));
