@@ -2,10 +2,9 @@ namespace Program.Tests.Client;
 
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
-using System.Net;
-using System.Net.Sockets;
 using evdaro.Communication;
 using evdaro.Screens;
+using Program.Tests.Core;
 using Screens.Packets;
 using Xunit;
 using ScreensClient = evdaro.Screens.ScreensClient;
@@ -15,7 +14,7 @@ using ScreensClient = evdaro.Screens.ScreensClient;
 /// </summary>
 public class ScreensClientTests : IDisposable
 {
-    readonly int port = FreePort();
+    readonly int port = Transport.FreeTcpPort();
     readonly Communication server;
     readonly BlockingCollection<object> atServer = new();
     readonly List<ScreensClient> clients = new();
@@ -31,15 +30,6 @@ public class ScreensClientTests : IDisposable
     {
         clients.ForEach(c => c.Disconnect());
         server.Disconnect();
-    }
-
-    static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
     }
 
     internal static ScreensClientSettings Settings(int port) => new()
@@ -76,7 +66,7 @@ public class ScreensClientTests : IDisposable
     [Fact]
     public void Connect_WithNoServer_IsReportedNotThrown()
     {
-        var client = new ScreensClient(Settings(FreePort()));
+        var client = new ScreensClient(Settings(Transport.FreeTcpPort()));
         clients.Add(client);
         var states = new ConcurrentQueue<ConnectionState>();
         client.ConnectionStateChanged += (s, e) => states.Enqueue(e.ConnectionState);

@@ -116,7 +116,8 @@ public class TcpTransportTests
         listener.Start();
         try
         {
-            Assert.False(listener.AcceptTcpClientAsync().Wait(1500), "the client kept retrying after Disconnect");
+            // Without Disconnect the retry would come within the second after the refusal.
+            Assert.False(listener.AcceptTcpClientAsync().Wait(1200), "the client kept retrying after Disconnect");
         }
         finally
         {

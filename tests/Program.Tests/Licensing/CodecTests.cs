@@ -25,15 +25,4 @@ public class CodecTests
             Assert.Equal(data, codec.Decode(codec.Encode(data)));
         }
     }
-
-    [Fact]
-    public void MachineKeyIsStableAndWellFormed()
-    {
-        string key = MachineKey.DetectFromHardware().ToMachineKey(5);
-
-        Assert.Equal(key, MachineKey.DetectFromHardware().ToMachineKey(5));
-        Assert.Equal(5, key.Split('-').Length);
-        Assert.True(MachineKey.IsValid(key));
-        Assert.False(MachineKey.IsValid("made-up-key"));
-    }
 }

@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using System.Net;
-using System.Net.Sockets;
 using evdaro.Http;
+using Program.Tests.Core;
 using Xunit;
 
 namespace Program.Tests.Misc;
@@ -23,10 +23,7 @@ public class HttpClientTests
     // Answers /secure only for "Bearer fresh" and echoes the body of everything else.
     private static (HttpListener, string) StartServer(List<string> log)
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-        probe.Stop();
+        var url = $"http://127.0.0.1:{Transport.FreeTcpPort()}/";
         var listener = new HttpListener();
         listener.Prefixes.Add(url);
         listener.Start();
