@@ -9,6 +9,23 @@ namespace Program.Tests.Controls;
 
 public class ControlsRulesTests
 {
+    // Issue 6 asks for the elements' text rules (casing, trimming, alignment) to be tested where they run without WPF.
+    [Fact]
+    public void TextRules_CaseTrimAndAlign()
+    {
+        Assert.Equal("ANNA MÜLLER", "Anna Müller".ApplyCasing(Casings.Uppercase));
+        Assert.Equal("anna müller", "Anna Müller".ApplyCasing(Casings.Lowercase));
+        Assert.Equal("Anna Müller", "Anna Müller".ApplyCasing(Casings.AsIs));
+        Assert.Equal("A. Maria Müller", "  Anna  Maria Müller ".TrimFirstname());
+        Assert.Equal("Smith", "Smith".TrimFirstname());
+        Assert.Equal(5, "1.234,5".DecimalPointIndex());
+        // A 40 wide text in 100, 25 of it before the decimal point.
+        Assert.Equal(0d, TextAlignments.Left.GetTextOffset(100, 40, 25));
+        Assert.Equal(60d, TextAlignments.Right.GetTextOffset(100, 40, 25));
+        Assert.Equal(30d, TextAlignments.Center.GetTextOffset(100, 40, 25));
+        Assert.Equal(25d, TextAlignments.DecimalPoint.GetTextOffset(100, 40, 25));
+    }
+
     [Fact]
     public void TimePrecision_TruncatesTheRunTimeToItsDecimals()
     {
