@@ -9,7 +9,7 @@ namespace Program.Tests.Controls;
 
 public class ControlsRulesTests
 {
-    // Issue 6 asks for the elements' text rules (casing, trimming, alignment) to be tested where they run without WPF.
+    // The text rules that TextElement applies: casing, first-name trimming, alignment.
     [Fact]
     public void TextRules_CaseTrimAndAlign()
     {
