@@ -3,10 +3,9 @@
 /// </summary>
 internal sealed partial class PrefetchedByteStream
 {
-    private int kkf;
+    private int kkf = -1;
 
-    public PrefetchedByteStream(System.IO.Stream inner, int prefetched = -1) : base(inner)
+    public PrefetchedByteStream(System.IO.Stream inner) : base(inner)
     {
-        kkf = prefetched;
     }
 }

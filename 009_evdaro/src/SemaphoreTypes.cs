@@ -29,10 +29,7 @@ internal class InfoException : Exception
 
     public InfoException(int errno) : base("The semaphore call failed with error " + errno + ".")
     {
-        ErrorCode = errno;
     }
-
-    public int ErrorCode { get; }
 }
 
 /// <summary>

@@ -7,8 +7,6 @@ using System.Collections.Concurrent;
 /// </summary>
 internal sealed class ServiceLocator
 {
-    private readonly ConcurrentDictionary<Type, object> services = new ConcurrentDictionary<Type, object>();
-
     public static ServiceLocator Instance { get; } = new ServiceLocator();
 
     public ILicenseSource LicenseSource { get; } = new DefaultLicenseSource();
@@ -16,7 +14,7 @@ internal sealed class ServiceLocator
     // The resolvers read the default source under this name.
     public ILicenseSource mtw => LicenseSource;
 
-    public object GetService(Type serviceType) => services.TryGetValue(serviceType, out object service) ? service : null;
+    public object GetService(Type serviceType) => null;
 
     public object Resolve(Type serviceType) => GetService(serviceType);
 }

@@ -22,12 +22,6 @@ namespace evdaro.Licensing.Dongle
 
         public DongleLicense License { get; private set; }
 
-        public List<MatrixDongle> AttachedDongles => License.AttachedDongles;
-
-        public List<MatrixDongle> ValidDongles => License.ValidDongles;
-
-        public bool IsAnyDongleAttached => License.AttachedDongles.Count > 0;
-
         public bool HasRequiredLicenses => License.ValidDongles.Count > 0;
 
         /// <summary>

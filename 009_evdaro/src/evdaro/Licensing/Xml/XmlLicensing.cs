@@ -11,16 +11,10 @@ namespace evdaro.Licensing.Xml
         public XmlLicensing(string productName, string[] publicKeys = null, string[] trialKeys = null)
         {
             ProductName = productName;
-            PublicKeys = publicKeys;
-            TrialKeys = trialKeys;
             Filename = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), productName ?? "", "License.xml");
         }
 
         public string ProductName { get; }
-
-        public string[] PublicKeys { get; }
-
-        public string[] TrialKeys { get; }
 
         public string Filename { get; set; }
 
