@@ -13,7 +13,7 @@ internal sealed class LicenseStore2 : ILicenseData
 
     public LicenseStore2(string name)
     {
-        this.name = name ?? throw new ArgumentNullException(nameof(name));
+        this.name = name;
     }
 
     public RegistryKey RegistryRoot { get; set; }

@@ -40,10 +40,6 @@ internal static class JsonObjectExtensions
         {
             return;
         }
-        if (value is JsonObject child && child.Count == 0)
-        {
-            return;
-        }
         node.AddValue(key, value);
     }
 
@@ -62,7 +58,6 @@ internal static class JsonObjectExtensions
         /// </summary>
         public bool IsLegacyFormat
         {
-            get => node.TryGetPropertyValue("IsLegacyFormat", out JsonNode value) && value != null && value.GetValue<bool>();
             set => node["IsLegacyFormat"] = value;
         }
     }

@@ -41,10 +41,6 @@ internal sealed class MachineKey
     /// </summary>
     public string ToMachineKey(int groups)
     {
-        if (groups < 1 || groups > 10)
-        {
-            throw new ArgumentOutOfRangeException(nameof(groups));
-        }
         byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(string.Join("|", components)));
         var result = new StringBuilder();
         for (int i = 0; i < groups * 5; i++)
@@ -55,7 +51,7 @@ internal sealed class MachineKey
             }
             // Five bits per character, taken from the hash in order.
             int bit = i * 5;
-            int value = ((hash[bit / 8] << 8 | (bit / 8 + 1 < hash.Length ? hash[bit / 8 + 1] : 0)) >> (11 - bit % 8)) & 31;
+            int value = ((hash[bit / 8] << 8 | hash[bit / 8 + 1]) >> (11 - bit % 8)) & 31;
             result.Append(Alphabet[value]);
         }
         return result.ToString();

@@ -57,7 +57,7 @@ internal sealed class CipherTransformer
 
     public CipherTransformer(IStreamDigest cipher, IOutputSink padding = null)
     {
-        this.cipher = cipher ?? throw new ArgumentNullException(nameof(cipher));
+        this.cipher = cipher;
         this.padding = padding;
     }
 
@@ -85,10 +85,6 @@ internal sealed class CipherTransformer
         }
         else
         {
-            if (input.Length % blockSize != 0)
-            {
-                throw new Org.BouncyCastle.Crypto.DataLengthException("The data does not fill whole blocks.");
-            }
             buffer = (byte[])input.Clone();
         }
         for (int offset = 0; offset < buffer.Length; offset += blockSize)
