@@ -22,8 +22,6 @@ namespace evdaro.Licensing.Xml
 
         public LicensingStates State { get; private set; }
 
-        public string StateText { get; private set; }
-
         public string Licensee => License?.Licensee;
 
         public void LoadLicense()
@@ -32,13 +30,11 @@ namespace evdaro.Licensing.Xml
             {
                 License = XmlLicense.Load(Filename, ProductName);
                 State = License.State;
-                StateText = License.StateText;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 License = null;
                 State = System.IO.File.Exists(Filename) ? LicensingStates.LicenseParsingError : LicensingStates.NoLicenseFilePresent;
-                StateText = GetStateText(e);
             }
         }
 
