@@ -48,7 +48,7 @@ namespace evdaro.Screens
                         }
 
                     }
-                    Thread.Sleep(System.Math.Max(1000, 1000 * Settings.RequestPreviewIntervalSeconds));
+                    Thread.Sleep(Math.Max(1000, 1000 * Settings.RequestPreviewIntervalSeconds));
                 }
                 catch (ThreadAbortException)
                 {

@@ -477,23 +477,7 @@ public static class StringExtensions
     }
 
     /// <summary>
-    /// string.Format that never throws: a null format gives "", and a format that does not fit its
-    /// arguments is returned as it is.
+    /// TryFormat, with "" for a null format.
     /// </summary>
-    public static string SafeFormat( string? format, params object?[] args )
-    {
-        if (format == null)
-        {
-            return "";
-        }
-
-        try
-        {
-            return string.Format( format, args );
-        }
-        catch (FormatException)
-        {
-            return format;
-        }
-    }
+    public static string SafeFormat( string? format, params object?[] args ) => TryFormat( format!, args! ) ?? "";
 }

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Imaging;
+using evdaro.Wpf.Extensions;
 
 namespace Screens.Controls;
 
@@ -42,12 +42,7 @@ public class ImageElement : Image, IScreensElement
         }
         try
         {
-            var bitmap = new BitmapImage();
-            bitmap.BeginInit();
-            bitmap.CacheOption = BitmapCacheOption.OnLoad;
-            bitmap.UriSource = new Uri(Path.GetFullPath(Filename));
-            bitmap.EndInit();
-            Source = bitmap;
+            Source = File.ReadAllBytes(Path.GetFullPath(Filename)).ToImageSource();
         }
         catch (Exception ex)
         {

@@ -2,8 +2,8 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Imaging;
 using System.Windows.Threading;
+using evdaro.Wpf.Extensions;
 using Transitionals.Controls;
 using Transitionals.Transitions;
 
@@ -108,12 +108,7 @@ public class SlideshowElement : TransitionElement, IScreensElement
             return;
         try
         {
-            var bitmap = new BitmapImage();
-            bitmap.BeginInit();
-            bitmap.CacheOption = BitmapCacheOption.OnLoad;
-            bitmap.UriSource = new Uri(_files[_index]);
-            bitmap.EndInit();
-            Content = new Image { Source = bitmap };
+            Content = new Image { Source = File.ReadAllBytes(_files[_index]).ToImageSource() };
         }
         catch (Exception ex)
         {

@@ -16,13 +16,13 @@ public class ScreensClientTests : IDisposable
 {
     readonly int port = Transport.FreeTcpPort();
     readonly Communication server;
-    readonly BlockingCollection<object> atServer = new();
+    readonly Transport.Inbox<object> atServer;
     readonly List<ScreensClient> clients = new();
 
     public ScreensClientTests()
     {
         server = new Communication(CommunicationSettings.CreateTcpServer(port, Serialization.Json));
-        server.ObjectReceived += (s, e) => atServer.Add(e.Object);
+        atServer = Transport.Objects(server);
         server.Connect();
     }
 
@@ -57,11 +57,7 @@ public class ScreensClientTests : IDisposable
         return client;
     }
 
-    internal T Next<T>()
-    {
-        Assert.True(atServer.TryTake(out var packet, 5000), "nothing reached the server");
-        return Assert.IsType<T>(packet);
-    }
+    internal T Next<T>() => Assert.IsType<T>(atServer.Next());
 
     [Fact]
     public void Connect_WithNoServer_IsReportedNotThrown()
