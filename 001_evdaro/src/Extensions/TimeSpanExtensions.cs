@@ -340,13 +340,13 @@ public static class TimeSpanExtensions
 
     /// <summary>
     /// Days, hours, minutes and seconds that are not zero, e.g. "2 days 3 hours 5 minutes"; a zero
-    /// span gives "0 seconds" and a null span the default text.
+    /// span gives "0 seconds" and a null span "".
     /// </summary>
-    public static string ToReadableStringOrDefault(this TimeSpan? timespan, string defaultText = "")
+    public static string ToReadableStringOrDefault(this TimeSpan? timespan)
     {
         if (timespan == null)
         {
-            return defaultText;
+            return "";
         }
 
         var value = timespan.Value.Duration();

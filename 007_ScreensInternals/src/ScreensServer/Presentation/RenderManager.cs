@@ -702,12 +702,7 @@ namespace ScreensServer.Presentation
         /// </summary>
         internal static string GetLayoutNameFromLocation(string location)
         {
-            if (location.IsNullOrEmpty())
-            {
-                return null;
-            }
-
-            if (location.Contains("/"))
+            if (location != null && location.Contains("/"))
             {
                 location = location.Substring(location.IndexOf("/") + 1);
             }

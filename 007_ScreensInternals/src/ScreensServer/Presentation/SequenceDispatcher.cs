@@ -95,9 +95,7 @@ namespace ScreensServer.Presentation
             }),null);
         }
         /// <summary>
-        /// Brings the dispatcher to idle before a layout is loaded from outside the sequence: the running
-        /// sequence is stopped, so no further sequence layout replaces the one loaded next. The text commands
-        /// that call this run on the UI thread, where the sequence layouts are shown too.
+        /// Stops the running sequence, so it does not replace a layout loaded from outside it.
         /// </summary>
         internal void WaitForIdle()
         {
