@@ -16,13 +16,13 @@ public class ScreensClientTests : IDisposable
 {
     readonly int port = Transport.FreeTcpPort();
     readonly Communication server;
-    readonly Transport.Inbox<object> atServer;
+    readonly BlockingCollection<object> atServer = new();
     readonly List<ScreensClient> clients = new();
 
     public ScreensClientTests()
     {
         server = new Communication(CommunicationSettings.CreateTcpServer(port, Serialization.Json));
-        atServer = Transport.Objects(server);
+        server.ObjectReceived += (s, e) => atServer.Add(e.Object);
         server.Connect();
     }
 
@@ -57,7 +57,11 @@ public class ScreensClientTests : IDisposable
         return client;
     }
 
-    internal T Next<T>() => Assert.IsType<T>(atServer.Next());
+    internal T Next<T>()
+    {
+        Assert.True(atServer.TryTake(out var packet, 5000), "nothing reached the server");
+        return Assert.IsType<T>(packet);
+    }
 
     [Fact]
     public void Connect_WithNoServer_IsReportedNotThrown()
