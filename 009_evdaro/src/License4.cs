@@ -16,7 +16,7 @@ internal sealed class License4 : ILicense
     private DateTime? issueDate;
     private DateTime? expiryDate;
     private DateTime? supportExpiryDate;
-    private Licensee licensee;
+    private Babel.Licensing.Licensee licensee;
     private string type;
     private int? licensedSeats;
     private string licenseKey;
