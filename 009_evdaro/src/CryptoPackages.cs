@@ -145,10 +145,6 @@ internal sealed class LicenseBlob
 {
     public LicenseBlob(byte[] blob)
     {
-        if (blob == null || blob.Length < 32)
-        {
-            throw new System.ArgumentException("Not a public key blob.");
-        }
         int bits = System.BitConverter.ToInt32(blob, 24);
         int length = bits / 8;
         if (length <= 0 || blob.Length < 32 + length)
@@ -184,16 +180,7 @@ internal abstract class akl : AsymmetricKeyParameter
 /// </summary>
 internal abstract class aos
 {
-    protected aos() : this(new System.IO.MemoryStream())
-    {
-    }
-
-    protected aos(System.IO.Stream output)
-    {
-        Output = output;
-    }
-
-    public System.IO.Stream Output { get; }
+    public System.IO.Stream Output { get; } = new System.IO.MemoryStream();
 
     public abstract void Visit(object value);
 

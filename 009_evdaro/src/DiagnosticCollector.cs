@@ -13,7 +13,7 @@ internal abstract class DiagnosticCollector
 
     protected DiagnosticCollector(JsonObject output)
     {
-        OutputNode = output ?? throw new ArgumentNullException(nameof(output));
+        OutputNode = output;
     }
 
     public JsonObject OutputNode { get; }

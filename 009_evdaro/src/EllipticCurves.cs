@@ -143,7 +143,7 @@ internal sealed class PayloadProtocol
 {
     public PayloadProtocol(CryptoContext context)
     {
-        Context = context ?? throw new ArgumentNullException(nameof(context));
+        Context = context;
     }
 
     public CryptoContext Context { get; }

@@ -6,8 +6,5 @@ internal sealed class ExceptionReport : PackageInfo
     public ExceptionReport(System.Exception exception, ReportSettings settings = null)
         : base(exception.GetType().FullName, CommonHelpers.BuildExceptionReport(exception).ToJsonString())
     {
-        Settings = settings ?? new ReportSettings();
     }
-
-    public ReportSettings Settings { get; }
 }

@@ -18,7 +18,7 @@ internal sealed partial class LicenseKeyWithCode
 
     public LicenseKeyWithCode(BigInteger code, aln owner) : base(false, owner)
     {
-        kxl = code ?? throw new System.ArgumentNullException(nameof(code));
+        kxl = code;
     }
 }
 
@@ -28,7 +28,7 @@ internal sealed partial class LicenseKeyWithSeries
 
     public LicenseKeyWithSeries(BigInteger series, aln owner) : base(true, owner)
     {
-        kxo = series ?? throw new System.ArgumentNullException(nameof(series));
+        kxo = series;
     }
 }
 

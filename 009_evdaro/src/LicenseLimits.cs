@@ -5,9 +5,9 @@ internal class LicenseLimits
 {
     public LicenseLimits(DeactivateResponse response)
     {
-        LicenseId = response?.LicenseId;
-        Quantity = response?.Quota ?? 0;
-        Limit = response?.Duration ?? 0;
+        LicenseId = response.LicenseId;
+        Quantity = response.Quota;
+        Limit = response.Duration;
     }
 
     public string LicenseId { get; }

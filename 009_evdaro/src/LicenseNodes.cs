@@ -12,7 +12,7 @@ internal abstract class LicenseNode : ILicenseObserver
 
     public IEnumerable<ILicenseUpdater> Children => children;
 
-    public void Attach(ILicenseUpdater updater) => children.Add(updater ?? throw new System.ArgumentNullException(nameof(updater)));
+    public void Attach(ILicenseUpdater updater) => children.Add(updater);
 
     public void Detach(ILicenseUpdater updater) => children.Remove(updater);
 

@@ -15,7 +15,7 @@ internal sealed class LicenseContextAdapter : ILicenseSource
 
     public LicenseContextAdapter(System.ComponentModel.LicenseContext context)
     {
-        this.context = context ?? throw new ArgumentNullException(nameof(context));
+        this.context = context;
     }
 
     public ILicenseSource muh { get => Parent; set => Parent = value; }
@@ -52,10 +52,8 @@ internal sealed class LicenseWrapper : System.ComponentModel.License
 
     public LicenseWrapper(ILicense license)
     {
-        this.license = license ?? throw new ArgumentNullException(nameof(license));
+        this.license = license;
     }
-
-    public ILicense License => license;
 
     public override string LicenseKey => license?.LicenseKey;
 
@@ -74,10 +72,6 @@ internal sealed class LicenseRegistry
 {
     public string GetLicenseKey(Assembly assembly)
     {
-        if (assembly == null)
-        {
-            throw new ArgumentNullException(nameof(assembly));
-        }
         string name = assembly.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith(".licenses", StringComparison.OrdinalIgnoreCase) || n.EndsWith(".license", StringComparison.OrdinalIgnoreCase));
         if (name == null)
         {
@@ -98,7 +92,7 @@ internal static class TokenGenerator
 
     public static string Generate(string prefix, int length)
     {
-        StringBuilder builder = new StringBuilder(prefix ?? string.Empty);
+        StringBuilder builder = new StringBuilder(prefix);
         while (builder.Length < length)
         {
             builder.Append(Characters[RandomNumberGenerator.GetInt32(Characters.Length)]);
@@ -114,7 +108,7 @@ internal static class HexGrouping
 {
     public static string Group(string text, int size)
     {
-        if (string.IsNullOrEmpty(text) || size <= 0)
+        if (string.IsNullOrEmpty(text))
         {
             return text;
         }

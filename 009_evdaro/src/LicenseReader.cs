@@ -17,7 +17,7 @@ internal sealed class LicenseReader
 
     public LicenseReader(ILicenseFinderEx host)
     {
-        this.host = host ?? throw new ArgumentNullException(nameof(host));
+        this.host = host;
     }
 
     public IEnumerable<ILicense> Licenses => licenses;

@@ -102,7 +102,7 @@ internal abstract class LicenseClientBase
 
     protected LicenseClientBase(LicensingClient client)
     {
-        this.client = client ?? throw new ArgumentNullException(nameof(client));
+        this.client = client;
     }
 
     protected Task<CallInvoker> CreateCallInvokerAsync(string userKey)
@@ -125,7 +125,7 @@ internal abstract class ClientPoolBase
 
     protected ClientPoolBase(LicensingClient client)
     {
-        this.client = client ?? throw new ArgumentNullException(nameof(client));
+        this.client = client;
     }
 
     protected LicensingClient Configuration => client;
