@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
 using System.Text;
 
 /// <summary>
@@ -84,21 +83,12 @@ internal sealed class LicenseRegistry
 }
 
 /// <summary>
-/// Makes identifiers: the prefix followed by random capitals and digits, up to the given length.
+/// Makes identifiers: the prefix followed by random characters (RandomSource), up to the given length.
 /// </summary>
 internal static class TokenGenerator
 {
-    private const string Characters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
-
-    public static string Generate(string prefix, int length)
-    {
-        StringBuilder builder = new StringBuilder(prefix);
-        while (builder.Length < length)
-        {
-            builder.Append(Characters[RandomNumberGenerator.GetInt32(Characters.Length)]);
-        }
-        return builder.ToString();
-    }
+    public static string Generate(string prefix, int length) =>
+        length > prefix.Length ? prefix + new RandomSource().NextString(length - prefix.Length) : prefix;
 }
 
 /// <summary>
@@ -106,12 +96,5 @@ internal static class TokenGenerator
 /// </summary>
 internal static class HexGrouping
 {
-    public static string Group(string text, int size)
-    {
-        if (string.IsNullOrEmpty(text))
-        {
-            return text;
-        }
-        return string.Join("-", Enumerable.Range(0, (text.Length + size - 1) / size).Select(i => text.Substring(i * size, Math.Min(size, text.Length - i * size))));
-    }
+    public static string Group(string text, int size) => LicenseKeys.InsertSeparators(text, size);
 }

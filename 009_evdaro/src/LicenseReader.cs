@@ -91,7 +91,6 @@ internal sealed class LicenseReader
             }
             else if (name == Name(117601, 60481))
             {
-                string data = child.Element(Name(117431, 63291))?.Value;
                 license.Licensee = new Licensee
                 {
                     Id = Attribute(child, 67735, 60644),
@@ -99,7 +98,7 @@ internal sealed class LicenseReader
                     Country = Attribute(child, 117452, 59899),
                     Company = Attribute(child, 117482, 60084),
                     Email = Attribute(child, 117381, 63159),
-                    Data = data == null ? null : Convert.FromBase64String(data)
+                    Data = child.GetChildElementBytes(Name(117431, 63291))
                 };
             }
             else if (name == Name(117355, 62680))
@@ -136,10 +135,8 @@ internal sealed class LicenseReader
                     node.Title = Attribute(nodeElement, 67735, 60644);
                     node.ExpiresAt = Date(nodeElement, 73510, 61168);
                     node.Group = nodeElement.Element(Name(117269, 62361))?.Value;
-                    string key = nodeElement.Element(Name(104918, 58822))?.Value;
-                    node.Key = key == null ? null : Convert.FromBase64String(key);
-                    string payload = nodeElement.Element(Name(117431, 63291))?.Value;
-                    node.Payload = payload == null ? null : Convert.FromBase64String(payload);
+                    node.Key = nodeElement.GetChildElementBytes(Name(104918, 58822));
+                    node.Payload = nodeElement.GetChildElementBytes(Name(117431, 63291));
                     license.Products.Add(node);
                 }
             }
@@ -193,8 +190,7 @@ internal sealed class LicenseReader
             sink.OnLicenseLoaded(reader);
         }
         Verifier = verifier;
-        string value = element.Element(Name(68877, 58299))?.Value;
-        Signature = value == null ? null : Convert.FromBase64String(value);
+        Signature = element.GetChildElementBytes(Name(68877, 58299));
     }
 }
 
