@@ -135,19 +135,25 @@ internal abstract class ClientPoolBase
     protected Task<HttpClient> GetClientAsync(string userKey)
     {
         ClientSettings settings = client.Settings;
-        HttpOptions options = new HttpOptions();
-        settings.httpConfigure?.Invoke(options);
-        HttpClient httpClient = options.Handler == null ? new HttpClient() : new HttpClient(options.Handler, false);
+        HttpClient httpClient = NewHttpClient(settings);
         httpClient.BaseAddress = new Uri(settings.Address);
-        if (options.Timeout.HasValue)
-        {
-            httpClient.Timeout = options.Timeout.Value;
-        }
         if (!string.IsNullOrEmpty(userKey))
         {
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", userKey);
         }
         return Task.FromResult(httpClient);
+    }
+
+    internal static HttpClient NewHttpClient(ClientOptions settings)
+    {
+        HttpOptions options = new HttpOptions();
+        settings.httpConfigure?.Invoke(options);
+        HttpClient httpClient = options.Handler == null ? new HttpClient() : new HttpClient(options.Handler, false);
+        if (options.Timeout.HasValue)
+        {
+            httpClient.Timeout = options.Timeout.Value;
+        }
+        return httpClient;
     }
 }
 
@@ -213,13 +219,7 @@ internal sealed class GrpcAccountClient : IWebRequestBuilder
 
     public async Task<ActivationResult4> SendAsync(string url, PackageInfo package, CancellationToken cancellationToken = default)
     {
-        HttpOptions options = new HttpOptions();
-        owner.Context.httpConfigure?.Invoke(options);
-        using HttpClient client = options.Handler == null ? new HttpClient() : new HttpClient(options.Handler, false);
-        if (options.Timeout.HasValue)
-        {
-            client.Timeout = options.Timeout.Value;
-        }
+        using HttpClient client = ClientPoolBase.NewHttpClient(owner.Context);
         using StringContent content = new StringContent(package.Source ?? string.Empty, System.Text.Encoding.UTF8, "application/json");
         using HttpResponseMessage response = await client.PostAsync(url, content, cancellationToken);
         response.EnsureSuccessStatusCode();
