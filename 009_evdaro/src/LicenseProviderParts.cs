@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
 using System.Text;
 
 /// <summary>
@@ -15,7 +14,7 @@ internal sealed class LicenseContextAdapter : ILicenseSource
 
     public LicenseContextAdapter(System.ComponentModel.LicenseContext context)
     {
-        this.context = context ?? throw new ArgumentNullException(nameof(context));
+        this.context = context;
     }
 
     public ILicenseSource muh { get => Parent; set => Parent = value; }
@@ -52,10 +51,8 @@ internal sealed class LicenseWrapper : System.ComponentModel.License
 
     public LicenseWrapper(ILicense license)
     {
-        this.license = license ?? throw new ArgumentNullException(nameof(license));
+        this.license = license;
     }
-
-    public ILicense License => license;
 
     public override string LicenseKey => license?.LicenseKey;
 
@@ -74,10 +71,6 @@ internal sealed class LicenseRegistry
 {
     public string GetLicenseKey(Assembly assembly)
     {
-        if (assembly == null)
-        {
-            throw new ArgumentNullException(nameof(assembly));
-        }
         string name = assembly.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith(".licenses", StringComparison.OrdinalIgnoreCase) || n.EndsWith(".license", StringComparison.OrdinalIgnoreCase));
         if (name == null)
         {
@@ -90,21 +83,12 @@ internal sealed class LicenseRegistry
 }
 
 /// <summary>
-/// Makes identifiers: the prefix followed by random capitals and digits, up to the given length.
+/// Makes identifiers: the prefix followed by random characters (RandomSource), up to the given length.
 /// </summary>
 internal static class TokenGenerator
 {
-    private const string Characters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
-
-    public static string Generate(string prefix, int length)
-    {
-        StringBuilder builder = new StringBuilder(prefix ?? string.Empty);
-        while (builder.Length < length)
-        {
-            builder.Append(Characters[RandomNumberGenerator.GetInt32(Characters.Length)]);
-        }
-        return builder.ToString();
-    }
+    public static string Generate(string prefix, int length) =>
+        length > prefix.Length ? prefix + new RandomSource().NextString(length - prefix.Length) : prefix;
 }
 
 /// <summary>
@@ -112,12 +96,5 @@ internal static class TokenGenerator
 /// </summary>
 internal static class HexGrouping
 {
-    public static string Group(string text, int size)
-    {
-        if (string.IsNullOrEmpty(text) || size <= 0)
-        {
-            return text;
-        }
-        return string.Join("-", Enumerable.Range(0, (text.Length + size - 1) / size).Select(i => text.Substring(i * size, Math.Min(size, text.Length - i * size))));
-    }
+    public static string Group(string text, int size) => LicenseKeys.InsertSeparators(text, size);
 }
