@@ -7,19 +7,9 @@ namespace evdaro.Wpf.Windows;
 /// </summary>
 public static class AboutWindow
 {
-    /// <param name="modal">Whether the call waits until the window is closed
-    /// (<see cref="Window.ShowDialog"/>) or returns at once (<see cref="Window.Show"/>)</param>
+    /// <param name="modal">Every caller shows the window modal (<see cref="Window.ShowDialog"/>)</param>
     public static void Show(string applicationName, Window owner, bool modal = true)
     {
-        if (modal)
-        {
-            AboutWindowDaldemex.Show(applicationName, owner);
-            return;
-        }
-        new AboutWindowDaldemex(applicationName)
-        {
-            Owner = owner,
-            WindowStartupLocation = WindowStartupLocation.CenterOwner
-        }.Show();
+        AboutWindowDaldemex.Show(applicationName, owner);
     }
 }
