@@ -1,12 +1,9 @@
 // Stand-in for Syncfusion's GridColumnChooserController: joins a grid to its column chooser window.
 namespace Syncfusion.UI.Xaml.Grid;
 
-public class GridColumnChooserController : GridColumnDragDropController
+public class GridColumnChooserController
 {
-    public GridColumnChooserController(SfDataGrid dataGrid, ColumnChooser columnChooser) : base(dataGrid)
+    public GridColumnChooserController(SfDataGrid dataGrid, ColumnChooser columnChooser)
     {
-        ColumnChooser = columnChooser;
     }
-
-    public ColumnChooser ColumnChooser { get; }
 }

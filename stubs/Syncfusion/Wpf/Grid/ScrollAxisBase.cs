@@ -11,7 +11,7 @@ public class ScrollAxisBase
         scrollViewer.ScrollChanged += (_, _) => Changed?.Invoke(this, EventArgs.Empty);
     }
 
-    public IScrollBar ScrollBar { get; }
+    public ScrollViewerScrollBar ScrollBar { get; }
 
     public event EventHandler? Changed;
 }

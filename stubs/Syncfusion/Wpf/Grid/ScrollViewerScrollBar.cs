@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 namespace Syncfusion.UI.Xaml.ScrollAxis;
 
-internal class ScrollViewerScrollBar : IScrollBar
+public class ScrollViewerScrollBar
 {
     private readonly ScrollViewer _scrollViewer;
 

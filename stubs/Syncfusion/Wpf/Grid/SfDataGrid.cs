@@ -11,14 +11,14 @@ public class SfDataGrid : DataGrid
 {
     internal VisualContainer? VisualContainer { get; set; }
 
-    public GridColumnDragDropController? GridColumnDragDropController { get; set; }
+    public GridColumnChooserController? GridColumnDragDropController { get; set; }
 
     public event EventHandler<GridItemsSourceChangedEventArgs>? ItemsSourceChanged;
 
     protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
     {
         base.OnItemsSourceChanged(oldValue, newValue);
-        ItemsSourceChanged?.Invoke(this, new GridItemsSourceChangedEventArgs(oldValue, newValue));
+        ItemsSourceChanged?.Invoke(this, new GridItemsSourceChangedEventArgs());
     }
 
     public void Serialize(Stream stream)

@@ -1,12 +1,9 @@
-// Stand-in for Syncfusion's licence provider: the stand-in controls need no licence, so the key is only kept.
+// Stand-in for Syncfusion's licence provider: the stand-in controls need no licence, so the key is not used.
 namespace Syncfusion.Licensing;
 
 public static class SyncfusionLicenseProvider
 {
-    public static string? LicenseKey { get; private set; }
-
     public static void RegisterLicense(string licenseKey)
     {
-        LicenseKey = licenseKey;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Syncfusion's AutoGeneratingPropertyGridItemEventArgs: lets a handler change a property's category and expand mode, or skip it.
+// Stand-in for Syncfusion's AutoGeneratingPropertyGridItemEventArgs: lets a handler change a property's category and expand mode.
 namespace Syncfusion.Windows.PropertyGrid;
 
 public class AutoGeneratingPropertyGridItemEventArgs : EventArgs
@@ -13,6 +13,4 @@ public class AutoGeneratingPropertyGridItemEventArgs : EventArgs
     public string? Category { get; set; }
 
     public PropertyExpandModes ExpandMode { get; set; }
-
-    public bool Cancel { get; set; }
 }

@@ -8,6 +8,4 @@ public interface ITypeEditor
     object Create(PropertyInfo propertyInfo);
 
     void Attach(PropertyViewItem property, PropertyItem info);
-
-    void Detach(PropertyViewItem property);
 }

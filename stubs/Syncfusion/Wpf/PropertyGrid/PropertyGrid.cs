@@ -49,8 +49,7 @@ public class PropertyGrid : ContentControl
             var item = new PropertyItem(selected, descriptor);
             var args = new AutoGeneratingPropertyGridItemEventArgs(item) { Category = descriptor.Category, ExpandMode = PropertyExpandMode };
             AutoGeneratingPropertyGridItem?.Invoke(this, args);
-            if (!args.Cancel)
-                items.Add((EnableGrouping ? args.Category ?? "" : "", item));
+            items.Add((EnableGrouping ? args.Category ?? "" : "", item));
         }
 
         var sorted = SortDirection == ListSortDirection.Ascending

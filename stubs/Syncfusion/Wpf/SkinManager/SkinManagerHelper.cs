@@ -8,7 +8,5 @@ public static class SkinManagerHelper
     public static readonly DependencyProperty ScrollBarModeProperty =
         DependencyProperty.RegisterAttached("ScrollBarMode", typeof(ScrollBarMode), typeof(SkinManagerHelper), new PropertyMetadata(ScrollBarMode.Default));
 
-    public static ScrollBarMode GetScrollBarMode(DependencyObject obj) => (ScrollBarMode)obj.GetValue(ScrollBarModeProperty);
-
     public static void SetScrollBarMode(DependencyObject obj, ScrollBarMode value) => obj.SetValue(ScrollBarModeProperty, value);
 }

@@ -3,10 +3,6 @@ namespace Syncfusion.SfSkinManager;
 
 public class Theme
 {
-    public Theme()
-    {
-    }
-
     public Theme(string themeName)
     {
         ThemeName = themeName;
