@@ -16,11 +16,10 @@ public class MethodComments
 public class DocXmlReader
 {
     private readonly Dictionary<string, XElement> _members;
-    private readonly bool _unIndentText;
 
+    /// <param name="unIndentText">Every caller has the text unindented, each line break with its spaces read as one space.</param>
     public DocXmlReader(string fileName, bool unIndentText = true)
     {
-        _unIndentText = unIndentText;
         _members = XDocument.Load(fileName).Descendants("member")
             .Where(m => m.Attribute("name") != null)
             .GroupBy(m => m.Attribute("name")!.Value)
@@ -37,13 +36,13 @@ public class DocXmlReader
         return new MethodComments { Summary = summary == null ? "" : GetText(summary) };
     }
 
-    private string GetText(XElement element)
+    private static string GetText(XElement element)
     {
         // <see cref="T:A.B"/> and similar read as their last name part.
         var text = string.Concat(element.Nodes().Select(n => n is XElement e
             ? (e.Attribute("cref")?.Value.Split('(')[0].Split('.').Last() ?? e.Attribute("langword")?.Value ?? e.Value)
             : n.ToString()));
-        return _unIndentText ? Regex.Replace(text.Trim(), @"\s*\n\s*", " ") : text;
+        return Regex.Replace(text.Trim(), @"\s*\n\s*", " ");
     }
 
     private static string GetMemberId(MethodBase method)

@@ -24,20 +24,14 @@ namespace evdaro.Ndi
     {
         public NdiOutput(NdiFramerates framerate, string name, int frameWidth, int frameHeight, FrameworkElement renderControl)
         {
-            Framerate = framerate;
-            Name = name;
             FrameWidth = frameWidth;
             FrameHeight = frameHeight;
-            RenderControl = renderControl;
         }
 
-        public NdiFramerates Framerate { get; }
-        public string Name { get; }
-        public FrameworkElement RenderControl { get; }
         public int FrameWidth { get; }
         public int FrameHeight { get; }
-        public int Fps { get; private set; }
-        public TimeSpan FrameRenderDuration { get; private set; }
+        public int Fps { get; }
+        public TimeSpan FrameRenderDuration { get; }
 
         public void Start()
         {

@@ -1,13 +1,11 @@
 // Stand-in for the RateLimiter package: a time limiter that lets at most a number of calls pass per interval, usable as an HTTP handler.
-using ComposableAsync;
-
 namespace RateLimiter
 {
     /// <summary>
     /// Lets at most maxCount calls start within any interval; further calls wait until the oldest
     /// start leaves the interval.
     /// </summary>
-    public class TimeLimiter : IDispatcher
+    public class TimeLimiter
     {
         private readonly int _maxCount;
         private readonly TimeSpan _interval;
@@ -48,29 +46,21 @@ namespace RateLimiter
 
 namespace ComposableAsync
 {
-    /// <summary>
-    /// Something that decides when a call may run.
-    /// </summary>
-    public interface IDispatcher
-    {
-        Task Enqueue(CancellationToken cancellationToken);
-    }
-
     public static class DispatcherExtension
     {
         /// <summary>
-        /// An HTTP handler that sends each request once the dispatcher lets it pass.
+        /// An HTTP handler that sends each request once the limiter lets it pass.
         /// </summary>
-        public static DelegatingHandler AsDelegatingHandler(this IDispatcher dispatcher)
+        public static DelegatingHandler AsDelegatingHandler(this RateLimiter.TimeLimiter dispatcher)
         {
             return new DispatcherDelegatingHandler(dispatcher);
         }
 
         private class DispatcherDelegatingHandler : DelegatingHandler
         {
-            private readonly IDispatcher _dispatcher;
+            private readonly RateLimiter.TimeLimiter _dispatcher;
 
-            public DispatcherDelegatingHandler(IDispatcher dispatcher) : base(new HttpClientHandler())
+            public DispatcherDelegatingHandler(RateLimiter.TimeLimiter dispatcher) : base(new HttpClientHandler())
             {
                 _dispatcher = dispatcher;
             }

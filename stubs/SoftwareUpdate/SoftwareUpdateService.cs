@@ -5,21 +5,16 @@ namespace SoftwareUpdate;
 
 public class SoftwareUpdateServiceSettings
 {
-    public string ServicePrefix { get; set; }
-
     public static SoftwareUpdateServiceSettings ForEvdaroAppService(string servicePrefix)
     {
-        return new SoftwareUpdateServiceSettings { ServicePrefix = servicePrefix };
+        return new SoftwareUpdateServiceSettings();
     }
 }
 
 public class SoftwareUpdateService
 {
-    public SoftwareUpdateServiceSettings Settings { get; }
-
     public SoftwareUpdateService(SoftwareUpdateServiceSettings settings)
     {
-        Settings = settings;
     }
 
     /// <summary>

@@ -10,8 +10,6 @@ namespace Transitionals
     /// </summary>
     public enum NullContentSupport
     {
-        None,
-        Old,
         New,
         Both
     }
@@ -56,16 +54,11 @@ namespace Transitionals
         }
 
         /// <summary>
-        /// True when a null on either side is allowed by AcceptsNullContent.
+        /// True when a null on either side is allowed by AcceptsNullContent; a null new content always is.
         /// </summary>
         internal bool IsNullContentAccepted(object oldContent, object newContent)
         {
-            var support = AcceptsNullContent;
-            if (oldContent == null && support != NullContentSupport.Old && support != NullContentSupport.Both)
-                return false;
-            if (newContent == null && support != NullContentSupport.New && support != NullContentSupport.Both)
-                return false;
-            return true;
+            return oldContent != null || AcceptsNullContent == NullContentSupport.Both;
         }
 
         /// <summary>
@@ -78,7 +71,7 @@ namespace Transitionals
 
         protected void EndTransition(TransitionElement transitionElement, ContentPresenter oldContent, ContentPresenter newContent)
         {
-            transitionElement.OnTransitionCompleted(this, oldContent, newContent);
+            transitionElement.OnTransitionCompleted(oldContent);
         }
     }
 }

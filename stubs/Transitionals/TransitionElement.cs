@@ -8,17 +8,10 @@ namespace Transitionals.Controls
 
     public class TransitionEventArgs : RoutedEventArgs
     {
-        public TransitionEventArgs(RoutedEvent routedEvent, object source, Transition transition, object oldContent, object newContent)
+        public TransitionEventArgs(RoutedEvent routedEvent, object source)
             : base(routedEvent, source)
         {
-            Transition = transition;
-            OldContent = oldContent;
-            NewContent = newContent;
         }
-
-        public Transition Transition { get; }
-        public object OldContent { get; }
-        public object NewContent { get; }
     }
 
     /// <summary>
@@ -129,22 +122,21 @@ namespace Transitionals.Controls
                 _host.Children.Insert(0, newPresenter);
             _currentPresenter = newPresenter;
 
-            RaiseEvent(new TransitionEventArgs(TransitionBeginningEvent, this, transition, oldContent, newContent));
+            RaiseEvent(new TransitionEventArgs(TransitionBeginningEvent, this));
             transition.BeginTransition(this, oldPresenter, newPresenter);
         }
 
         /// <summary>
         /// Called by the transition: the old presenter leaves, the new one keeps showing Content.
         /// </summary>
-        internal void OnTransitionCompleted(Transition transition, ContentPresenter oldContent, ContentPresenter newContent)
+        internal void OnTransitionCompleted(ContentPresenter oldContent)
         {
-            var oldValue = oldContent.Content;
             if (oldContent != _currentPresenter)
             {
                 _host.Children.Remove(oldContent);
                 oldContent.Content = null;
             }
-            RaiseEvent(new TransitionEventArgs(TransitionEndedEvent, this, transition, oldValue, newContent.Content));
+            RaiseEvent(new TransitionEventArgs(TransitionEndedEvent, this));
         }
     }
 }

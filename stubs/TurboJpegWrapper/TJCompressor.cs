@@ -13,8 +13,6 @@ public enum TJPixelFormat
 
 public enum TJSubsamplingOption
 {
-    Chrominance444,
-    Chrominance422,
     Chrominance420,
 }
 

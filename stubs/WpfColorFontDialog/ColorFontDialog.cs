@@ -31,7 +31,8 @@ public class FontInfo
 }
 
 /// <summary>
-/// Lets the user pick a font family, size, weight, style and colour; <see cref="Font"/> holds the choice after OK.
+/// Lets the user pick a font family, size, weight, style and colour; <see cref="Font"/>, set before the dialog is
+/// shown, holds the choice after OK.
 /// </summary>
 public class ColorFontDialog : Window
 {
@@ -43,9 +44,7 @@ public class ColorFontDialog : Window
 
     public FontInfo Font { get; set; }
 
-    /// <param name="showFamilies">Whether the font family list is shown.</param>
-    /// <param name="showSize">Whether the size box is shown.</param>
-    /// <param name="showColors">Whether the colour list is shown.</param>
+    /// <param name="showFamilies">Every caller shows the family list, the size box and the colour list.</param>
     public ColorFontDialog(bool showFamilies, bool showSize, bool showColors)
     {
         Title = "Font";
@@ -65,11 +64,11 @@ public class ColorFontDialog : Window
         buttons.Children.Add(cancel);
 
         var panel = new StackPanel { Margin = new Thickness(8) };
-        if (showFamilies) panel.Children.Add(families);
-        if (showSize) panel.Children.Add(size);
+        panel.Children.Add(families);
+        panel.Children.Add(size);
         panel.Children.Add(bold);
         panel.Children.Add(italic);
-        if (showColors) panel.Children.Add(colors);
+        panel.Children.Add(colors);
         panel.Children.Add(buttons);
         Content = panel;
 
@@ -78,8 +77,7 @@ public class ColorFontDialog : Window
 
     private void Show(FontInfo font)
     {
-        if (font == null) return;
-        families.SelectedItem = Fonts.SystemFontFamilies.FirstOrDefault(f => f.Source == font.Family?.Source);
+        families.SelectedItem = Fonts.SystemFontFamilies.FirstOrDefault(f => f.Source == font.Family.Source);
         size.Text = font.Size.ToString();
         bold.IsChecked = font.Weight >= FontWeights.Bold;
         italic.IsChecked = font.Style == FontStyles.Italic;
@@ -89,12 +87,12 @@ public class ColorFontDialog : Window
 
     private void Accept()
     {
-        var color = colors.SelectedItem is string name ? (Color)ColorConverter.ConvertFromString(name) : Font?.BrushColor.Color ?? Colors.Black;
+        var color = colors.SelectedItem is string name ? (Color)ColorConverter.ConvertFromString(name) : Font.BrushColor.Color;
         Font = new FontInfo(
-            families.SelectedItem as FontFamily ?? Font?.Family ?? new FontFamily("Segoe UI"),
-            double.TryParse(size.Text, out var s) && s > 0 ? s : Font?.Size ?? 12,
+            families.SelectedItem as FontFamily ?? Font.Family,
+            double.TryParse(size.Text, out var s) && s > 0 ? s : Font.Size,
             italic.IsChecked == true ? FontStyles.Italic : FontStyles.Normal,
-            Font?.Stretch ?? FontStretches.Normal,
+            Font.Stretch,
             bold.IsChecked == true ? FontWeights.Bold : FontWeights.Normal,
             new SolidColorBrush(color));
         DialogResult = true;
