@@ -134,23 +134,9 @@ namespace Transitionals.Transitions
     /// </summary>
     public class TranslateTransition : StoryboardTransition
     {
-        public static readonly DependencyProperty StartPointProperty =
-            DependencyProperty.Register("StartPoint", typeof(Point), typeof(TranslateTransition), new FrameworkPropertyMetadata(new Point()));
+        public Point StartPoint { get; set; }
 
-        public static readonly DependencyProperty EndPointProperty =
-            DependencyProperty.Register("EndPoint", typeof(Point), typeof(TranslateTransition), new FrameworkPropertyMetadata(new Point()));
-
-        public Point StartPoint
-        {
-            get { return (Point)GetValue(StartPointProperty); }
-            set { SetValue(StartPointProperty, value); }
-        }
-
-        public Point EndPoint
-        {
-            get { return (Point)GetValue(EndPointProperty); }
-            set { SetValue(EndPointProperty, value); }
-        }
+        public Point EndPoint { get; set; }
 
         protected internal override void BeginTransition(TransitionElement transitionElement, ContentPresenter oldContent, ContentPresenter newContent)
         {
