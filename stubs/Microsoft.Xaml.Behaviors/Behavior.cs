@@ -1,23 +1,11 @@
-// Stand-in for Microsoft.Xaml.Behaviors' Behavior<T>: holds the element it is attached to and calls OnAttached/OnDetaching.
+// Stand-in for Microsoft.Xaml.Behaviors' Behavior<T>: the members a derived behaviour uses; nothing in the project attaches one.
 using System.Windows;
 
 namespace Microsoft.Xaml.Behaviors;
 
 public abstract class Behavior<T> : DependencyObject where T : DependencyObject
 {
-    public T AssociatedObject { get; private set; }
-
-    public void Attach(DependencyObject associatedObject)
-    {
-        AssociatedObject = (T)associatedObject;
-        OnAttached();
-    }
-
-    public void Detach()
-    {
-        OnDetaching();
-        AssociatedObject = null;
-    }
+    public T AssociatedObject { get; }
 
     protected virtual void OnAttached()
     {
