@@ -116,13 +116,14 @@ namespace evdaro.Screens
 
         public ScreensClientLayout LoadLayout(string filename, string layoutName = null)
         {
+            string name = layoutName ?? GetLayoutName();
             LoadLayoutPacket loadPacket = new LoadLayoutPacket()
             {
                 Filename = filename,
-                LayoutName = layoutName ?? GetLayoutName(),
+                LayoutName = Settings.LayoutNamePrefix + name,
             };
             Send(loadPacket);
-            return new ScreensClientLayout(this, loadPacket.Filename, loadPacket.LayoutName, "");
+            return new ScreensClientLayout(this, loadPacket.Filename, name, "");
         }
 
         public ScreensClientLayout LoadAndShowLayout(string filename, string layoutName = null, bool shouldBeOnlyLayout = true)
@@ -131,11 +132,11 @@ namespace evdaro.Screens
             LoadAndShowLayoutPacket loadPacket = new LoadAndShowLayoutPacket()
             {
                 Filename = filename,
-                LayoutName = name,
+                LayoutName = Settings.LayoutNamePrefix + name,
                 ShouldBeOnlyLayout = shouldBeOnlyLayout
             };
             Send(loadPacket);
-            return new ScreensClientLayout(this, loadPacket.Filename, loadPacket.LayoutName, "");
+            return new ScreensClientLayout(this, loadPacket.Filename, name, "");
         }
 
         static string GetLayoutName()

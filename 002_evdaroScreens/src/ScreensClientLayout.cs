@@ -74,19 +74,7 @@ namespace evdaro.Screens
         {
             BatchPacket packet = new BatchPacket();
             OnLoad(packet);
-
-            if (State == LayoutStates.None)
-            {
-                packet.Packets.Insert(0, new LoadLayoutPacket()
-                {
-                    LayoutName = LayoutName,
-                    Filename = LayoutFilename,
-                    IsBackgroundLayout = this.IsBackgroundLayout,
-                    IsForegroundLayout = this.IsForegroundLayout
-                });
-                ChangeState(LayoutStates.Loaded);
-            }
-
+            InsertLoad(packet);
 
             SendPackts(packet);
 
@@ -99,6 +87,21 @@ namespace evdaro.Screens
 
             RequestPreview();
 
+        }
+
+        void InsertLoad(BatchPacket packet)
+        {
+            if (State == LayoutStates.None)
+            {
+                packet.Packets.Insert(0, new LoadLayoutPacket()
+                {
+                    LayoutName = LayoutName,
+                    Filename = LayoutFilename,
+                    IsBackgroundLayout = this.IsBackgroundLayout,
+                    IsForegroundLayout = this.IsForegroundLayout
+                });
+                ChangeState(LayoutStates.Loaded);
+            }
         }
 
         void RequestPreview()
@@ -152,12 +155,8 @@ namespace evdaro.Screens
         {
             BatchPacket packet = new BatchPacket();
 
-            if (State == LayoutStates.None)
-            {
-                ChangeState(LayoutStates.Loaded);
-            }
-
             OnLoad(packet);
+            InsertLoad(packet);
             OnShow(packet);
 
             packet.Packets.Add(new ShowLayoutPacket()

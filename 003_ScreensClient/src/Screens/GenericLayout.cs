@@ -127,14 +127,14 @@ namespace ScreensClient.Screens
             }
 
             // Names ending in "()" become method calls with the parentheses removed. The value is
-            // split on "|" into arguments, so "a|b" gives ["a","b"]. A null value throws here.
+            // split on "|" into arguments, so "a|b" gives ["a","b"].
             var propertyCalls = Layout.Properties.Where(a => a.PropertyName?.Contains("()") ?? false)
                 .Select(a => new CallMethodPacket
                 {
                     LayoutName = Layout.LayoutName,
                     ElementName = a.ElementName,
                     MethodName = a.PropertyName.Replace("()", ""),
-                    Values = a.Value.ToString().Split(new [] { "|" }, System.StringSplitOptions.None)
+                    Values = a.Value?.ToString().Split(new [] { "|" }, System.StringSplitOptions.None)
                 });
 
             if (propertyCalls.Any())

@@ -96,9 +96,11 @@ public class ScreensClientTests : IDisposable
         Assert.Equal("First", show.LayoutName);
         Assert.True(show.ShouldBeOnlyLayout);
 
-        // Only one layout is visible: showing the second unloads the first.
+        // Only one layout is visible: showing the second (not yet loaded: load, then show) unloads the first.
         second.LoadAndShow();
-        Assert.Equal("Second", Assert.IsType<ShowLayoutPacket>(Assert.Single(Next<BatchPacket>().Packets)).LayoutName);
+        Assert.Collection(Next<BatchPacket>().Packets,
+            p => Assert.Equal(("Second", "second.xaml"), (Assert.IsType<LoadLayoutPacket>(p).LayoutName, ((LoadLayoutPacket)p).Filename)),
+            p => Assert.Equal("Second", Assert.IsType<ShowLayoutPacket>(p).LayoutName));
         Assert.Equal("First", Assert.IsType<UnloadLayoutPacket>(Assert.Single(Next<BatchPacket>().Packets)).LayoutName);
         Assert.Equal((LayoutStates.None, LayoutStates.Shown), (first.State, second.State));
 
@@ -106,6 +108,19 @@ public class ScreensClientTests : IDisposable
         Assert.Equal("Second", Assert.IsType<UnloadLayoutPacket>(Assert.Single(Next<BatchPacket>().Packets)).LayoutName);
         client.UnloadAllLayouts();
         Next<UnloadAllLayoutsPacket>();
+    }
+
+    [Fact]
+    public void LoadLayout_WithPrefix_NamesTheSameLayoutInPacketAndLayout()
+    {
+        var settings = Settings(port);
+        settings.LayoutNamePrefix = "Desk_";
+        var client = Connect(new ScreensClient(settings));
+
+        var layout = client.LoadLayout("a.xaml", "A");
+
+        Assert.Equal("Desk_A", Next<LoadLayoutPacket>().LayoutName);
+        Assert.Equal("Desk_A", layout.LayoutName);
     }
 
     [Fact]
@@ -193,6 +208,7 @@ public class ScreensClientTests : IDisposable
             {
                 new SetPropertyPacket { ElementName = "Title", PropertyName = "Text", Value = "Hello" },
                 new SetPropertyPacket { ElementName = "Clock", PropertyName = "Start()", Value = "a|b" },
+                new SetPropertyPacket { ElementName = "Clock", PropertyName = "Stop()" },
                 new SetPropertyPacket { ElementName = "Name", Value = "Ann" },
             }
         });
@@ -203,8 +219,10 @@ public class ScreensClientTests : IDisposable
         Assert.All(packets.Cast<BaseLayoutPacket>(), p => Assert.Equal("Board", p.LayoutName));
         Assert.Collection(packets,
             p => Assert.Equal("board.xaml", Assert.IsType<LoadLayoutPacket>(p).Filename),
+            p => Assert.Equal("board.xaml", Assert.IsType<LoadLayoutPacket>(p).Filename),
             p => Assert.Equal(("Title", "Text", (object)"Hello"), (((SetPropertyPacket)p).ElementName, ((SetPropertyPacket)p).PropertyName, ((SetPropertyPacket)p).Value)),
             p => Assert.Equal(("Clock", "Start", "a,b"), (((CallMethodPacket)p).ElementName, ((CallMethodPacket)p).MethodName, string.Join(",", ((CallMethodPacket)p).Values))),
+            p => { var call = Assert.IsType<CallMethodPacket>(p); Assert.Equal("Stop", call.MethodName); Assert.Null(call.Values); },
             p => Assert.Equal("Ann", ((IDictionary<string, object>)Assert.IsType<SetDataContextPropertyPacket>(p).DataContext)["Name"]),
             p => Assert.IsType<ShowLayoutPacket>(p));
         Assert.Equal(LayoutStates.Shown, layout.State);
