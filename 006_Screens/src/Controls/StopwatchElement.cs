@@ -1,7 +1,4 @@
-using System.Globalization;
-using System.Windows;
 using System.Windows.Threading;
-using Screens.Packets;
 
 namespace Screens.Controls;
 
@@ -15,8 +12,6 @@ public class StopwatchElement : TimeTextElement, IScreensElement
     /// Set by the designer: a stopwatch there shows its time but never runs.
     /// </summary>
     public static bool IsInDesignMode { get; set; }
-
-    public static readonly RoutedEvent LogOccuredEvent = BaseWindow.LogOccuredEvent.AddOwner(typeof(StopwatchElement));
 
     readonly DispatcherTimer _timer = new() { Interval = TimeSpan.FromMilliseconds(10) };
     TimeSpan _startTime;
@@ -50,39 +45,5 @@ public class StopwatchElement : TimeTextElement, IScreensElement
         _startTime = time;
         _startedAt = DateTime.Now;
         Time = time;
-    }
-
-    public Task OnPacketReceivedAsync(BaseLayoutPacket packet)
-    {
-        if (packet is not CallMethodPacket call)
-            return Task.CompletedTask;
-        try
-        {
-            switch (call.MethodName)
-            {
-                case "Start":
-                    Start();
-                    break;
-                case "StartWithTime":
-                    StartWithTime(ToTimeSpan(call.Values[0]));
-                    break;
-                case "Stop":
-                    Stop();
-                    break;
-                case "Set":
-                    Set(ToTimeSpan(call.Values[0]));
-                    break;
-            }
-        }
-        catch (Exception ex)
-        {
-            RaiseEvent(new LogOccuredRoutedEventArgs(LogOccuredEvent, this, ex, $"Unable to call {call.MethodName} on stopwatch {Name}: {ex.Message}"));
-        }
-        return Task.CompletedTask;
-    }
-
-    static TimeSpan ToTimeSpan(object value)
-    {
-        return value is TimeSpan time ? time : TimeSpan.Parse(Convert.ToString(value, CultureInfo.InvariantCulture)!, CultureInfo.InvariantCulture);
     }
 }

@@ -45,12 +45,14 @@ public class TcpTransportTests
     }
 
     [Fact]
-    public void JsonPacketArrivesAsTheSameTypedObject()
+    public void JsonPacketArrivesAsTheSameTypedObjectAndABadOneAsAnError()
     {
         var (server, client, _) = Connect(Serialization.Json);
         var serverObjects = Transport.Objects(server);
         var clientObjects = Transport.Objects(client);
         var serverLines = Transport.Lines(server);
+        var serverErrors = new Transport.Inbox<Exception>();
+        server.DeserializationException += (_, e) => serverErrors.Add(e.Exception);
         var wire = new StringBuilder();
         server.BytesReceived += (_, e) => wire.Append(Encoding.UTF8.GetString(e.Bytes));
 
@@ -76,6 +78,9 @@ public class TcpTransportTests
         Assert.Equal("Start", Assert.IsType<UnloadLayoutPacket>(clientObjects.Next()).LayoutName);
         client.SendEncapsulated("PING");
         Assert.Equal("PING", serverLines.Next());
+        // A line with JSON that does not parse reaches the server as a DeserializationException.
+        client.SendEncapsulated("{\"$type\":");
+        Assert.IsAssignableFrom<Newtonsoft.Json.JsonException>(serverErrors.Next());
 
         client.Disconnect();
         server.Disconnect();

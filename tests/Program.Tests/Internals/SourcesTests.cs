@@ -67,18 +67,20 @@ public class SourcesTests
     }
 
     [Fact]
-    public void HttpSourcePollsTheUrlAndReportsErrorCodes()
+    public void HttpSourcePollsTheUrlReportsErrorCodesAndRestartsOnOneLoop()
     {
         var port = Transport.FreeTcpPort();
         using var listener = new HttpListener();
         listener.Prefixes.Add($"http://127.0.0.1:{port}/");
         listener.Start();
         var status = 200;
+        var onceRequests = 0;
         _ = Task.Run(async () =>
         {
             while (listener.IsListening)
             {
                 var context = await listener.GetContextAsync();
+                if (context.Request.Url!.AbsolutePath == "/once") onceRequests++;
                 var body = Encoding.UTF8.GetBytes(status == 200 ? """{"speed":42.5,"leader":"Ann"}""" : "down");
                 context.Response.StatusCode = status;
                 await context.Response.OutputStream.WriteAsync(body);
@@ -104,6 +106,18 @@ public class SourcesTests
         {
             source.Stop();
         }
+
+        // Restart leaves one loop: each loop fetches once when enabled, as the interval is long.
+        var settings = new HttpSourceSettings { Name = "once", Url = $"http://127.0.0.1:{port}/once", Interval = TimeSpan.FromHours(1), Enabled = false };
+        var restarted = new HttpSource(settings, renderManager);
+        restarted.Start();
+        restarted.Restart();
+        Thread.Sleep(300);
+        settings.Enabled = true;
+        Server.WaitForSource<HttpSourceResponse>(renderManager, "once");
+        Thread.Sleep(500);
+        restarted.Stop();
+        Assert.Equal(1, onceRequests);
     }
 
     [Fact]

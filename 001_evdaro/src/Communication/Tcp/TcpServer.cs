@@ -109,6 +109,7 @@ namespace evdaro.Communication.Tcp
                         newClient.LineReceived += OnClientLineReceived;
                         newClient.LineSent += OnClientLineSent;
                         newClient.ObjectSent += OnClientObjectSent;
+                        newClient.DeserializationException += OnClientDeserializationException;
 
                         // The client is listed before Receive starts, so a disconnect raised
                         // during Receive finds it in the list and removes it.
@@ -179,6 +180,11 @@ namespace evdaro.Communication.Tcp
             OnObjectReceived(e);
         }
 
+        private void OnClientDeserializationException(object sender, DeserializationExceptionEventArgs e)
+        {
+            OnDeserializationException(e);
+        }
+
         /// <summary>
         /// Only Disconnected matters; the client's own Connected and Connecting states are not
         /// forwarded from here.
@@ -208,6 +214,7 @@ namespace evdaro.Communication.Tcp
             client.LineReceived -= OnClientLineReceived;
             client.LineSent -= OnClientLineSent;
             client.ObjectSent -= OnClientObjectSent;
+            client.DeserializationException -= OnClientDeserializationException;
             // Called directly rather than raised by the client, so server-level listeners learn
             // which endpoint left.
             OnClientConnectionStateChanged(new ClientConnectionStateChangedEventArgs(client, client.RemoteEndpoint, ConnectionState.Disconnected));

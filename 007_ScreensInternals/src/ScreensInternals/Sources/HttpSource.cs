@@ -29,8 +29,9 @@ public class HttpSource : SourceBase
     public override void Start()
     {
         _cancellationTokenSource = new CancellationTokenSource();
+        var cancellationToken = _cancellationTokenSource.Token;
         // The loop runs on the thread pool so Start returns at once.
-        Task.Run(() => StartFetchingAsync());
+        Task.Run(() => StartFetchingAsync(cancellationToken));
     }
 
     public override void Stop()
@@ -39,12 +40,12 @@ public class HttpSource : SourceBase
         _cancellationTokenSource?.Cancel();
     }
 
-    private async void StartFetchingAsync()
+    private async void StartFetchingAsync(CancellationToken cancellationToken)
     {
         // MinValue makes the first pass fetch immediately.
         var lastFetch = DateTime.MinValue;
         // Checked every 100 ms, so Stop takes effect within one tick plus any request in flight.
-        while (!_cancellationTokenSource.IsCancellationRequested)
+        while (!cancellationToken.IsCancellationRequested)
         {
             try
             {

@@ -167,7 +167,7 @@ namespace ScreensServer.Communication
         }
         void CallMethod(string[] args)
         {
-            if(args.Length>=5)
+            if(args.Length>=4)
             {
                 string layoutName = args[1];
                 string objectName = args[2];

@@ -582,7 +582,7 @@ namespace ScreensServer.Presentation
                         StringExtensions.Format(
                             Strings.LayoutUnloadingWithAnimation,
                             this.Name,
-                            this.OnAirPanel.Name));
+                            this.OnAirPanel?.Name ?? this.TransitionPanel.Name));
                     this.StoryboardOut.Begin();
                 }
             }
@@ -805,8 +805,6 @@ namespace ScreensServer.Presentation
                         if (element is IScreensElement screenElement)
                         {
                             screenElement.OnPacketReceivedAsync(packet);
-
-                            return;
                         }
                         CallMethodInList(packet, element);
                     });

@@ -814,7 +814,7 @@ namespace ScreensServer.Presentation
             var files = Directory.GetFiles(workingDirectory, "*.xaml");
             foreach (var file in files)
             {
-                var filename = file.Substring(packet.WorkingDirectory.Length + 1);
+                var filename = file.Substring(WorkingDirectory.Length + 1);
                 AddAvailableRenderLayoutsOnDisk(packet, filename, file);
             }
 
@@ -828,6 +828,14 @@ namespace ScreensServer.Presentation
         private void AddAvailableRenderLayoutsOnDisk(RenderLayoutsOnDiskPacket packet, string filename, string absolutePath)
         {
             var layout = new RenderLayoutOnDisk() { Filename = filename };
+            try
+            {
+                AddAvailableRenderLayoutsOnDisk(layout, RenderLayoutControl.LoadFromFile(absolutePath));
+            }
+            catch (Exception ex)
+            {
+                Log.Log(LogTypes.Warning, $"Unable to list the elements of {filename}: {ex.Message}");
+            }
 
             packet.Layouts.Add(layout);
         }

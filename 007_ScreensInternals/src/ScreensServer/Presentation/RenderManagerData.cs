@@ -121,7 +121,7 @@ namespace ScreensServer.Presentation
         /// <summary>
         /// The settings that will be used for the ClientConnectionManager
         /// </summary>
-        public CommunicationSettings ScreensClientPort { get; set; } = CommunicationSettings.CreateTcpServer(6610, Serialization.Bytes);
+        public CommunicationSettings ScreensClientPort { get; set; } = CommunicationSettings.CreateTcpServer(6610, Serialization.Json);
         /// <summary>
         /// The settings that will be used for the TextClientConnectionManager
         /// </summary>
