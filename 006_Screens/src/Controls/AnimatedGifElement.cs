@@ -1,4 +1,6 @@
 using System.IO;
+using System.Windows;
+using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 
@@ -27,11 +29,24 @@ public class AnimatedGifElement : ImageElement
 
             var animation = new ObjectAnimationUsingKeyFrames { RepeatBehavior = RepeatBehavior.Forever };
             var time = TimeSpan.Zero;
+            var screen = new Rect(0, 0, (ushort)decoder.Metadata.GetQuery("/logscrdesc/Width"), (ushort)decoder.Metadata.GetQuery("/logscrdesc/Height"));
+            RenderTargetBitmap? canvas = null;
             foreach (var frame in decoder.Frames)
             {
-                animation.KeyFrames.Add(new DiscreteObjectKeyFrame(frame, KeyTime.FromTimeSpan(time)));
+                // A frame holds only the area that changed, at its offset: it is drawn over the frame
+                // before on a canvas of the GIF's full size.
+                var metadata = frame.Metadata as BitmapMetadata;
+                var visual = new DrawingVisual();
+                using (var context = visual.RenderOpen())
+                {
+                    context.DrawImage(canvas, screen);
+                    context.DrawImage(frame, new Rect((ushort)metadata.GetQuery("/imgdesc/Left"), (ushort)metadata.GetQuery("/imgdesc/Top"), frame.PixelWidth, frame.PixelHeight));
+                }
+                canvas = new RenderTargetBitmap((int)screen.Width, (int)screen.Height, 96, 96, PixelFormats.Pbgra32);
+                canvas.Render(visual);
+                animation.KeyFrames.Add(new DiscreteObjectKeyFrame(canvas, KeyTime.FromTimeSpan(time)));
                 // The delay is stored in hundredths of a second.
-                var delay = (frame.Metadata as BitmapMetadata)?.GetQuery("/grctlext/Delay") is ushort hundredths && hundredths > 0 ? hundredths : 10;
+                var delay = metadata?.GetQuery("/grctlext/Delay") is ushort hundredths && hundredths > 0 ? hundredths : 10;
                 time += TimeSpan.FromMilliseconds(delay * 10);
             }
             animation.Duration = time;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
@@ -37,6 +38,10 @@ namespace evdaro.Wpf.CommandBindings
         private IntPtr _hook;
         private EventHandler<KeyEventArgs>? _keyDown;
         private EventHandler<KeyEventArgs>? _keyUp;
+        // The keys held, as the hook saw them: the UI thread's key state is not updated while another
+        // application has the focus, so the events carry a device that reads this instead.
+        private readonly HashSet<Key> _down = new();
+        private KeyboardDevice? _device;
 
         private GlobalKeyboardHook()
         {
@@ -58,7 +63,15 @@ namespace evdaro.Wpf.CommandBindings
         private void EnsureHook()
         {
             if (_hook == IntPtr.Zero)
+            {
+                // Made on a thread of its own: a keyboard device joins the input manager of the thread
+                // that makes it, and on the UI thread's it would take over the windows' key input.
+                var thread = new Thread(() => _device = new HookKeyboardDevice(InputManager.Current, _down));
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.Start();
+                thread.Join();
                 _hook = SetWindowsHookEx(WH_KEYBOARD_LL, _proc, GetModuleHandle(null), 0);
+            }
         }
 
         private IntPtr HookCallback(int nCode, IntPtr wParam, IntPtr lParam)
@@ -72,13 +85,19 @@ namespace evdaro.Wpf.CommandBindings
             {
                 // The hook data starts with the virtual key code.
                 var key = KeyInterop.KeyFromVirtualKey(Marshal.ReadInt32(lParam));
-                var args = new KeyEventArgs(Keyboard.PrimaryDevice, source, System.Environment.TickCount, key)
+                if (isDown) _down.Add(key); else _down.Remove(key);
+                var args = new KeyEventArgs(_device, source, System.Environment.TickCount, key)
                 {
                     RoutedEvent = isDown ? Keyboard.KeyDownEvent : Keyboard.KeyUpEvent
                 };
                 (isDown ? _keyDown : _keyUp)?.Invoke(this, args);
             }
             return CallNextHookEx(_hook, nCode, wParam, lParam);
+        }
+
+        private sealed class HookKeyboardDevice(InputManager inputManager, HashSet<Key> down) : KeyboardDevice(inputManager)
+        {
+            protected override KeyStates GetKeyStatesFromSystem(Key key) => down.Contains(key) ? KeyStates.Down : KeyStates.None;
         }
     }
 }

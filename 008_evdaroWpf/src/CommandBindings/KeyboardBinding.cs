@@ -198,19 +198,19 @@ namespace evdaro.Wpf.CommandBindings
                 return false;
             // Each listed modifier must be held, but extra held modifiers do not reject the match
             // unless the binding has none.
-            if ((_modifierKeys & ModifierKeys.Control) == ModifierKeys.Control && !Keyboard.IsKeyDown(Key.LeftCtrl) && !Keyboard.IsKeyDown(Key.RightCtrl))
+            if ((_modifierKeys & ModifierKeys.Control) == ModifierKeys.Control && !e.KeyboardDevice.IsKeyDown(Key.LeftCtrl) && !e.KeyboardDevice.IsKeyDown(Key.RightCtrl))
                 return false;
-            if ((_modifierKeys & ModifierKeys.Alt) == ModifierKeys.Alt && !Keyboard.IsKeyDown(Key.LeftAlt) && !Keyboard.IsKeyDown(Key.RightAlt))
+            if ((_modifierKeys & ModifierKeys.Alt) == ModifierKeys.Alt && !e.KeyboardDevice.IsKeyDown(Key.LeftAlt) && !e.KeyboardDevice.IsKeyDown(Key.RightAlt))
                 return false;
-            if ((_modifierKeys & ModifierKeys.Shift) == ModifierKeys.Shift && !Keyboard.IsKeyDown(Key.LeftShift) && !Keyboard.IsKeyDown(Key.RightShift))
+            if ((_modifierKeys & ModifierKeys.Shift) == ModifierKeys.Shift && !e.KeyboardDevice.IsKeyDown(Key.LeftShift) && !e.KeyboardDevice.IsKeyDown(Key.RightShift))
                 return false;
-            if ((_modifierKeys & ModifierKeys.Windows) == ModifierKeys.Windows && !Keyboard.IsKeyDown(Key.LWin) && !Keyboard.IsKeyDown(Key.RWin))
+            if ((_modifierKeys & ModifierKeys.Windows) == ModifierKeys.Windows && !e.KeyboardDevice.IsKeyDown(Key.LWin) && !e.KeyboardDevice.IsKeyDown(Key.RWin))
                 return false;
             // A binding without modifiers fails while Ctrl, Alt or Shift is held, so "A" does not
             // fire on Ctrl+A; Windows is not part of this check.
             if (_modifierKeys == ModifierKeys.None)
             {
-                if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl) || Keyboard.IsKeyDown(Key.LeftAlt) || Keyboard.IsKeyDown(Key.RightAlt) || Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift))
+                if (e.KeyboardDevice.IsKeyDown(Key.LeftCtrl) || e.KeyboardDevice.IsKeyDown(Key.RightCtrl) || e.KeyboardDevice.IsKeyDown(Key.LeftAlt) || e.KeyboardDevice.IsKeyDown(Key.RightAlt) || e.KeyboardDevice.IsKeyDown(Key.LeftShift) || e.KeyboardDevice.IsKeyDown(Key.RightShift))
                     return false;
             }
             // IsDown null fires on key down including auto-repeat, true only on the first key

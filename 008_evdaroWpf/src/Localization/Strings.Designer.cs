@@ -82,6 +82,15 @@ namespace evdaro.Wpf.Localization {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Device manager.
+        /// </summary>
+        public static string DeviceManager {
+            get {
+                return ResourceManager.GetString("DeviceManager", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Disabled.
         /// </summary>
         public static string Disabled {
@@ -132,6 +141,15 @@ namespace evdaro.Wpf.Localization {
         public static string ExpertSettings {
             get {
                 return ResourceManager.GetString("ExpertSettings", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Hostnames.
+        /// </summary>
+        public static string Hostnames {
+            get {
+                return ResourceManager.GetString("Hostnames", resourceCulture);
             }
         }
 

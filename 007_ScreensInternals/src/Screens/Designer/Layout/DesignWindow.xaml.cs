@@ -423,6 +423,8 @@ public partial class DesignWindow : Window
 
     private void SelectElement(FrameworkElement element)
     {
+        SelectedElementInfoPanel.Children.Clear();
+        SelectedElementInfoPanel.Children.Add(new EditPropertiesUserControl { DataContext = element });
         this.MarkChanged();
     }
 
