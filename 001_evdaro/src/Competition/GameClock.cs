@@ -395,6 +395,20 @@ public class GameClock : IDisposable
         return clock;
     }
 
+    /// <summary>
+    /// (static) Creates a count-up clock, stopped at zero.
+    /// </summary>
+    public static GameClock CreateStopwatch()
+    {
+        GameClock clock = new GameClock()
+        {
+            Type = GameClockTypes.Stopwatch
+        };
+        clock.Reset();
+
+        return clock;
+    }
+
     #endregion
 
     /// <summary>

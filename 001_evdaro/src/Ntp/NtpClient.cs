@@ -262,7 +262,7 @@ public class NtpClient
         {
             // The formula is (T4 − T1) − (T3 − T2). Sent at 0 ms, received by the server at 100,
             // replied at 101 and arrived at 201 gives 201 − 1 = 200 ms.
-            TimeSpan span = (DestinationTimestamp - OriginateTimestamp) - (ReceiveTimestamp - TransmitTimestamp);
+            TimeSpan span = (DestinationTimestamp - OriginateTimestamp) - (TransmitTimestamp - ReceiveTimestamp);
             return span.TotalMilliseconds;
         }
     }

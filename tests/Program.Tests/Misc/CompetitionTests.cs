@@ -77,4 +77,20 @@ public class GameClockTests
         Assert.Equal(GameClockModes.Stopped, shortClock.Mode);
         Assert.Equal(0, shortClock.CurrentClock.Value);
     }
+
+    [Fact]
+    public void StopwatchCountsUpPausesAndResumes()
+    {
+        using var clock = GameClock.CreateStopwatch();
+        Assert.Equal((GameClockTypes.Stopwatch, GameClockModes.Stopped, 0L), (clock.Type, clock.Mode, clock.CurrentClock.Value));
+
+        clock.StartWith(Time.FromSeconds(3L));
+        Assert.InRange(clock.CurrentClock.TotalSeconds, 3m, 3.5m);
+        clock.Pause(Time.FromSeconds(4L));
+        Assert.Equal(40000, clock.CurrentClockForDisplay.Value);
+        clock.Resume();
+        Assert.InRange(clock.CurrentClock.TotalSeconds, 4m, 4.5m);
+        clock.Stop();
+        Assert.InRange(clock.CurrentClock.TotalSeconds, 4m, 4.5m);
+    }
 }

@@ -9,9 +9,18 @@ namespace Program.Tests.Misc;
 [Collection("Clock")]
 public class NtpClockTests
 {
-    // Answers every request as an NTP server whose clock runs `ahead` in front of this machine's.
-    private static UdpClient StartResponder(TimeSpan ahead)
+    // Answers every request as an NTP server whose clock runs `ahead` in front of this machine's,
+    // holding each request for `hold` ms between its receive and transmit stamps.
+    private static UdpClient StartResponder(TimeSpan ahead, int hold = 0)
     {
+        void Stamp(byte[] reply, int at)
+        {
+            var seconds = (DateTime.UtcNow + ahead - new DateTime(1900, 1, 1)).TotalSeconds;
+            var stamp = ((ulong)seconds << 32) | (ulong)((seconds % 1) * 0x100000000L);
+            for (var i = 0; i < 8; i++)
+                reply[at + i] = (byte)(stamp >> (56 - 8 * i));
+        }
+
         var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
         new Thread(() =>
         {
@@ -26,10 +35,9 @@ public class NtpClockTests
                     reply[0] = 0x1C; // version 3, mode 4 (server)
                     reply[1] = 1;
                     Array.Copy(request, 40, reply, 24, 8);
-                    var seconds = (DateTime.UtcNow + ahead - new DateTime(1900, 1, 1)).TotalSeconds;
-                    var stamp = ((ulong)seconds << 32) | (ulong)((seconds % 1) * 0x100000000L);
-                    for (var i = 0; i < 8; i++)
-                        reply[32 + i] = reply[40 + i] = (byte)(stamp >> (56 - 8 * i));
+                    Stamp(reply, 32);
+                    Thread.Sleep(hold);
+                    Stamp(reply, 40);
                     udp.Send(reply, remote);
                 }
             }
@@ -41,7 +49,7 @@ public class NtpClockTests
     [Fact]
     public async Task NtpOffsetIsLearnedAndKeptByTheClock()
     {
-        using var responder = StartResponder(TimeSpan.FromSeconds(2));
+        using var responder = StartResponder(TimeSpan.FromSeconds(2), hold: 200);
         NtpClient.Port = ((IPEndPoint)responder.Client.LocalEndPoint!).Port;
 
         var client = new NtpClient();
@@ -49,6 +57,8 @@ public class NtpClockTests
         Assert.Equal(Mode.Server, client.Mode);
         Assert.Equal(Stratum.PrimaryReference, client.Stratum);
         Assert.InRange(client.LocalClockOffset, 1850, 2150);
+        // The server's 200 ms hold is taken out of the round trip.
+        Assert.InRange(client.RoundTripDelay, 0, 100);
 
         Clock._ntpServer = "127.0.0.1";
         try

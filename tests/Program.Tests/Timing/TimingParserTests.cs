@@ -146,13 +146,17 @@ public class TimingParserTests
             0x04, 8, .. microseconds, // time
             0x8F
         ];
-        // Split in two, as a socket may deliver it.
+        // Split in two, as a socket may deliver it, and interleaved with a second decoder's packet.
+        var second = Make<MyLapsP3Protocol>(typeof(MyLapsP3ProtocolTimingSettings));
+        var secondEvents = new Events(second);
         p3.ParseBytes(packet[..12]);
+        second.ParseBytes(packet[..12]);
         p3.ParseBytes(packet[12..]);
+        second.ParseBytes(packet[12..]);
 
-        var passing = events.Next<PassingEventArgs>();
-        Assert.Equal(("01-02-03-04", "07", At(12, 34, 56, 7890)),
-            (passing.Bib, passing.Channel, passing.Timestamp.Value));
+        foreach (var passing in new[] { events.Next<PassingEventArgs>(), secondEvents.Next<PassingEventArgs>() })
+            Assert.Equal(("01-02-03-04", "07", At(12, 34, 56, 7890)),
+                (passing.Bib, passing.Channel, passing.Timestamp.Value));
     }
 
     [Fact]
@@ -184,16 +188,22 @@ public class TimingParserTests
     }
 
     [Fact]
-    public void MicrogateRei2TimeRecordGivesAStartImpulse()
+    public void MicrogateRei2TimeRecordsGiveStartAndLapImpulses()
     {
         var rei2 = Make<MicrogateRei2Protocol>(typeof(MicrogateRei2ProtocolTimingSettings));
         var events = new Events(rei2);
-        var line = "\u0010" + "0000" + "O" + "000000" + "   42" + "000000" + "C1 " + "000" + "0" + " " + "1234561234";
-        line = line.PadRight(50);
-        rei2.OnLineReceived(new LineReceivedEventArgs(Encoding.ASCII.GetBytes(line), line));
+        foreach (var passage in new[] { "000", "002" })
+        {
+            var line = "\u0010" + "0000" + "O" + "000000" + "   42" + "000000" + "C1 " + passage + "0" + " " + "1234561234";
+            line = line.PadRight(50);
+            rei2.OnLineReceived(new LineReceivedEventArgs(Encoding.ASCII.GetBytes(line), line));
+        }
 
         var impulse = events.Next<ImpulseEventArgs>();
         Assert.Equal(("42", "START", At(12, 34, 56, 1234)), (impulse.Bib, impulse.Channel, impulse.Timestamp.Value));
+        // A lap is recorded on its own channel, as the default recording channels name it.
+        Assert.Equal("LAP2", events.Next<ImpulseEventArgs>().Channel);
+        Assert.Contains("LAP2", MicrogateRei2ProtocolTimingSettings.DefaultRecordingChannels.Split(' '));
     }
 
     [Fact]

@@ -106,7 +106,7 @@ public class MicrogateRei2Protocol : Timing
       }
       else if ((passage >= 0x01) && (passage <= 0xF0))
       {
-        id = "LAP";
+        id = "LAP" + passage;
       }
       else if (passage == 0xFF)
       {

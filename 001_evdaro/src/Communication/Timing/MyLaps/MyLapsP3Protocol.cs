@@ -47,7 +47,7 @@ public class MyLapsP3Protocol : Timing
   }
 
   #region P3
-  static private List<byte> _pendingBytes = new List<byte>();
+  private List<byte> _pendingBytes = new List<byte>();
   static internal bool _littleEndian = true;
 
   enum EnumBuffer
