@@ -20,7 +20,8 @@ internal class ClientOptions
 
     public string MachineId { get => machineId; set => machineId = value; }
 
-    public string DeviceName { get; set; }
+    // The licensing clients send the machine name as the device name.
+    public string DeviceName => MachineName;
 
     // The licensing clients read the device name under this name.
     internal string nai => DeviceName;
