@@ -80,14 +80,14 @@ namespace evdaro.Collections
         }
 
         /// <summary>
-        /// Only taking the enumerator is locked. Iterating it later runs unlocked, and a concurrent
-        /// change then throws.
+        /// Enumerates a copy taken under the lock, so a concurrent
+        /// change does not disturb the iteration.
         /// </summary>
         public IEnumerator<T> GetEnumerator()
         {
             using (_Lock.EnterScope())
             {
-                return _List.GetEnumerator();
+                return new List<T>(_List).GetEnumerator();
             }
         }
         IEnumerator IEnumerable.GetEnumerator()
