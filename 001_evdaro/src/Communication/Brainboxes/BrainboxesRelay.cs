@@ -40,10 +40,12 @@ namespace evdaro.Communication.Brainboxes
         /// </summary>
         public void SetOutput(int outputIndex, bool isHigh, TimeSpan duration)
         {
+            bool switched = false;
             try
             {
                 string command = GetSetRelaisLine(outputIndex, isHigh);
                 SendEncapsulated(command);
+                switched = true;
 
                 Thread.Sleep(duration);
 
@@ -52,6 +54,8 @@ namespace evdaro.Communication.Brainboxes
             }
             catch (Exception)
             {
+                if (switched)
+                    throw;
             }
         }
 
