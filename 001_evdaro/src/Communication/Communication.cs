@@ -51,7 +51,7 @@ public class Communication : CommunicationBase, ICommunication
     {
         // Drops any current transport first, so a repeated Connect never leaves two live
         // transports with handlers attached.
-        if (ConnectionState == ConnectionState.Connected || ConnectionState == ConnectionState.Connecting)
+        if (ConnectionState == ConnectionState.Connected || ConnectionState == ConnectionState.Connecting || _communicationBase != null)
             Disconnect(false);
 
         // When disabled, the disconnect above still runs, so a disabled connection ends up closed.
