@@ -293,9 +293,9 @@ namespace evdaro.Communication.Display.Daldemex
                 // The decimals count is cast straight to Precision, so 0–4 map to the members in
                 // their declared order.
                 string timeString = GetTimeString(Time.FromSeconds((decimal)seconds), (Precision)decimals, false);
-                // Splits the 9-character time into 2+2+5 groups separated by blanks, e.g. "12:34.5
-                // " becomes "12 :3 4.5  ".
-                lineString = $"{(address != null ? address.Value.ToString() : "")}{bibString}     {timeString.Substring(0, 2)} {timeString.Substring(2, 2)} {timeString.Substring(4, 5)} {rankString}";
+                // Splits the 12-character time into 2+2+6 groups with blanks in place of the
+                // separators, e.g. " 1:23:45.67 " becomes " 1 23 45.67 ".
+                lineString = $"{(address != null ? address.Value.ToString() : "")}{bibString}     {timeString.Substring(0, 2)} {timeString.Substring(3, 2)} {timeString.Substring(6, 6)}{rankString}";
             }
 
             return lineString;
@@ -331,11 +331,12 @@ namespace evdaro.Communication.Display.Daldemex
             else
             {
                 decimal secondsInt = decimal.Truncate((decimal)seconds);
-                // Fraction in thousandths divided down to the requested number of decimals. Going
-                // through int truncates the value and does not round it.
-                int decimalsInt = (int)((seconds - secondsInt) * decimalFactor).Value / (int)Math.Pow(10, 3 - decimals);
+                // Fraction in thousandths divided down to the requested number of decimals, at most
+                // three. Going through int truncates the value and does not round it.
+                int shownDecimals = Math.Min(decimals, 3);
+                int decimalsInt = (int)((seconds - secondsInt) * decimalFactor).Value / (int)Math.Pow(10, 3 - shownDecimals);
                 string decimalsString = secondsInt.ToString().TrimPad(6, TextAlignment.Right, ' ');
-                decimalsString += decimalsInt.ToString().TrimPad(3, TextAlignment.Left, ' ');
+                decimalsString += decimalsInt.ToString("D" + shownDecimals).TrimPad(3, TextAlignment.Left, ' ');
                 lineString = $"{(address != null ? address.Value.ToString() : "")}{bibString}     {decimalsString.Substring(0, 2)} {decimalsString.Substring(2, 2)} {decimalsString.Substring(4, 2)}.{decimalsString.Substring(6, 3)} {rankString}";
             }
 
