@@ -6,11 +6,11 @@ namespace evdaro.Communication.Display.Mled;
 public class FdsMledLine
 {
     /// <summary>
-    /// Each alternative may match empty, so every character that is not a tag gives a zero-length
+    /// Each match holds at most one tag and may be empty, so every character that is not a tag gives a zero-length
     /// match at its index; GetPartsFromText relies on this to collect text one character at a time.
     /// </summary>
     private static Regex regex = new Regex(
-        @"(?<endcolor>\^ce\^)*(?<startcolor>\^cs (?<color>[0-9]{1,2})\^)*(?<fillcolor>\^fi (?<color>[0-9]{1,2})\^)*(?<signal>\^t[f|b] (?<position>[0-9]{1,2}) (?<color>[0-9]{1,2})\^)*",
+        @"(?:(?<endcolor>\^ce\^)|(?<startcolor>\^cs (?<color>[0-9]{1,2})\^)|(?<fillcolor>\^fi (?<color>[0-9]{1,2})\^)|(?<signal>\^t[f|b] (?<position>[0-9]{1,2}) (?<color>[0-9]{1,2})\^))?",
         RegexOptions.Compiled);
     private static string Stx = Encoding.ASCII.GetString(new byte[] { (byte)0x02 });
     private static string Etx = Encoding.ASCII.GetString(new byte[] { (byte)0x0A });
