@@ -52,7 +52,7 @@ public static class HttpClientExtensions
     public static async Task<HttpResponseMessage> PostJsonAsync<T>(this HttpClient httpClient, string requestUri, T obj)
     {
         StringContent content = new StringContent(JsonSerializer.Serialize(obj, jsonSerializerOptions),
-            Encoding.UTF8);
+            Encoding.UTF8, "application/json");
         return await httpClient.PostAsync(requestUri, content);
     }
 }
