@@ -95,6 +95,11 @@ public class TimingParserTests
             events.Next<ChannelStatesEventArgs>().ChannelStates);
         var impulse = events.Next<ImpulseEventArgs>();
         Assert.Equal(("42", "C1", true), (impulse.Bib, impulse.Channel, impulse.FlankeIsReleased));
+
+        // With three-letter channels an impulse line needs a ninth character.
+        var threeLetters = Make<DaldemexTimyPcTimerTiming>(typeof(DaldemexTimyPcTimerTimingSettings));
+        threeLetters.Settings.UseChannelWithThreeLetters = true;
+        Assert.False(threeLetters.ParseLine("*0042 C1"));
     }
 
     [Fact]

@@ -123,7 +123,7 @@ namespace evdaro.Communication.Timing.Daldemex
                 case "?":
 
                 case "t":
-                    if (line.Length < 8)
+                    if (line.Length < (thisTiming != null && thisTiming.settings.UseChannelWithThreeLetters ? 9 : 8))
                         return false;
 
                     if (((thisTiming?.Settings.ExpectStarForBib ?? true) && line.Substring(0, 1) == " ")
