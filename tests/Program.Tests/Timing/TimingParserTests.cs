@@ -79,6 +79,11 @@ public class TimingParserTests
         Assert.Equal(At(0, 2, 0, 0), events.Next<TotaltimeEventArgs>().Time.Value);
         var stage = events.Next<StageEventArgs>();
         Assert.Equal(("12", StageTypes.Finish), (stage.Bib, stage.Type));
+
+        // A runtime with three decimals makes a 22-character line.
+        timy.ParseLine("x  12 RT  00:01:23.450");
+        events.Next<ImpulseEventArgs>();
+        Assert.Equal(At(0, 1, 23, 4500), events.Next<RuntimeEventArgs>().Time.Value);
     }
 
     [Fact]

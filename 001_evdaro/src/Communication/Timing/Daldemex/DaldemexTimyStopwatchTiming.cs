@@ -130,7 +130,7 @@ namespace evdaro.Communication.Timing.Daldemex
                             sender.OnRuntimeReceived(
                                 new evdaro.Communication.Timing.RuntimeEventArgs(
                                 bibNumberS, Competition.Time.ParseRuntime(
-                                        line.Substring(10, 13))
+                                        line.Substring(10, Math.Min(13, line.Length - 10)))
                                 , ct)
                             {
                                 Tag = tag
@@ -141,7 +141,7 @@ namespace evdaro.Communication.Timing.Daldemex
                     if (channelS == "TT" && ct != ChannelTypes.Duplicated)
                         sender.OnTotaltimeReceived(new evdaro.Communication.Timing.TotaltimeEventArgs(
                             bibNumberS, Competition.Time.ParseRuntime(
-                                line.Substring(10, 13))
+                                line.Substring(10, Math.Min(13, line.Length - 10)))
                         , ct)
                         {
                             Tag = tag
