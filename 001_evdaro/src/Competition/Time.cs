@@ -585,8 +585,8 @@ public class Time : IComparable, IComparable<Time>, IComparable<TimeSpan>
     }
 
     /// <summary>
-    /// GetHashCode is not overridden alongside this, so equal times can hash differently in
-    /// dictionaries and sets.
+    /// GetHashCode is overridden alongside this, so equal times hash the same in dictionaries
+    /// and sets.
     /// </summary>
     public override bool Equals(object? obj)
     {
@@ -596,6 +596,11 @@ public class Time : IComparable, IComparable<Time>, IComparable<TimeSpan>
         }
 
         return false;
+    }
+
+    public override int GetHashCode()
+    {
+        return Value.GetHashCode();
     }
 
     public static Time operator +(Time? a, Time? b)
