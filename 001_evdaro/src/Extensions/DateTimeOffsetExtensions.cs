@@ -25,7 +25,7 @@ public static class DateTimeOffsetExtensions
             case DateTime dt:
                 return (DateTimeOffset)dt;
             case DateTimeOffset dto:
-                return (DateTimeOffset)dto.DateTime;
+                return dto;
             case TimeSpan ts:
                 DateTimeOffset now = DateTimeOffset.Now;
                 DateTime date = now.Date;
