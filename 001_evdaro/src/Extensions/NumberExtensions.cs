@@ -57,9 +57,9 @@ namespace evdaro.Extensions
 
         public static int CompareRuntimeTo(this TimeSpan? x, TimeSpan? y)
         {
-            // Reversed operands make the longer runtime sort first. The tick difference is cast to
-            // int, so gaps over int range wrap and can flip the sign.
-            if (x.HasValue && y.HasValue) { return (int)(y.Value.Ticks - x.Value.Ticks); }
+            // Reversed operands make the longer runtime sort first. The tick difference is reduced
+            // to its sign.
+            if (x.HasValue && y.HasValue) { return (y.Value.Ticks - x.Value.Ticks).ToCompareInt(); }
             if (x.HasValue) return -1;
             if (y.HasValue) return +1;
             return 0;
@@ -137,8 +137,8 @@ namespace evdaro.Extensions
 
             // Ranks are sorted ascending so the best rank comes first. Ranks of 0 or less are kept
             // in and compared as unranked by CompareRankTo.
-            x = x.OrderByDescending(a => a.HasValue).ThenBy(a => a).ToList();
-            y = y.OrderByDescending(a => a.HasValue).ThenBy(a => a).ToList();
+            x = x.OrderByDescending(a => a > 0).ThenByDescending(a => a.HasValue).ThenBy(a => a).ToList();
+            y = y.OrderByDescending(a => a > 0).ThenByDescending(a => a.HasValue).ThenBy(a => a).ToList();
 
             for (var i = 0; i < Math.Min(x.Count(), y.Count()); ++i)
             {
