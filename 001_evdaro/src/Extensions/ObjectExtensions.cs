@@ -211,7 +211,7 @@ namespace evdaro.Extensions
 
             try
             {
-                return (T?)Convert.ChangeType(obj, typeof(T), culture);
+                return (T?)Convert.ChangeType(obj, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), culture);
             }
             catch
             {
@@ -233,7 +233,7 @@ namespace evdaro.Extensions
 
             try
             {
-                return (T)Convert.ChangeType(obj, typeof(T), culture);
+                return (T)Convert.ChangeType(obj, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), culture);
             }
             catch
             {
