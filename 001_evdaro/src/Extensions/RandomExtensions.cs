@@ -63,6 +63,7 @@ public static class RandomExtensions
             return source.ToList();
         }
 
+        count = Math.Min( count, source.Distinct().Count() );
         var list = new List<T>();
         while (list.Count < count)
         {
