@@ -125,6 +125,7 @@ public static class TimeSpanExtensions
         if (timespan.Ticks < 0)
         {
             resultString += "-";
+            timespan = new TimeSpan(-1L * timespan.Ticks);
         }
 
         if (timespan.Days > 0)

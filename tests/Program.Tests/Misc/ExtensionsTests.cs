@@ -17,6 +17,7 @@ public class ExtensionsTests
         Assert.Equal("1:05.4", TimeExtensions.ToFormattedRaceResultString(TimeSpan.FromSeconds(65.432), "M:Ss.k"));
         Assert.Equal("-1:05", TimeExtensions.ToFormattedRaceResultString(TimeSpan.FromSeconds(-65), "-M:Ss"));
         Assert.Equal("", TimeExtensions.ToFormattedRaceResultString(TimeSpan.FromSeconds(-65), "M:Ss"));
+        Assert.Equal("-1:05.00", TimeSpan.FromSeconds(-65).ToRuntimeString(Precision.Hundredths));
     }
 
     [Fact]
