@@ -83,6 +83,14 @@ public class XmlSettingsProvider<T> : NotifyPropertyChanged where T : class, new
     }
 
 
+    private static T ReadFromXml(string filename)
+    {
+        using var reader = new FileStream(filename, FileMode.Open);
+        var       xs     = new XmlSerializer(typeof(T));
+        return (T)xs.Deserialize(reader) ?? new T();
+    }
+
+
     public async  Task<XmlSettingsProvider<T>> LoadAsync(string filename)
     {
         try
@@ -98,7 +106,7 @@ public class XmlSettingsProvider<T> : NotifyPropertyChanged where T : class, new
 
 
             // Load the value from disc
-            Value = await LoadFromXmlAsync(Filename);
+            Value = ReadFromXml(Filename);
 
             ExceptionOnLoading = null;
         }

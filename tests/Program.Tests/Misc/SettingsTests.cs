@@ -90,6 +90,7 @@ public class SettingsTests : IDisposable
 
         File.WriteAllText(file, "<broken");
         var broken = await new XmlSettingsProvider<AppSettings>().LoadAsync(file);
-        Assert.Equal(("default", null), (broken.Value.Name, broken.ExceptionOnLoading));
+        Assert.Equal("default", broken.Value.Name);
+        Assert.NotNull(broken.ExceptionOnLoading);
     }
 }
