@@ -89,8 +89,7 @@ namespace ScreensClient
             app.KeyBindings.Start(app.Helper.KeyboardBindingsFilename, this);
 
             // Any failure in the update check is swallowed so the window still finishes loading;
-            // softwareUpdateService may then be null, which the manual check does not guard
-            // against.
+            // softwareUpdateService may then be null.
             try
             {
                 this.softwareUpdateService = new SoftwareUpdateService(SoftwareUpdateServiceSettings.ForEvdaroAppService("ScreensPro"));
@@ -281,7 +280,7 @@ namespace ScreensClient
 
         private void CheckForUpdatesMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            var closeRequested = this.softwareUpdateService.CheckForUpdatesAndShowDialog(w => w.SetTheme());
+            var closeRequested = this.softwareUpdateService?.CheckForUpdatesAndShowDialog(w => w.SetTheme());
             if (closeRequested == true)
             {
                 this.Close();

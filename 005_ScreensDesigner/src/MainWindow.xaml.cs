@@ -215,6 +215,6 @@ public partial class MainWindow : ChromelessWindow
     void CheckForUpdates_Click(object sender, RoutedEventArgs e)
     {
         // A true result closes the main window in the same way as the automatic check at startup.
-        if (UpdateService.CheckForUpdatesAndShowDialog(window => window.SetTheme()) == true) Close();
+        if (UpdateService?.CheckForUpdatesAndShowDialog(window => window.SetTheme()) == true) Close();
     }
 }

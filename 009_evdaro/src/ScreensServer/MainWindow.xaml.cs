@@ -267,7 +267,7 @@ public partial class MainWindow : ChromelessWindow
 
     private void CheckForUpdatesMenuItem_Click(object sender, RoutedEventArgs e)
     {
-        bool? result = _updateService.CheckForUpdatesAndShowDialog(x => WindowExtensions.SetTheme(x), false);
+        bool? result = _updateService?.CheckForUpdatesAndShowDialog(x => WindowExtensions.SetTheme(x), false);
         // Same rule as the automatic check: true closes the window.
         if (result == true)
         {
