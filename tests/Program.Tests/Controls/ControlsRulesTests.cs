@@ -50,5 +50,10 @@ public class ControlsRulesTests
         dynamic after = new ExpandoObject();
         after.Rank = "1";
         Assert.False(new ArrayList { before }.IsDifferent(new ArrayList { after }));
+
+        // Plain values compare by value, and a null item only equals a null item.
+        Assert.True(new ArrayList { "Anna", 1 }.IsDifferent(new ArrayList { "Bert", 1 }));
+        Assert.False(new ArrayList { null, "Anna" }.IsDifferent(new ArrayList { null, "Anna" }));
+        Assert.True(new ArrayList { null }.IsDifferent(new ArrayList { "Anna" }));
     }
 }

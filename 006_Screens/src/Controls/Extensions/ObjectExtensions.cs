@@ -25,6 +25,12 @@ public static class ObjectExtensions
             object ai = current[i];
             object bi = next[i];
 
+            if (ai == null || bi == null)
+            {
+                if (ai != null || bi != null) return true;
+                continue;
+            }
+
             Type ty = ai.GetType();
             Type by = bi.GetType();
 
@@ -34,6 +40,10 @@ public static class ObjectExtensions
             if (ty == typeof(ExpandoObject))
             {
                 if (((ExpandoObject)ai).IsDifferent((ExpandoObject)bi)) return true;
+            }
+            else if (ty.IsPrimitive || ty.IsEnum || ty == typeof(string) || ty == typeof(decimal))
+            {
+                if (!Equals(ai, bi)) return true;
             }
             else
             {
