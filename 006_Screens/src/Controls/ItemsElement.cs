@@ -140,9 +140,7 @@ public class ItemsElement : ContentControl, IScreensElement {
     /// effect at the next start.
     /// </summary>
     void StartScroll() {
-        if (_tmr != null) {
-            StopScroll();
-        }
+        StopScroll();
 
         this._itemsControl = new ItemsControl {
             HorizontalAlignment = HorizontalAlignment.Stretch,
@@ -172,6 +170,9 @@ public class ItemsElement : ContentControl, IScreensElement {
 
         _currentPageIndex = 0;
         RefreshView();
+        if (ChangeInterval.TotalSeconds <= 0) {
+            return;
+        }
 
         _tmr = new DispatcherTimer();
         _tmr.Interval = this.ChangeInterval;
@@ -195,13 +196,13 @@ public class ItemsElement : ContentControl, IScreensElement {
 
     List<object> _currentView;
     /// <summary>
-    /// Rebuilds the visible slots from _currentItems. This needs _currentItems to be set, because
-    /// the Skip and Take run on it directly. Slots past the end of the list get null content.
+    /// Rebuilds the visible slots from _currentItems. Slots past the end of the list get null
+    /// content.
     /// </summary>
     void RefreshView() {
 
         var oldView = _currentView;
-        _currentView = [.. _currentItems.Cast<object>().Skip(_currentPageIndex * ItemsVisible).Take(ItemsVisible)];
+        _currentView = [.. (_currentItems ?? Array.Empty<object>()).Cast<object>().Skip(_currentPageIndex * ItemsVisible).Take(ItemsVisible)];
 
         // Slots are compared by reference. If every slot holds the same object as before, nothing
         // is replaced, so no fade runs on a tick that lands on the same page, for example with a
@@ -333,8 +334,8 @@ public class ItemsElement : ContentControl, IScreensElement {
         }
 
         // Reached on the very first list and also after either Now branch. In both cases
-        // ApplyItems resets the page index to 0. Scrolling is started only if it is not already
-        // running.
+        // ApplyItems resets the page index to 0 only when it is past the last page. Scrolling is
+        // started only if it is not already running.
         if (newItems != null) {
             this._currentItems = newItems;
             ApplyItems();
@@ -352,8 +353,10 @@ public class ItemsElement : ContentControl, IScreensElement {
         if (_currentItems == null) {
             return;
         }
-        _currentPageIndex = 0;
         _countPages = _currentItems.Count / ItemsVisible + ((_currentItems.Count % ItemsVisible > 0) ? 1 : 0);
+        if (_currentPageIndex >= _countPages) {
+            _currentPageIndex = 0;
+        }
     }
 
     /// <summary>
@@ -379,6 +382,7 @@ public class ItemsElement : ContentControl, IScreensElement {
                     _newItemsForLastPage = null;
                     _newItemsForNextPage = null;
                     this._resetScrollPositionNextPage = false;
+                    this._currentPageIndex = -1;
                     ApplyItems();
                 }
             } else if (_newItemsForNextPage != null) {
@@ -386,18 +390,18 @@ public class ItemsElement : ContentControl, IScreensElement {
                 _newItemsForLastPage = null;
                 _newItemsForNextPage = null;
                 if (this._resetScrollPositionNextPage) {
-                    this._currentPageIndex = 0;
+                    this._currentPageIndex = -1;
                 }
                 this._resetScrollPositionNextPage = false;
                 ApplyItems();
             }
 
             _currentPageIndex++;
-            if (_currentPageIndex > _countPages) {
-                _isFinished = true;
-            }
             if (_currentPageIndex > _countPages - 1) {
                 _currentPageIndex = 0;
+            }
+            if (_currentPageIndex >= _countPages - 1) {
+                _isFinished = true;
             }
 
             RefreshView();
@@ -459,7 +463,7 @@ public class ItemsElement : ContentControl, IScreensElement {
 
     static void OnChangeIntervalChanged(DependencyObject sender,
         DependencyPropertyChangedEventArgs e) {
-        (sender as ItemsElement).ChangeInterval = (TimeSpan)e.NewValue;
+        (sender as ItemsElement).SetCurrentValue(ChangeIntervalProperty, e.NewValue);
     }
 
     [Category(catList)]
