@@ -112,7 +112,7 @@ namespace Screens.Controls
         public Packets.ListData Data
         {
             get { return data; }
-            set { data = value; SetData(value); }
+            set { if (value == null) data = value; SetData(value); }
         }
 
         public bool SuppressFinished
@@ -178,6 +178,8 @@ namespace Screens.Controls
             {
                 StopScroll();
             }
+            if (ChangeInterval.TotalSeconds <= 0)
+                return;
 
             tmr = new DispatcherTimer();
             tmr.Interval = ChangeInterval;
@@ -285,15 +287,15 @@ namespace Screens.Controls
 
                 currentIndex += RowIncrementPerChange;
                 
-                // Marks the pass as finished when the next step would go past the last row.
-                // Example: 10 rows (maxIndex 9), increment 3, currentIndex 7 gives 7+3 > 9.
-                if (currentIndex + RowIncrementPerChange > maxIndex) //mark as finished
-                    finished = true;
-
                 // Wraps to 0 rather than minIndex, so the gradual lead-in only happens on the
                 // first pass after data is applied.
                 if (currentIndex > maxIndex) //reset index
                     currentIndex = 0;                            
+
+                // Marks the pass as finished when the next step would go past the last row.
+                // Example: 10 rows (maxIndex 9), increment 3, currentIndex 7 gives 7+3 > 9.
+                if (currentIndex + RowIncrementPerChange > maxIndex) //mark as finished
+                    finished = true;
 
                 data.Table.DefaultView.RowFilter = RowFilter;
             }
@@ -365,7 +367,7 @@ namespace Screens.Controls
         private static void OnChangeIntervalChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             List list = sender as List;
-            list.ChangeInterval = (TimeSpan)e.NewValue;
+            list.SetCurrentValue(ChangeIntervalProperty, e.NewValue);
 
             if (list.tmr != null)
             {
@@ -389,7 +391,7 @@ namespace Screens.Controls
         private static void OnRowIncrementPerChangeChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             List list = sender as List;
-            list.RowIncrementPerChange = (int)e.NewValue;
+            list.SetCurrentValue(RowIncrementPerChangeProperty, e.NewValue);
         }
 
         [Category("List")]
@@ -402,7 +404,7 @@ namespace Screens.Controls
         private static void OnRowsVisibleChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             List list = sender as List;
-            list.RowsVisible = (int)e.NewValue;
+            list.SetCurrentValue(RowsVisibleProperty, e.NewValue);
         }
 
         [Category("List")]
@@ -429,7 +431,7 @@ namespace Screens.Controls
         private static void OnRowBackgroundChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             List list = sender as List;
-            list.RowBackground = (Brush)e.NewValue;
+            list.SetCurrentValue(RowBackgroundProperty, e.NewValue);
 
         }
 
@@ -443,7 +445,7 @@ namespace Screens.Controls
         private static void OnAlternateRowBackgroundChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             List list = sender as List;
-            list.AlternateRowBackground = (Brush)e.NewValue;
+            list.SetCurrentValue(AlternateRowBackgroundProperty, e.NewValue);
         }
 
         [Category("List")]
