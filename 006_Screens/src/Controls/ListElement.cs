@@ -101,6 +101,8 @@ public class ListElement : ItemsControl, IScreensElement
 
         _currentIndex = _minIndex;
         ItemsSource = GetView();
+        if (ChangeInterval.TotalSeconds <= 0)
+            return;
 
         _tmr = new DispatcherTimer
         {
@@ -151,7 +153,7 @@ public class ListElement : ItemsControl, IScreensElement
         get => _data;
         set
         {
-            _data = value;
+            if (value == null) _data = value;
             SetNextData(value);
         }
     }
@@ -295,11 +297,11 @@ public class ListElement : ItemsControl, IScreensElement
                 _data = _newDataForNextPage;
                 _newDataForLastPage = null;
                 _newDataForNextPage = null;
-                // A reset sets the index to 0 rather than _minIndex, so the next line advances it
-                // straight to the increment.
+                // A reset goes one increment before 0, so the next line advances it to the first
+                // row.
                 if (_resetScrollPositionNextPage)
                 {
-                    _currentIndex = 0;
+                    _currentIndex = -RowIncrementPerChange;
                 }
 
                 _resetScrollPositionNextPage = false;
@@ -308,16 +310,16 @@ public class ListElement : ItemsControl, IScreensElement
 
             _currentIndex += RowIncrementPerChange;
 
-            //Check if we have reached the end of the list
-            if (_currentIndex + RowIncrementPerChange > _maxIndex)
-            {
-                _isFinished = true;
-            }
-
             //Check if content has been used fully
             if (_currentIndex > _maxIndex)
             {
                 _currentIndex = 0;
+            }
+
+            //Check if we have reached the end of the list
+            if (_currentIndex + RowIncrementPerChange > _maxIndex)
+            {
+                _isFinished = true;
             }
 
             ItemsSource = GetView();
@@ -393,7 +395,7 @@ public class ListElement : ItemsControl, IScreensElement
 
     private static void OnChangeIntervalChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-        ((ListElement)sender).ChangeInterval = (TimeSpan)e.NewValue;
+        ((ListElement)sender).SetCurrentValue(ChangeIntervalProperty, e.NewValue);
     }
 
     [System.ComponentModel.Category(catList)]
@@ -405,7 +407,7 @@ public class ListElement : ItemsControl, IScreensElement
 
     private static void OnRowIncrementPerChangeChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-        ((ListElement)sender).RowIncrementPerChange = (int)e.NewValue;
+        ((ListElement)sender).SetCurrentValue(RowIncrementPerChangeProperty, e.NewValue);
     }
 
     [System.ComponentModel.Category(catList)]
@@ -417,7 +419,7 @@ public class ListElement : ItemsControl, IScreensElement
 
     private static void OnRowsVisibleChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-        ((ListElement)sender).RowsVisible = (int)e.NewValue;
+        ((ListElement)sender).SetCurrentValue(RowsVisibleProperty, e.NewValue);
     }
 
     [System.ComponentModel.Category(catList)]
@@ -457,7 +459,7 @@ public class ListElement : ItemsControl, IScreensElement
 
     private static void OnRowBackgroundChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-        ((ListElement)sender).RowBackground = (Brush)e.NewValue;
+        ((ListElement)sender).SetCurrentValue(RowBackgroundProperty, e.NewValue);
     }
 
     [System.ComponentModel.Category(catList)]
@@ -469,7 +471,7 @@ public class ListElement : ItemsControl, IScreensElement
 
     private static void OnAlternateRowBackgroundChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-        ((ListElement)sender).AlternateRowBackground = (Brush)e.NewValue;
+        ((ListElement)sender).SetCurrentValue(AlternateRowBackgroundProperty, e.NewValue);
     }
 
     [System.ComponentModel.Category(catList)]
