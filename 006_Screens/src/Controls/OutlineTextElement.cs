@@ -163,7 +163,7 @@ public class OutlineTextElement : Shape, IScreensElement
         // The brush only satisfies the FormattedText constructor; the final color comes from
         // Shape's Fill and Stroke. PixelsPerDip comes from this element's DPI so glyph sizes match
         // the display.
-        var ft = new FormattedText(Text, Thread.CurrentThread.CurrentUICulture, FlowDirection.LeftToRight, new Typeface(FontFamily, FontStyle, FontWeight, FontStretch), FontSize, new SolidColorBrush(Colors.Black), VisualTreeHelper.GetDpi(this).PixelsPerDip);
+        var ft = new FormattedText(Text ?? string.Empty, Thread.CurrentThread.CurrentUICulture, FlowDirection.LeftToRight, new Typeface(FontFamily, FontStyle, FontWeight, FontStretch), FontSize, new SolidColorBrush(Colors.Black), VisualTreeHelper.GetDpi(this).PixelsPerDip);
 
         _definingGeometry = ft.BuildGeometry(Origin);
     }

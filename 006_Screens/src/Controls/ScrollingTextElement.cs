@@ -197,7 +197,7 @@ namespace Screens.Controls
 			// layout that is 0.
 			var width = !double.IsNaN(Width) ? Width : RenderSize.Width;
 			var height = !double.IsNaN(Height) ? Height : RenderSize.Height;
-			var formattedText = GetFormattedText(Text!);
+			var formattedText = GetFormattedText(Text ?? string.Empty);
 			var textElementWidth = formattedText.Width;
 			// Centres the text vertically by its measured height.
 			SetTop(textBlock, (height - formattedText.Height) / 2);
@@ -226,7 +226,7 @@ namespace Screens.Controls
 					// Starts just outside the right edge and ends when the whole text is past the
 					// left edge.
 					doubleAnimationUsingKeyFrames.KeyFrames.Add(new LinearDoubleKeyFrame(width, KeyTime.FromTimeSpan(TimeSpan.FromSeconds(0))));
-					doubleAnimationUsingKeyFrames.KeyFrames.Add(new LinearDoubleKeyFrame(-1 * textElementWidth, KeyTime.FromTimeSpan(duration)));
+					doubleAnimationUsingKeyFrames.KeyFrames.Add(new LinearDoubleKeyFrame(-1 * textElementWidth, KeyTime.FromTimeSpan(TimeSpan.FromSeconds((width + textElementWidth) / PixelsPerSecond))));
 				}
 				else
 				{
