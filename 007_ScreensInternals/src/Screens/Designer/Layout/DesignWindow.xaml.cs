@@ -197,6 +197,7 @@ public partial class DesignWindow : Window
     {
         // Clearing the content lets media elements in the layout stop playback when the window
         // closes.
+        DetachCanvasHandlers();
         ContentControl.Content = null; // dispose current datacontext (mediaplayback)
     }
 
@@ -204,6 +205,8 @@ public partial class DesignWindow : Window
     {
         // Saves to the current file first, then loads that file again as a new DesignLayout with
         // handlers moved from the old canvas to the new one.
+        if (design == null)
+            return;
         SaveLayout(CurrentLayout.Filename);
 
         if (!string.IsNullOrEmpty(design.Filename))
@@ -328,6 +331,8 @@ public partial class DesignWindow : Window
                 // an explicit size can be resized.
                 selectedElement.Width = Math.Max(0, selectedElement.Width - change.X);
                 selectedElement.Height = Math.Max(0, selectedElement.Height - change.Y);
+
+                MarkChanged();
             }
             else
             {
@@ -515,6 +520,7 @@ public partial class DesignWindow : Window
                 try
                 {
                     prop.SetValue(CurrentLayout.XamlContent, brush);
+                    MarkChanged();
                 }
                 catch (Exception)
                 {
@@ -554,6 +560,7 @@ public partial class DesignWindow : Window
 
                 CurrentLayout.Elements.Remove(selectedLayoutElement);
                 CurrentLayout.Elements.Insert(index - 1, selectedLayoutElement);
+                MarkChanged();
             }
         }
     }
@@ -573,6 +580,7 @@ public partial class DesignWindow : Window
 
                 CurrentLayout.Elements.Remove(selectedLayoutElement);
                 CurrentLayout.Elements.Insert(index + 1, selectedLayoutElement);
+                MarkChanged();
             }
         }
     }
@@ -636,10 +644,20 @@ public partial class DesignWindow : Window
         // XamlWriter writes out is kept; event handlers are not copied and are attached by
         // AddElement.
         var element = XamlReader.Parse(XamlWriter.Save(selectedLayoutElement.Element)) as FrameworkElement;
-        // With no Name set the copy is named "Copy"; two copies of the same element would get the
-        // same name.
-        element.Name += "Copy";
+        // With no Name set the copy is named "Copy"; a number is added when that name is already
+        // used by another element on the panel.
+        element.Name = UniqueCopyName(element.Name);
         AddElement(element, 0, 0);
+    }
+
+    private string UniqueCopyName(string name)
+    {
+        var baseName = name + "Copy";
+        var candidate = baseName;
+        var number = 2;
+        while (targetPanel.Children.OfType<FrameworkElement>().Any(child => child.Name == candidate))
+            candidate = baseName + number++;
+        return candidate;
     }
 
 
