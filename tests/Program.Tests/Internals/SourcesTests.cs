@@ -15,7 +15,7 @@ public class SourcesTests
     {
         var folder = Directory.CreateTempSubdirectory().FullName;
         var filename = Path.Combine(folder, "score.json");
-        File.WriteAllText(filename, """{"home":{"name":"Blue","goals":2},"periods":[1,2]}""");
+        File.WriteAllText(filename, """{"home":{"name":"Blue","goals":2},"periods":[1,2],"stamp":1700000000000}""");
         var renderManager = Server.RenderManager();
         var source = new FileSource(new FileSourceSettings { Name = "score", Filename = filename, Format = FileSourceSettings.Formats.Json }, renderManager);
         source.Start();
@@ -27,6 +27,7 @@ public class SourcesTests
             Assert.Equal("Blue", (string)value.home.name);
             Assert.Equal(2, (int)value.home.goals);
             Assert.Equal(new List<object> { 1, 2 }, (List<object>)value.periods);
+            Assert.Equal(1700000000000L, (long)value.stamp);
 
             File.WriteAllText(filename, """{"home":{"name":"Blue","goals":3}}""");
             Server.WaitForSource<FileSourceResponse>(renderManager, "score", r => r.IsSuccess && (int)((dynamic)r.Value).home.goals == 3);

@@ -68,9 +68,12 @@ public abstract class SourceBase : NotifyPropertyChanged
 
         if (token.Type == JTokenType.String)
             return (string)token;
-        // Integers are cast to int, so a JSON number outside the int range throws here.
+        // Integers within the int range are cast to int; larger ones keep their parsed value.
         if (token.Type == JTokenType.Integer)
-            return (int)token;
+        {
+            var integerValue = ((JValue)token).Value;
+            return integerValue is long number && number >= int.MinValue && number <= int.MaxValue ? (int)number : integerValue;
+        }
         if (token.Type == JTokenType.Float)
             return (float)token;
         if (token.Type == JTokenType.Boolean)
@@ -106,9 +109,16 @@ public abstract class SourceBase : NotifyPropertyChanged
         if (children.Count() > 0)
             if (children.Select(x => x.Name).Distinct().Count() == 1)
             {
-                var valuesList = new List<ExpandoObject>();
-                foreach (var child in children) valuesList.Add((ExpandoObject)GetDynamic(child));
-                parentDictionary[children.First().Name.LocalName] = valuesList;
+                if (children.All(child => !child.HasElements && !child.HasAttributes))
+                {
+                    parentDictionary[children.First().Name.LocalName] = children.Select(child => child.Value).ToList();
+                }
+                else
+                {
+                    var valuesList = new List<ExpandoObject>();
+                    foreach (var child in children) valuesList.Add((ExpandoObject)GetDynamic(child));
+                    parentDictionary[children.First().Name.LocalName] = valuesList;
+                }
             }
             else
             {
