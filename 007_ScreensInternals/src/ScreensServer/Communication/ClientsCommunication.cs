@@ -72,7 +72,7 @@ namespace ScreensServer.Communication
                     }
                     return;
                 }
-                Application.Current.Dispatcher.Invoke(async () =>
+                Task packetTask = Application.Current.Dispatcher.Invoke(async () =>
                 {
                     if (_renderManager.Log.IsDebugMode) _renderManager.Log.Log(evdaro.Logging.LogTypes.Debug, $"Packet received: {p}");
 
@@ -137,6 +137,7 @@ namespace ScreensServer.Communication
                         HandleAnimateStoryboardPacket(client, sbp);
                     }
                 }, DispatcherPriority.Send);
+                packetTask.ContinueWith(t => _renderManager.Log.Log(t.Exception.GetBaseException(), "Exception when processing packet"), TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception ex)
             {

@@ -74,11 +74,11 @@ namespace ScreensServer.Communication
                 }
                 else if (mode == "UNLOADLAYOUT")
                 {
-                    _ = UnloadLayout(args);
+                    _ = UnloadLayout(args).ContinueWith(t => _renderManager.Log.Log(t.Exception.GetBaseException(), "Exception when processing line"), TaskContinuationOptions.OnlyOnFaulted);
                 }
                 else if(mode == "UNLOADALLLAYOUTS")
                 {
-                    _ = UnloadAllLayouts(args);
+                    _ = UnloadAllLayouts(args).ContinueWith(t => _renderManager.Log.Log(t.Exception.GetBaseException(), "Exception when processing line"), TaskContinuationOptions.OnlyOnFaulted);
                 }
             }
         }
