@@ -90,12 +90,12 @@ public class ApplicationHelper<TSettings, TConfig> : ApplicationHelper
         // The current config is written out before the provider switches to the new filename, so
         // unsaved edits are kept.
         Config.Serialize();
-        // This holds the provider itself, not its value, so after Load it may refer to the same
-        // object as Config.
-        var oldConfig = Config;
+        // The previous value is captured before Load so listeners receive both the old and the new
+        // config.
+        var oldConfig = Config.Value;
         Config.Load(dlg.FileName);
         Settings.Value.LastLoadedConfigFilename = dlg.FileName;
-        Config.OnSettingsSerialized(oldConfig.Value, Config.Value);
+        Config.OnSettingsSerialized(oldConfig, Config.Value);
         return true;
     }
 
