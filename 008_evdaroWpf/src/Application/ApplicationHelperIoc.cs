@@ -23,11 +23,10 @@ public abstract class ApplicationHelperIoc<TSettings, TConfig> : ApplicationHelp
     public IServiceProvider Services { get; private set; }
 
     /// <summary>
-    /// Only forwards the name, id and arguments; the converter lists are accepted but not passed to
-    /// the base.
+    /// Forwards the name, id, arguments and converter lists to the base.
     /// </summary>
     public ApplicationHelperIoc(string applicationName, string applicationId, string[] commandLineArguments, List<System.Text.Json.Serialization.JsonConverter> settingsConverters = null, List<System.Text.Json.Serialization.JsonConverter> configConverters = null) 
-        : base(applicationName, applicationId, commandLineArguments)
+        : base(applicationName, applicationId, commandLineArguments, settingsConverters, configConverters)
     {
 
     }
