@@ -136,11 +136,15 @@ public class SyncfusionDataGridBehaviours
         // container to read the scroll bar from.
         if (!sfDataGrid.IsLoaded)
         {
+            sfDataGrid.Loaded -= GridLoad;
             sfDataGrid.Loaded += GridLoad;
+            SetUnhookAction(sfDataGrid, () => sfDataGrid.Loaded -= GridLoad);
             return;
         }
 
+        sfDataGrid.ItemsSourceChanged -= ItemsSourceChanged;
         sfDataGrid.ItemsSourceChanged += ItemsSourceChanged;
+        SetUnhookAction(sfDataGrid, () => sfDataGrid.ItemsSourceChanged -= ItemsSourceChanged);
     }
 
     /// <summary>
@@ -152,27 +156,32 @@ public class SyncfusionDataGridBehaviours
         if (sender is not SfDataGrid sfDataGrid) return;
 
         var visualContainer = sfDataGrid.GetVisualContainer();
-        // The container and the saved value are static, so every grid using this behaviour shares
-        // a single saved position.
-        if (vc == null)
+        // The container and the saved value are stored on each grid, so every grid keeps its own
+        // saved position.
+        if (sfDataGrid.GetValue(TrackedContainerProperty) == null)
         {
-            vc = sfDataGrid.GetVisualContainer();
+            sfDataGrid.SetValue(TrackedContainerProperty, visualContainer);
 
-            visualContainer.ScrollRows.Changed += (_, _) => { value = vc.ScrollRows.ScrollBar.Value; };
+            visualContainer.ScrollRows.Changed += (_, _) => { sfDataGrid.SetValue(SavedScrollValueProperty, visualContainer.ScrollRows.ScrollBar.Value); };
 
             return;
         }
 
         // Restores the last tracked offset; for example, a value of 480 before the swap puts the
         // new rows back at offset 480.
-        visualContainer.ScrollRows.ScrollBar.Value = value;
+        visualContainer.ScrollRows.ScrollBar.Value = (double)sfDataGrid.GetValue(SavedScrollValueProperty);
 
         // Makes the container measure again so the restored offset takes effect.
         visualContainer.InvalidateMeasureInfo();
     }
 
-    private static double value;
-    private static VisualContainer? vc;
+    static readonly DependencyProperty TrackedContainerProperty =
+        DependencyProperty.RegisterAttached("TrackedContainer", typeof(VisualContainer), typeof(SyncfusionDataGridBehaviours),
+            new PropertyMetadata(null));
+
+    static readonly DependencyProperty SavedScrollValueProperty =
+        DependencyProperty.RegisterAttached("SavedScrollValue", typeof(double), typeof(SyncfusionDataGridBehaviours),
+            new PropertyMetadata(0d));
 
     private static void Reset(DependencyObject obj)
     {
