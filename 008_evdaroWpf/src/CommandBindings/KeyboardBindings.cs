@@ -170,9 +170,9 @@ namespace evdaro.Wpf.CommandBindings
         public void OnTimingChannel(string? channel, int? portNr, bool isFlanke)
         {
             var binding = GetBinding(channel, portNr, isFlanke);
-            // Unlike the key paths, this passes the result on even when nothing matches, so
-            // OnProcessBinding can receive null.
-            OnProcessBinding(binding);
+            // As in the key paths, nothing runs when no binding matches.
+            if (binding != null)
+                OnProcessBinding(binding);
         }
 
         /// <summary>
