@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -25,7 +26,7 @@ public class CommunicationWithContentControl : CommunicationWithControlBase
     /// Static registry keyed by element, so binding the same element again can undo the earlier
     /// binding's handlers and menu items first.
     /// </summary>
-    private static Dictionary<FrameworkElement, CommunicationWithContentControl> _elements = new();
+    private static ConditionalWeakTable<FrameworkElement, CommunicationWithContentControl> _elements = new();
     
     private readonly ICommunicationControl _communication;
 
@@ -45,6 +46,7 @@ public class CommunicationWithContentControl : CommunicationWithControlBase
             currentValue._communication.ClientConnectionStateChanged -= currentValue.Communication_ClientConnectionStateChanged;
             currentValue._element.MouseLeftButtonDown -= currentValue.Element_MouseLeftButtonDown;
             currentValue._element.Unloaded -= currentValue.Element_Unloaded;
+            currentValue._element.Loaded -= currentValue.Element_Loaded;
             
             // The previous binding created the menu itself, so the whole menu goes.
             if (currentValue.currentContextMenuRootCount == 0)
@@ -62,7 +64,7 @@ public class CommunicationWithContentControl : CommunicationWithControlBase
                 }
             }
             
-            // Must be removed before the Add below, because Dictionary.Add throws on a duplicate
+            // Must be removed before the Add below, because Add throws on a duplicate
             // key.
             _elements.Remove(_element);
         }
@@ -75,6 +77,7 @@ public class CommunicationWithContentControl : CommunicationWithControlBase
         // reaching the element's own handling.
         element.MouseLeftButtonDown += Element_MouseLeftButtonDown;
         element.Unloaded += Element_Unloaded;
+        element.Loaded += Element_Loaded;
         InitContextMenu();
         
         communication.ConnectionStateChanged += Communication_ConnectionStateChanged;
@@ -90,13 +93,25 @@ public class CommunicationWithContentControl : CommunicationWithControlBase
 
     /// <summary>
     /// Unsubscribes from the port so a long-lived communication object does not keep raising
-    /// refreshes on an unloaded element. The registry entry stays until the element is bound again.
+    /// refreshes on an unloaded element. The registry entry stays until the element is bound again
+    /// or collected.
     /// </summary>
     private void Element_Unloaded(object s, RoutedEventArgs e)
     {
         _element.Unloaded -= Element_Unloaded;
         _communication.ConnectionStateChanged -= Communication_ConnectionStateChanged;
         _communication.ClientConnectionStateChanged -= Communication_ClientConnectionStateChanged;
+    }
+
+    private void Element_Loaded(object s, RoutedEventArgs e)
+    {
+        _element.Unloaded -= Element_Unloaded;
+        _element.Unloaded += Element_Unloaded;
+        _communication.ConnectionStateChanged -= Communication_ConnectionStateChanged;
+        _communication.ConnectionStateChanged += Communication_ConnectionStateChanged;
+        _communication.ClientConnectionStateChanged -= Communication_ClientConnectionStateChanged;
+        _communication.ClientConnectionStateChanged += Communication_ClientConnectionStateChanged;
+        Refresh();
     }
 
     private void InitContextMenu()

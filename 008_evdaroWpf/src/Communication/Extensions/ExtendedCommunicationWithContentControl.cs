@@ -34,6 +34,7 @@ public class ExtendedCommunicationWithContentControl
         _control = element;
         _content = (element as ContentControl)?.Content as string ?? "";
         element.Unloaded += Element_Unloaded;
+        element.Loaded += Element_Loaded;
         SetBrushes();
         InitContextMenu();
         
@@ -47,6 +48,17 @@ public class ExtendedCommunicationWithContentControl
         _control.Unloaded -= Element_Unloaded;
         _communication.Port.ConnectionStateChanged -= Communication_ConnectionStateChanged;
         _communication.Port.ClientConnectionStateChanged -= Communication_ClientConnectionStateChanged;
+    }
+
+    private void Element_Loaded(object sender, RoutedEventArgs e)
+    {
+        _control.Unloaded -= Element_Unloaded;
+        _control.Unloaded += Element_Unloaded;
+        _communication.Port.ConnectionStateChanged -= Communication_ConnectionStateChanged;
+        _communication.Port.ConnectionStateChanged += Communication_ConnectionStateChanged;
+        _communication.Port.ClientConnectionStateChanged -= Communication_ClientConnectionStateChanged;
+        _communication.Port.ClientConnectionStateChanged += Communication_ClientConnectionStateChanged;
+        Refresh();
     }
 
     /// <summary>
