@@ -21,7 +21,7 @@ namespace evdaro.Wpf.Converters
 
             // Flag combinations and undefined numeric values yield UnsetValue rather than a
             // visibility.
-            if (Enum.IsDefined(value.GetType(), value) == false)
+            if (value == null || Enum.IsDefined(value.GetType(), value) == false)
             {
                 return DependencyProperty.UnsetValue;
             }
