@@ -125,8 +125,8 @@ namespace evdaro.Wpf.Converters
             {
                 ThicknessConverter conv = new ThicknessConverter();
 
-                // Commas become semicolons before parsing, e.g. "1,2,3,4" is parsed as "1;2;3;4".
-                Thickness min = (Thickness)conv.ConvertFromString(s.Replace(",",";"));
+                // Semicolons become commas and the text is parsed with the invariant culture, e.g. "1;2;3;4" is parsed as "1,2,3,4".
+                Thickness min = (Thickness)conv.ConvertFromString(null, CultureInfo.InvariantCulture, s.Replace(";", ","));
                 return min;
             }
             catch (Exception) { }
