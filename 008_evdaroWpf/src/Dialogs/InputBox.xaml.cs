@@ -72,10 +72,7 @@ namespace evdaro.Wpf.Dialogs
                     break;
             }
 
-            // Places the dialog's top-left corner, not its centre, at the owner's centre; e.g.
-            // owner at Left 100, Width 800 gives Left 500.
-            Left = Owner.Left + Owner.Width / 2;
-            Top = Owner.Top + Owner.Height / 2;
+            WindowStartupLocation = WindowStartupLocation.CenterOwner;
 
             if (settings.IsMultiline)
             {

@@ -155,11 +155,6 @@ namespace evdaro.Wpf.Dialogs
 
                     break;
             }
-
-            // These offsets put the top-left corner, not the centre, at the owner's midpoint,
-            // overriding CenterOwner; with an 800 by 600 owner at 0,0 the corner lands at 400,300.
-            this.Left = this.Owner.Left + this.Owner.Width / 2;
-            this.Top = this.Owner.Top + this.Owner.Height / 2;
         }
 
         /// <summary>
