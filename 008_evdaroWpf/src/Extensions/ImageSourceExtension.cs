@@ -51,7 +51,7 @@ public static class ImageSourceExtension
         {
             bitmapImage = new BitmapImage();
             bitmapImage.BeginInit();
-            bitmapImage.CreateOptions = BitmapCreateOptions.DelayCreation;
+            bitmapImage.CreateOptions = BitmapCreateOptions.None;
             // OnLoad decodes the whole image during EndInit, so the stream can be disposed right
             // after; Freeze allows use from other threads.
             bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
