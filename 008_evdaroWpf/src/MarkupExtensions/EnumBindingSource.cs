@@ -64,8 +64,9 @@ namespace evdaro.Wpf.MarkupExtensions
 
             // For a nullable enum type, index 0 is left as the default slot, a null entry, so "no
             // value" can be chosen; all the values shift up by one.
-            Array tempArray = Array.CreateInstance(actualEnumType, enumValues.Length + 1);
-            enumValues.CopyTo(tempArray, 1);
+            Array tempArray = Array.CreateInstance(_enumType, enumValues.Length + 1);
+            for (int i = 0; i < enumValues.Length; i++)
+                tempArray.SetValue(enumValues.GetValue(i), i + 1);
             return tempArray;
         }
     }
