@@ -39,9 +39,9 @@ namespace evdaro.Wpf.Settings
         {
             _window.Loaded -= _window_Loaded;
             _window.Closing -= _window_Closing;
-            _settings.State = _window.WindowState;
+            _settings.State = _window.WindowState == WindowState.Minimized ? WindowState.Normal : _window.WindowState;
             
-            if (_settings.State == WindowState.Normal)
+            if (_window.WindowState == WindowState.Normal)
             {
                 _settings.Left = (int)_window.Left;
                 _settings.Top = (int)_window.Top;
