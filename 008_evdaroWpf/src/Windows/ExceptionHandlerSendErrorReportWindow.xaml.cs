@@ -44,7 +44,7 @@ public partial class ExceptionHandlerSendErrorReportWindow
 	{
 		// The send runs through the shared task helper, which calls Starting before, then
 		// Completed or Faulted after.
-		await evdaro.Extensions.TaskExtensions.RunAsync(SendErrorReport, Starting, Completed, Faulted);
+		await evdaro.Extensions.TaskExtensions.RunAsync(async () => { await SendErrorReport(); Completed(); }, Starting, () => { }, Faulted);
 	}
 
 	/// <summary>
@@ -80,7 +80,8 @@ public partial class ExceptionHandlerSendErrorReportWindow
         HttpContent content = new StringContent(json, Encoding.UTF8, "application/json");
 
         // Send
-        await client.PostAsync($"/api/ErrorReport/upload", content);
+        using HttpResponseMessage response = await client.PostAsync($"/api/ErrorReport/upload", content);
+        response.EnsureSuccessStatusCode();
     }
 
     private void Starting()
