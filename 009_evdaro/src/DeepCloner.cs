@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 
 /// <summary>
@@ -6,6 +7,8 @@ using System.Reflection;
 /// </summary>
 internal static class DeepCloner
 {
+[ThreadStatic] private static Dictionary<object, object> s_clones;
+
 /// <summary> Create a deep-copy of object using reflection.
 /// Throws if value is null.
 /// </summary>
@@ -17,7 +20,10 @@ public static T0 Clone<T0>(T0 A_value)
   if ((object)A_value == null)
     throw new ArgumentNullException(StringDecoder.mdm(StringTable.mds(93174), 61090));
 
-  return (T0) CloneObject(A_value);
+  var saved = s_clones;
+  s_clones = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+  try { return (T0) CloneObject(A_value); }
+  finally { s_clones = saved; }
 }
 
 private static object CloneObject(object A_value)
@@ -31,6 +37,10 @@ private static object CloneObject(object A_value)
   if (type.IsPrimitive || type.IsEnum || type == typeof(string))
     return A_value;
 
+  object done;
+  if (!type.IsValueType && s_clones.TryGetValue(A_value, out done))
+    return done;
+
   if (type.IsArray)
   {
     // Resolve the element type from the array type name
@@ -39,6 +49,7 @@ private static object CloneObject(object A_value)
     // Run elements copy
     var dataArray = A_value as Array;
     var result = Array.CreateInstance(elementType, dataArray.Length);
+    s_clones[A_value] = result;
 
     for (var i = 0; i < dataArray.Length; i++)
     {
@@ -53,6 +64,8 @@ private static object CloneObject(object A_value)
   {
     // The type needs a constructor with no parameters, or creation throws.
     var obj1 = Activator.CreateInstance(A_value.GetType());
+    if (!type.IsValueType)
+      s_clones[A_value] = obj1;
     var fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 
     for (var i = 0; i < fields.Length; i++)
