@@ -116,7 +116,8 @@ public partial class MainWindow : ChromelessWindow
             try
             {
                 _openVsCodePath = Path.Combine(
-                    Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ".keyboard");
+                    Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                    @"Programs\Microsoft VS Code\Code.exe");
 
                 // Button visibility depends only on whether the file exists at this fixed path.
                 // Any exception leaves the button as declared in XAML.
