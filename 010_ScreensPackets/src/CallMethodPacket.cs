@@ -27,8 +27,8 @@ namespace Screens.Packets
 
         public override string ToString()
         {
-            // Throws when Values is null or holds a null entry.
-            return "CallMethodPacket: ElementName=" + ElementName + ", MethodName=" + MethodName + ", Values=" + string.Join(", ", (from v in Values
+            // Throws when Values holds a null entry.
+            return "CallMethodPacket: ElementName=" + ElementName + ", MethodName=" + MethodName + ", Values=" + string.Join(", ", (from v in (Values ?? new object[0])
                 select v.ToString()).ToArray());
         }
     }

@@ -222,7 +222,7 @@ public class ScreensClientTests : IDisposable
             p => Assert.Equal("board.xaml", Assert.IsType<LoadLayoutPacket>(p).Filename),
             p => Assert.Equal(("Title", "Text", (object)"Hello"), (((SetPropertyPacket)p).ElementName, ((SetPropertyPacket)p).PropertyName, ((SetPropertyPacket)p).Value)),
             p => Assert.Equal(("Clock", "Start", "a,b"), (((CallMethodPacket)p).ElementName, ((CallMethodPacket)p).MethodName, string.Join(",", ((CallMethodPacket)p).Values))),
-            p => { var call = Assert.IsType<CallMethodPacket>(p); Assert.Equal("Stop", call.MethodName); Assert.Null(call.Values); },
+            p => { var call = Assert.IsType<CallMethodPacket>(p); Assert.Equal("Stop", call.MethodName); Assert.Null(call.Values); Assert.EndsWith("Values=", call.ToString()); },
             p => Assert.Equal("Ann", ((IDictionary<string, object>)Assert.IsType<SetDataContextPropertyPacket>(p).DataContext)["Name"]),
             p => Assert.IsType<ShowLayoutPacket>(p));
         Assert.Equal(LayoutStates.Shown, layout.State);
