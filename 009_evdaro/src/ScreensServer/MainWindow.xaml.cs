@@ -116,7 +116,8 @@ public partial class MainWindow : ChromelessWindow
             try
             {
                 _openVsCodePath = Path.Combine(
-                    Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ".keyboard");
+                    Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                    @"Programs\Microsoft VS Code\Code.exe");
 
                 // Button visibility depends only on whether the file exists at this fixed path.
                 // Any exception leaves the button as declared in XAML.
@@ -267,7 +268,7 @@ public partial class MainWindow : ChromelessWindow
 
     private void CheckForUpdatesMenuItem_Click(object sender, RoutedEventArgs e)
     {
-        bool? result = _updateService.CheckForUpdatesAndShowDialog(x => WindowExtensions.SetTheme(x), false);
+        bool? result = _updateService?.CheckForUpdatesAndShowDialog(x => WindowExtensions.SetTheme(x), false);
         // Same rule as the automatic check: true closes the window.
         if (result == true)
         {

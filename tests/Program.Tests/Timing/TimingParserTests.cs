@@ -79,6 +79,11 @@ public class TimingParserTests
         Assert.Equal(At(0, 2, 0, 0), events.Next<TotaltimeEventArgs>().Time.Value);
         var stage = events.Next<StageEventArgs>();
         Assert.Equal(("12", StageTypes.Finish), (stage.Bib, stage.Type));
+
+        // A runtime with three decimals makes a 22-character line.
+        timy.ParseLine("x  12 RT  00:01:23.450");
+        events.Next<ImpulseEventArgs>();
+        Assert.Equal(At(0, 1, 23, 4500), events.Next<RuntimeEventArgs>().Time.Value);
     }
 
     [Fact]
@@ -95,6 +100,11 @@ public class TimingParserTests
             events.Next<ChannelStatesEventArgs>().ChannelStates);
         var impulse = events.Next<ImpulseEventArgs>();
         Assert.Equal(("42", "C1", true), (impulse.Bib, impulse.Channel, impulse.FlankeIsReleased));
+
+        // With three-letter channels an impulse line needs a ninth character.
+        var threeLetters = Make<DaldemexTimyPcTimerTiming>(typeof(DaldemexTimyPcTimerTimingSettings));
+        threeLetters.Settings.UseChannelWithThreeLetters = true;
+        Assert.False(threeLetters.ParseLine("*0042 C1"));
     }
 
     [Fact]
