@@ -35,8 +35,8 @@ public static class SocketExtensions
         try
         {
             socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveTime, timeSeconds);
-            socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.BlockSource, intervalSeconds);
-            socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.DontRoute, retryCount);
+            socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveInterval, intervalSeconds);
+            socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveRetryCount, retryCount);
             // Keep-alive is switched on only after all the timing options have been accepted.
             socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, true);
         }
