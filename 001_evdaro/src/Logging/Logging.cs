@@ -159,7 +159,7 @@ namespace evdaro.Logging
                 logWriter?.WriteLine($"{e.Timestamp:yyyy-MM-dd}\t{e.Timestamp:HH:mm:ss.fff}\t{e.Timestamp:zzz}\t{e.Type}\t{e.Message}\t{e.Exception?.Message ?? ""}");
                 if (e.Exception != null)
                     logWriter?.WriteLine(e.Exception.ToFormattedString());
-                CenupLog(e);
+                OnLogOccured(e);
                 logPrev = e;
 
             }
@@ -189,7 +189,7 @@ namespace evdaro.Logging
                     Initialize();
                 }
                 logWriter?.WriteLine($"{a.Timestamp:yyyy-MM-dd}\t{a.Timestamp:HH:mm:ss.fff}\t{a.Timestamp:zzz}\t{a.Type}\t{a.Message}\t{(a.Exception != null ? a.Exception.Message : "")}");
-                CenupLog(a);
+                OnLogOccured(a);
             }
             catch (Exception)
             {
@@ -226,7 +226,7 @@ namespace evdaro.Logging
                     await logWriter.WriteLineAsync($"{e.Timestamp:yyyy-MM-dd}\t{e.Timestamp:HH:mm:ss.fff}\t{e.Timestamp:zzz}\t{e.Type}\t{e.Message}\t{(e.Exception != null ? e.Exception.Message : "")}");
                 if (e.Exception != null && logWriter != null)
                     await logWriter.WriteLineAsync(e.Exception.ToFormattedString());
-                CenupLog(e);
+                OnLogOccured(e);
             }
             catch (Exception)
             {
@@ -256,7 +256,7 @@ namespace evdaro.Logging
 
         public event EventHandler<LoggingEventArgs>? LogOccured;
 
-        private void CenupLog(LoggingEventArgs a)
+        private void OnLogOccured(LoggingEventArgs a)
         {
             LogOccured?.Invoke(this, a);
         }
