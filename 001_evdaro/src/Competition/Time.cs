@@ -123,11 +123,11 @@ public class Time : IComparable, IComparable<Time>, IComparable<TimeSpan>
             stringArray[0] = stringArray[0].Substring(1);
 
         int value = 0;
-        int t4 = 0;
-        int t3 = 0;
-        int t2 = 0;
-        int t1 = 0;
-        int t0 = 0;
+        int tenthousands = 0;
+        int seconds = 0;
+        int minutes = 0;
+        int hours = 0;
+        int days = 0;
 
         if (isFraction)
         {
@@ -138,19 +138,19 @@ public class Time : IComparable, IComparable<Time>, IComparable<TimeSpan>
                 // The fraction is padded on the right, so "5" means 5000 units (0.5 s) and not 5.
                 // A fraction with more than four digits is not cut short and adds to the value as
                 // an over-scaled count.
-                int.TryParse(stringArray[1].PadRight(4, '0'), out t4);
-                int.TryParse(stringArray[0], out t3);
+                int.TryParse(stringArray[1].PadRight(4, '0'), out tenthousands);
+                int.TryParse(stringArray[0], out seconds);
             }
             else
             {
-                int.TryParse(stringArray[stringArray.Length - 1].PadRight(4, '0'), out t4);
-                int.TryParse(stringArray[stringArray.Length - 2], out t3);
+                int.TryParse(stringArray[stringArray.Length - 1].PadRight(4, '0'), out tenthousands);
+                int.TryParse(stringArray[stringArray.Length - 2], out seconds);
                 if (stringArray.Length >= 3)
-                    int.TryParse(stringArray[stringArray.Length - 3], out t2);
+                    int.TryParse(stringArray[stringArray.Length - 3], out minutes);
                 if (stringArray.Length >= 4)
-                    int.TryParse(stringArray[stringArray.Length - 4], out t1);
+                    int.TryParse(stringArray[stringArray.Length - 4], out hours);
                 if (stringArray.Length >= 5)
-                    int.TryParse(stringArray[stringArray.Length - 5], out t0);
+                    int.TryParse(stringArray[stringArray.Length - 5], out days);
             }
         }
         else
@@ -159,30 +159,30 @@ public class Time : IComparable, IComparable<Time>, IComparable<TimeSpan>
             // 45 s, 23 min, 1 h. A field that does not parse stays 0.
             if (stringArray.Length == 1)
             {
-                int.TryParse(stringArray[0].TrySubstring(stringArray[0].Length - 2, 2), out t3);
-                int.TryParse(stringArray[0].TrySubstring(stringArray[0].Length - 4, 2), out t2);
-                int.TryParse(stringArray[0].TrySubstring(stringArray[0].Length - 6, 2), out t1);
+                int.TryParse(stringArray[0].TrySubstring(stringArray[0].Length - 2, 2), out seconds);
+                int.TryParse(stringArray[0].TrySubstring(stringArray[0].Length - 4, 2), out minutes);
+                int.TryParse(stringArray[0].TrySubstring(stringArray[0].Length - 6, 2), out hours);
             }
             else
             {
                 // Fields are matched from the right, so "23:34" means minutes and seconds and
                 // never hours and minutes.
-                int.TryParse(stringArray[stringArray.Length - 1], out t3);
+                int.TryParse(stringArray[stringArray.Length - 1], out seconds);
                 if (stringArray.Length >= 2)
-                    int.TryParse(stringArray[stringArray.Length - 2], out t2);
+                    int.TryParse(stringArray[stringArray.Length - 2], out minutes);
                 if (stringArray.Length >= 3)
-                    int.TryParse(stringArray[stringArray.Length - 3], out t1);
+                    int.TryParse(stringArray[stringArray.Length - 3], out hours);
                 if (stringArray.Length >= 4)
-                    int.TryParse(stringArray[stringArray.Length - 4], out t0);
+                    int.TryParse(stringArray[stringArray.Length - 4], out days);
             }
         }
 
         // The int arithmetic can overflow on large inputs before the cast to long.
-        value = t4
-                + t3 * 10000
-                + t2 * 10000 * 60
-                + t1 * 10000 * 60 * 60
-                + t0 * 10000 * 60 * 60 * 24;
+        value = tenthousands
+                + seconds * 10000
+                + minutes * 10000 * 60
+                + hours * 10000 * 60 * 60
+                + days * 10000 * 60 * 60 * 24;
         if (isNegative)
             value *= -1;
 
@@ -209,29 +209,29 @@ public class Time : IComparable, IComparable<Time>, IComparable<TimeSpan>
         var isFraction = timeString.Contains(',') || timeString.Contains('.');
 
         int value = 0;
-        int t4 = 0;
-        int t3 = 0;
-        int t2 = 0;
-        int t1 = 0;
-        int t0 = 0;
+        int tenthousands = 0;
+        int seconds = 0;
+        int minutes = 0;
+        int hours = 0;
+        int days = 0;
 
         int i = 0;
         if (stringArray.Length == (isFraction ? 5 : 4))
-            int.TryParse(stringArray[i++], out t0);
+            int.TryParse(stringArray[i++], out days);
         if (stringArray.Length >= i + 1)
-            int.TryParse(stringArray[i++], out t1);
+            int.TryParse(stringArray[i++], out hours);
         if (stringArray.Length >= i + 1)
-            int.TryParse(stringArray[i++], out t2);
+            int.TryParse(stringArray[i++], out minutes);
         if (stringArray.Length >= i + 1)
-            int.TryParse(stringArray[i++], out t3);
+            int.TryParse(stringArray[i++], out seconds);
         if (stringArray.Length >= i + 1)
-            int.TryParse(stringArray[i++].PadRight(4, '0'), out t4);
+            int.TryParse(stringArray[i++].PadRight(4, '0'), out tenthousands);
 
-        value = t4
-                + t3 * 10000
-                + t2 * 10000 * 60
-                + t1 * 10000 * 60 * 60
-                + t0 * 10000 * 60 * 60 * 24;
+        value = tenthousands
+                + seconds * 10000
+                + minutes * 10000 * 60
+                + hours * 10000 * 60 * 60
+                + days * 10000 * 60 * 60 * 24;
         if (isNegative)
             value *= -1;
 
