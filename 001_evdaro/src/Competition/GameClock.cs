@@ -125,7 +125,7 @@ public class GameClock : IDisposable
     /// <value>
     /// The completed at.
     /// </value>
-    private Time _elapsedSinceStarted;
+    private Time _startedAt;
 
     /// <summary>
     /// Gets or sets the paused at.
@@ -476,12 +476,12 @@ public class GameClock : IDisposable
         switch (Mode)
         {
             case GameClockModes.Running:
-                // _elapsedSinceStarted holds the start instant on the Clock.Now scale, so this
+                // _startedAt holds the start instant on the Clock.Now scale, so this
                 // difference is the elapsed time.
-                return Clock.Now - _elapsedSinceStarted;
+                return Clock.Now - _startedAt;
             case GameClockModes.Paused:
                 // The value is frozen at the pause instant and stays fixed until Resume.
-                return _pausedAt - _elapsedSinceStarted;
+                return _pausedAt - _startedAt;
             case GameClockModes.Stopped:
             case GameClockModes.Finished:
                 return _whenFinished;
@@ -509,10 +509,10 @@ public class GameClock : IDisposable
             case GameClockModes.Running:
                 // Example: counting down from 120 s, started at 100 s, with now at 130 s, gives 90
                 // s left.
-                time = CountdownFrom - ((now - _elapsedSinceStarted));
+                time = CountdownFrom - ((now - _startedAt));
                 break;
             case GameClockModes.Paused:
-                time = CountdownFrom - ((_pausedAt - _elapsedSinceStarted));
+                time = CountdownFrom - ((_pausedAt - _startedAt));
                 break;
             case GameClockModes.Stopped:
             case GameClockModes.Finished:
@@ -592,7 +592,7 @@ public class GameClock : IDisposable
     public virtual void Start()
     {
         // Restarting overwrites the start instant, so elapsed time begins again from zero.
-        _elapsedSinceStarted = Clock.Now;
+        _startedAt = Clock.Now;
         Mode = GameClockModes.Running;
 
         clockChanged();
@@ -609,7 +609,7 @@ public class GameClock : IDisposable
 
         // startedAt is later subtracted from Clock.Now, so it must be on that scale. A past
         // instant starts the clock partway through.
-        _elapsedSinceStarted = startedAt;
+        _startedAt = startedAt;
         Mode = GameClockModes.Running;
 
         clockChanged();
@@ -634,7 +634,7 @@ public class GameClock : IDisposable
         var startTime = Clock.Now;
         if (elapsed != null)
             startTime -= elapsed;
-        _elapsedSinceStarted = startTime;
+        _startedAt = startTime;
         Mode = GameClockModes.Running;
 
         clockChanged();
@@ -675,7 +675,7 @@ public class GameClock : IDisposable
             {
                 // pauseTime is an offset from the start, not a clock reading: 30 s pauses at 30 s
                 // elapsed, whatever the current time.
-                _pausedAt = _elapsedSinceStarted + pauseTime;
+                _pausedAt = _startedAt + pauseTime;
             }
             else
             {
@@ -698,7 +698,7 @@ public class GameClock : IDisposable
         {
             // Moves the start forward by the paused span: started at 100 s, paused at 130 s and
             // resumed at 160 s gives a new start of 130 s, which keeps 30 s elapsed.
-            _elapsedSinceStarted = Clock.Now - (_pausedAt - _elapsedSinceStarted);
+            _startedAt = Clock.Now - (_pausedAt - _startedAt);
             Mode = GameClockModes.Running;
 
             clockChanged();
