@@ -13,7 +13,7 @@ public class NtpClient
     /// This buffer holds one 48-byte NTP packet. The request is built here and the reply is
     /// received into the same buffer, so every getter reads the last reply.
     /// </summary>
-    private readonly byte[] _timestamp = new byte[48];
+    private readonly byte[] _ntpData = new byte[48];
 
     /// <summary>
     /// Gets the leap indicator.
@@ -24,7 +24,7 @@ public class NtpClient
         {
             // These are the top two bits of the first byte, and 3 marks an unsynchronized server
             // clock.
-            switch ((_timestamp[0] >> 6) & 0x3)
+            switch ((_ntpData[0] >> 6) & 0x3)
             {
                 case 0:
                     return LeapIndicator.NoWarning;
@@ -44,7 +44,7 @@ public class NtpClient
     public byte VersionNumber
     {
         // These are bits 3 to 5 of the first byte, so 0x1B gives 3.
-        get { return (byte)((_timestamp[0] & 0x38) >> 3); }
+        get { return (byte)((_ntpData[0] & 0x38) >> 3); }
     }
 
     /// <summary>
@@ -55,7 +55,7 @@ public class NtpClient
         get
         {
             // These are the low three bits, and values 0, 6 and 7 have no named mode here.
-            switch (_timestamp[0] & 0x07)
+            switch (_ntpData[0] & 0x07)
             {
                 case 0:
                 case 6:
@@ -85,7 +85,7 @@ public class NtpClient
     {
         get
         {
-            var val = _timestamp[1];
+            var val = _ntpData[1];
             // The stratum ranges are 0 unspecified, 1 primary, 2 to 15 secondary and 16 to 255
             // reserved.
             if (val == 0) return Stratum.Unspecified;
@@ -102,7 +102,7 @@ public class NtpClient
     {
         // The byte is a signed power-of-two exponent in seconds, so 6 gives 64. A negative
         // exponent gives a fraction that truncates to 0.
-        get { return (uint)Math.Pow(2, (sbyte)_timestamp[2]); }
+        get { return (uint)Math.Pow(2, (sbyte)_ntpData[2]); }
     }
 
     /// <summary>
@@ -111,7 +111,7 @@ public class NtpClient
     public double Precision
     {
         // This is also a signed exponent, so 0xEC is -20, about 0.95 microseconds.
-        get { return Math.Pow(2, (sbyte)_timestamp[3]); }
+        get { return Math.Pow(2, (sbyte)_ntpData[3]); }
     }
 
     /// <summary>
@@ -126,7 +126,7 @@ public class NtpClient
             // This is big-endian 16.16 fixed point in seconds, converted to milliseconds.
             // 0x00010000 gives 1000 ms and 0x00008000 gives 500 ms. Because temp is a signed int,
             // a first byte of 0x80 or more yields a negative value.
-            temp = (256 * ((256 * ((256 * _timestamp[4]) + _timestamp[5])) + _timestamp[6])) + _timestamp[7];
+            temp = (256 * ((256 * ((256 * _ntpData[4]) + _ntpData[5])) + _ntpData[6])) + _ntpData[7];
             return 1000 * (((double)temp) / 0x10000);
         }
     }
@@ -141,7 +141,7 @@ public class NtpClient
             var temp = 0;
 
             // This uses the same 16.16 layout as the root delay.
-            temp = (256 * ((256 * ((256 * _timestamp[8]) + _timestamp[9])) + _timestamp[10])) + _timestamp[11];
+            temp = (256 * ((256 * ((256 * _ntpData[8]) + _ntpData[9])) + _ntpData[10])) + _ntpData[11];
             return 1000 * (((double)temp) / 0x10000);
         }
     }
@@ -162,10 +162,10 @@ public class NtpClient
                 case Stratum.PrimaryReference:
                     // For stratum 0 and 1 the four bytes are ASCII characters naming the reference
                     // source.
-                    val += (char)_timestamp[12];
-                    val += (char)_timestamp[13];
-                    val += (char)_timestamp[14];
-                    val += (char)_timestamp[15];
+                    val += (char)_ntpData[12];
+                    val += (char)_ntpData[13];
+                    val += (char)_ntpData[14];
+                    val += (char)_ntpData[15];
                     break;
                 case Stratum.SecondaryReference:
                     switch (VersionNumber)
@@ -173,7 +173,7 @@ public class NtpClient
                         case 3:
                             // For version 3 the four bytes are read as an IPv4 address. The
                             // reverse DNS lookup can block, and any failure yields "N/A".
-                            string Address = _timestamp[12].ToString() + "." + _timestamp[13].ToString() + "." + _timestamp[14].ToString() + "." + _timestamp[15].ToString();
+                            string Address = _ntpData[12].ToString() + "." + _ntpData[13].ToString() + "." + _ntpData[14].ToString() + "." + _ntpData[15].ToString();
                             try
                             {
                                 val = Dns.GetHostEntry(Address).HostName + " (" + Address + ")";
@@ -312,10 +312,10 @@ public class NtpClient
         ulong intpart = 0, fractpart = 0;
 
         for (var i = 0; i <= 3; i++)
-            intpart = 256 * intpart + _timestamp[offset + i];
+            intpart = 256 * intpart + _ntpData[offset + i];
 
         for (var i = 4; i <= 7; i++)
-            fractpart = 256 * fractpart + _timestamp[offset + i];
+            fractpart = 256 * fractpart + _ntpData[offset + i];
 
         // This fits in a ulong, because the largest 32-bit second count times 1000 is about
         // 4.3e12.
@@ -337,14 +337,14 @@ public class NtpClient
         // Bytes are written from the last one backwards, so the most significant byte lands first.
         for (var i = 3; i >= 0; i--)
         {
-            _timestamp[offset + i] = (byte)(temp % 256);
+            _ntpData[offset + i] = (byte)(temp % 256);
             temp = temp / 256;
         }
 
         temp = fractpart;
         for (var i = 7; i >= 4; i--)
         {
-            _timestamp[offset + i] = (byte)(temp % 256);
+            _ntpData[offset + i] = (byte)(temp % 256);
             temp = temp / 256;
         }
     }
@@ -352,7 +352,7 @@ public class NtpClient
     private bool IsResponseValid()
     {
         // Only replies whose mode field is Server (4) are accepted.
-        if (_timestamp.Length < 48 || Mode != Mode.Server)
+        if (_ntpData.Length < 48 || Mode != Mode.Server)
             return false;
 
         return true;
@@ -362,11 +362,11 @@ public class NtpClient
     {
         // This byte sets leap indicator 0, version 3 and mode 3 (Client), following the bit layout
         // the getters read.
-        _timestamp[0] = 0x1B;
+        _ntpData[0] = 0x1B;
 
         // This clears the previous reply so that stale fields are not sent.
         for (var i = 1; i < 48; i++)
-            _timestamp[i] = 0;
+            _ntpData[i] = 0;
 
         // The request is stamped with local time, and the server echoes it back as the originate
         // timestamp.
@@ -407,13 +407,13 @@ public class NtpClient
                 {
                     // Each pass resends the request and waits up to 500 ms for a reply, which is read
                     // as soon as it arrives, so the destination timestamp is not delayed.
-                    socket.SendTo(_timestamp, _timestamp.Length, SocketFlags.None, ep);
+                    socket.SendTo(_ntpData, _ntpData.Length, SocketFlags.None, ep);
 
                     //Check if there is data
                     if (socket.Poll(500 * 1000, SelectMode.SelectRead))
                     {
                         // The reply overwrites the request in the buffer.
-                        socket.ReceiveFrom(_timestamp, ref Remote);
+                        socket.ReceiveFrom(_ntpData, ref Remote);
 
                         if (!IsResponseValid())
                             throw new Exception("Host sent an invalid response.");
