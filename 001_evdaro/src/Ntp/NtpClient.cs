@@ -370,10 +370,10 @@ public class NtpClient
 
         // The request is stamped with local time, and the server echoes it back as the originate
         // timestamp.
-        TransmitTimestamp = ComputeDate();
+        TransmitTimestamp = LocalNow();
     }
 
-    private DateTime ComputeDate()
+    private DateTime LocalNow()
     {
         // This is local time, matching the UTC-offset shift applied to server timestamps.
         var time = DateTime.Now;
@@ -439,7 +439,7 @@ public class NtpClient
             }
 
             // This is set only after a valid reply, and it is taken after the socket is closed.
-            DestinationTimestamp = ComputeDate();
+            DestinationTimestamp = LocalNow();
         }
         catch (SocketException ex)
         {
@@ -524,7 +524,7 @@ public class NtpClient
         strBuild.AppendLine($"Local clock offset : {LocalClockOffset} ms.");
 
         // This shows the current local time corrected by the measured offset.
-        strBuild.AppendLine($"Local time         : {ComputeDate().AddMilliseconds(LocalClockOffset)}");
+        strBuild.AppendLine($"Local time         : {LocalNow().AddMilliseconds(LocalClockOffset)}");
         strBuild.AppendLine();
 
         return strBuild.ToString();
