@@ -496,8 +496,7 @@ public static class TimeExtensions
         var hours = time.Hours;
         var minutes = time.Minutes;
         var seconds = time.Seconds;
-        // Holds milliseconds, 0 to 999, despite its name.
-        var tenthousands = time.Milliseconds;
+        var milliseconds = time.Milliseconds;
 
         // Don't output anything if these are the rules
         if (isNegative && !hasNegative)
@@ -768,7 +767,7 @@ public static class TimeExtensions
                     currentToken = GetTokenString(raceResultFormat, i, c, c);
                     // Each k shows one digit of the three-digit millisecond value, so a run may
                     // hold at most three k.
-                    resultString.Append(tenthousands.ToString("000").Substring(0, currentToken.Length));
+                    resultString.Append(milliseconds.ToString("000").Substring(0, currentToken.Length));
                     i += currentToken.Length;
                     break;
                 case 'a':
