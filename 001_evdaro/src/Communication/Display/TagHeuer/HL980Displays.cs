@@ -39,7 +39,7 @@ namespace evdaro.Communication.Display.TagHeuer
     public class HL980Displays : Display
     {
         private string _lastLine;
-        private DateTime _nextPossibleSend;
+        private DateTime _lastSend;
         private readonly Hl980DisplaySettings _settings;
         public new Hl980DisplaySettings Settings => _settings;
 
@@ -72,11 +72,11 @@ namespace evdaro.Communication.Display.TagHeuer
         {
             if (line == null) return;
             // A changed line is sent at once; an unchanged one is sent again at most about once
-            // per second. Despite its name, _nextPossibleSend holds the time of the last send.
-            if (_lastLine != line || DateTime.Now.Subtract(_nextPossibleSend).TotalSeconds >= 1)
+            // per second.
+            if (_lastLine != line || DateTime.Now.Subtract(_lastSend).TotalSeconds >= 1)
             {
                 SendPlain(line);
-                _nextPossibleSend = DateTime.Now;
+                _lastSend = DateTime.Now;
                 _lastLine = line;
             }
         }
