@@ -17,9 +17,9 @@ public class ScribanContext
     internal ScriptObject      ScriptObject;
 
     /// <summary>
-    /// Keeps member names exactly as declared, despite the name.
+    /// Keeps member names exactly as declared.
     /// </summary>
-    private  MemberRenamerDelegate LowercaseMemberRenamer = m => m.Name;
+    private  MemberRenamerDelegate UnchangedMemberRenamer = m => m.Name;
 
     /// <summary>
     /// Script names are case-insensitive, so "Name" and "name" are the same key everywhere in this
@@ -55,7 +55,7 @@ public class ScribanContext
 
         TemplateContext = new ScribanTemplateContext(parent, _nameComparer)
         {
-            MemberRenamer = LowercaseMemberRenamer,
+            MemberRenamer = UnchangedMemberRenamer,
         };
 
         TemplateContext.PushGlobal(ScriptObject);
@@ -74,7 +74,7 @@ public class ScribanContext
 
     protected void AddFunction(Type functionsType)
     {
-        ScriptObject.Import(functionsType, null, LowercaseMemberRenamer);
+        ScriptObject.Import(functionsType, null, UnchangedMemberRenamer);
         // Imports a second time with Scriban's default renamer, which gives snake_case names. Each
         // function is reachable under both names, and GetFunctionInformation hides the underscored
         // ones.
@@ -86,7 +86,7 @@ public class ScribanContext
     {
         var funcitonsObject = new ScriptObject(_nameComparer);
 
-        funcitonsObject.Import(functionsType, null, LowercaseMemberRenamer);
+        funcitonsObject.Import(functionsType, null, UnchangedMemberRenamer);
         funcitonsObject.Import(functionsType);
 
         // The namespace entry is read-only, so scripts cannot replace it.
