@@ -84,13 +84,13 @@ public class ScribanContext
 
     protected void AddFunction(string ns, Type functionsType)
     {
-        var funcitonsObject = new ScriptObject(_nameComparer);
+        var functionsObject = new ScriptObject(_nameComparer);
 
-        funcitonsObject.Import(functionsType, null, UnchangedMemberRenamer);
-        funcitonsObject.Import(functionsType);
+        functionsObject.Import(functionsType, null, UnchangedMemberRenamer);
+        functionsObject.Import(functionsType);
 
         // The namespace entry is read-only, so scripts cannot replace it.
-        ScriptObject.SetValue(ns, funcitonsObject, true);
+        ScriptObject.SetValue(ns, functionsObject, true);
     }
 
 
