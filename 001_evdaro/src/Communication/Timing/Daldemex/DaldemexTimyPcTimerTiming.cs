@@ -54,7 +54,7 @@ namespace evdaro.Communication.Timing.Daldemex
         /// Static and shared by every instance. Each status line overwrites it, and the same array
         /// is passed on in the event.
         /// </summary>
-        private static bool[] channel = new bool[10];
+        private static bool[] channelStates = new bool[10];
         public static bool ParseLine(ITiming sender, string line, object tag)
         {
             DaldemexTimyPcTimerTiming thisTiming = sender as DaldemexTimyPcTimerTiming;
@@ -78,21 +78,21 @@ namespace evdaro.Communication.Timing.Daldemex
                     {
                         int check = (int)Math.Pow(2, i);
                         if ((status1 & check) == check)
-                            channel[i] = true;
+                            channelStates[i] = true;
                         else
-                            channel[i] = false;
+                            channelStates[i] = false;
                     }
                     for (int i = 6; i <= 9; i++)
                     {
                         int check = (int)Math.Pow(2, i - 6);
                         if ((status2 & check) == check)
-                            channel[i] = true;
+                            channelStates[i] = true;
                         else
-                            channel[i] = false;
+                            channelStates[i] = false;
                     }
 
                     sender.OnChannelStatesReceived(
-                        new ChannelStatesEventArgs(Competition.Time.ParseTimeOfDay(line.Substring(0, 10)), channel)
+                        new ChannelStatesEventArgs(Competition.Time.ParseTimeOfDay(line.Substring(0, 10)), channelStates)
                         {
                             Tag = tag
                         });
