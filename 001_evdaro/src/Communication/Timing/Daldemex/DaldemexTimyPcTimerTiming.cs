@@ -129,7 +129,6 @@ namespace evdaro.Communication.Timing.Daldemex
                     if (((thisTiming?.Settings.ExpectStarForBib ?? true) && line.Substring(0, 1) == " ")
                         || line.Substring(0, 1) == "m")
                         bibNumberS = "0";
-                    string bibNumburString;
                     // Unless non-number bibs are allowed, a numeric bib is normalised, for example
                     // "0042" becomes "42". Bibs that are not numbers stay as they are.
                     if ((thisTiming == null || !thisTiming.settings.UseNonNumberBibs))
@@ -140,7 +139,6 @@ namespace evdaro.Communication.Timing.Daldemex
                             bibNumberS = bibNumber.ToString();
                         }
                     }
-                    bibNumburString = bibNumberS;
                     // The channel is taken as 2 or 3 characters starting at column 6. This happens
                     // before the length-23 check, so lines of 8 characters need the 2-character
                     // form.
@@ -153,7 +151,7 @@ namespace evdaro.Communication.Timing.Daldemex
                     Boolean isRelease = flankeStr == "/";
                     Competition.Time time = Competition.Time.ParseTimeOfDay(
                         line.Substring(2 + 8, 13).TrimEnd());
-                    evdaro.Communication.Timing.ImpulseEventArgs impulse = new ImpulseEventArgs(bibNumburString, time)
+                    evdaro.Communication.Timing.ImpulseEventArgs impulse = new ImpulseEventArgs(bibNumberS, time)
                     {
                         Channel = channel,
                         ChannelType = ChannelTypes.Regular,
