@@ -58,7 +58,7 @@ namespace evdaro.Communication.Timing
 
     public class PassingEventArgs : EventArgs
     {
-        private Time _timeOfDay;
+        private Time _timestamp;
         private bool _isStoredDetection;
         private ChannelTypes _channelType;
 
@@ -74,8 +74,8 @@ namespace evdaro.Communication.Timing
 
         public Time Timestamp
         {
-            get => this._timeOfDay;
-            set => this._timeOfDay = value;
+            get => this._timestamp;
+            set => this._timestamp = value;
         }
 
         public string Channel { get; set; }

@@ -5,7 +5,7 @@ namespace evdaro.Communication.Timing
 {
     public class RuntimeEventArgs : EventArgs
     {
-        private Time _timeOfDay;
+        private Time _time;
         private ChannelTypes _type;
         private object _tag;
 
@@ -27,8 +27,8 @@ namespace evdaro.Communication.Timing
 
         public Time Time
         {
-            get => this._timeOfDay;
-            set => this._timeOfDay = value;
+            get => this._time;
+            set => this._time = value;
         }
 
         public string Bib { get; set; }
@@ -54,7 +54,7 @@ namespace evdaro.Communication.Timing
 
     public class TotaltimeEventArgs : EventArgs
     {
-        private Time _timeOfDay;
+        private Time _time;
         private ChannelTypes _type;
         private object _tag;
 
@@ -76,8 +76,8 @@ namespace evdaro.Communication.Timing
 
         public Time Time
         {
-            get => this._timeOfDay;
-            set => this._timeOfDay = value;
+            get => this._time;
+            set => this._time = value;
         }
 
         public string Bib { get; set; }
