@@ -61,23 +61,23 @@ public class MyLapsP3Protocol : Timing
     // --------------- Packetierung
     // entfernt am Anfang und Ende die Protokoll Marker:
     _pendingBytes.AddRange(bytes);
-    int offset = _pendingBytes.IndexOf(FlagStart);
-    int length = _pendingBytes.IndexOf(FlagStop);
+    int startIndex = _pendingBytes.IndexOf(FlagStart);
+    int stopIndex = _pendingBytes.IndexOf(FlagStop);
 
-    while ((offset >= 0) && (length >= 0))
+    while ((startIndex >= 0) && (stopIndex >= 0))
     {
-      if (length < offset)
+      if (stopIndex < startIndex)
       {
-        _pendingBytes.RemoveRange(0, offset);
+        _pendingBytes.RemoveRange(0, startIndex);
       }
       else
       {
-        byte[] packet = _pendingBytes.Skip(offset + 1).Take(length - offset - 1).ToArray();
+        byte[] packet = _pendingBytes.Skip(startIndex + 1).Take(stopIndex - startIndex - 1).ToArray();
         ParsePacket(packet, 0);
-        _pendingBytes.RemoveRange(offset, length - offset + 1);
+        _pendingBytes.RemoveRange(startIndex, stopIndex - startIndex + 1);
       }
-      offset = _pendingBytes.IndexOf(FlagStart);
-      length = _pendingBytes.IndexOf(FlagStop);
+      startIndex = _pendingBytes.IndexOf(FlagStart);
+      stopIndex = _pendingBytes.IndexOf(FlagStop);
     }
 
     return false;
