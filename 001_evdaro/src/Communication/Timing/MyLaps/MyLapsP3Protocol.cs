@@ -199,21 +199,21 @@ class Passing
       {
         break;
       }
-      int recordLemgth = (MyLapsP3Protocol._littleEndian ? bytes[index] : BitConverter.ToInt32(bytes, index));
+      int recordLength = (MyLapsP3Protocol._littleEndian ? bytes[index] : BitConverter.ToInt32(bytes, index));
       index += sizeWidth;
-      if (recordLemgth < 0 || recordLemgth > bytes.Length - index)
+      if (recordLength < 0 || recordLength > bytes.Length - index)
       {
         break;
       }
       switch (recordType)
       {
         case EnumPassing.Name:
-          Transponder = System.Text.Encoding.ASCII.GetString(bytes, index, recordLemgth);
+          Transponder = System.Text.Encoding.ASCII.GetString(bytes, index, recordLength);
           break;
         case EnumPassing.Channel:
           if (index < bytes.Length)
           {
-            Channel = BitConverter.ToString(bytes, index, recordLemgth);
+            Channel = BitConverter.ToString(bytes, index, recordLength);
           }
           break;
         case EnumPassing.Transponder:
@@ -234,7 +234,7 @@ class Passing
           }
           break;
       }
-      index += recordLemgth;
+      index += recordLength;
     }
 
     if (string.IsNullOrEmpty(Channel))
