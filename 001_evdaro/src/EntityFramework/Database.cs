@@ -25,8 +25,8 @@ public class DatabaseContext : DbContext, INotifyPropertyChanged
     {
         // _filename is null after the parameterless constructor, and ?? keeps null out of the
         // builder.
-        string connectionStringBuilder = new SqliteConnectionStringBuilder { DataSource = _filename ?? "" }.ToString();
-        optionsBuilder.UseSqlite(connectionStringBuilder);
+        string connectionString = new SqliteConnectionStringBuilder { DataSource = _filename ?? "" }.ToString();
+        optionsBuilder.UseSqlite(connectionString);
         base.OnConfiguring(optionsBuilder);
     }
 
