@@ -83,11 +83,11 @@ public class URTimeServerTiming : Timing
                 return false;
             }
 
-            var timing = new PassingEventArgs(transponderNo.ToString(), Time.FromDateTime(timeStamp))
+            var passing = new PassingEventArgs(transponderNo.ToString(), Time.FromDateTime(timeStamp))
             {
                 Channel = "F"
             };
-            OnPassingReceived(timing);
+            OnPassingReceived(passing);
             // Acknowledged only after the passing was raised, and only for lines that parsed
             // fully.
             AckTagReport(transponderNo);
