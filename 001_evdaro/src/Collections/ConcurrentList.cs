@@ -139,9 +139,9 @@ namespace evdaro.Collections
             {
                 if (_List.Any())
                 {
-                    T list = _List.First();
+                    T first = _List.First();
                     _List.RemoveAt(0);
-                    return list;
+                    return first;
                 }
                 else
                 {
