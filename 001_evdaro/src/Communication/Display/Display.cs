@@ -103,9 +103,9 @@ namespace evdaro.Communication.Display
                         .ToList();
                 }
 
-                var possibleTransmission =
+                var displaySettingsTypes =
                     assemblyTypes.Where(p => !p.IsAbstract && typeof(IDisplaySettings).IsAssignableFrom(p));
-                types.AddRange(possibleTransmission);
+                types.AddRange(displaySettingsTypes);
             }
 
             types = types
