@@ -127,10 +127,10 @@ namespace evdaro.Extensions
         {
             // A null collection sorts after a non-null one. Once both have passed this check, x
             // being null means both are null.
-            var motherResult = CompareNulls(x, y);
+            var result = CompareNulls(x, y);
 
-            if (motherResult != 0)
-                return motherResult;
+            if (result != 0)
+                return result;
 
             if (x is null)
                 return 0;
@@ -145,10 +145,10 @@ namespace evdaro.Extensions
                 var left = x.Skip(i).FirstOrDefault();
                 var right = y.Skip(i).FirstOrDefault();
 
-                motherResult = left.CompareRankTo(right);
+                result = left.CompareRankTo(right);
 
-                if (motherResult != 0)
-                    return motherResult;
+                if (result != 0)
+                    return result;
             }
 
             return 0;
