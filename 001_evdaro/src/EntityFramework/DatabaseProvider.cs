@@ -16,7 +16,7 @@ public class DatabaseProvider<T> : NotifyPropertyChanged
     where T : DatabaseContext
 {
     private string filename;
-    private T contex;
+    private T context;
 
     public string Filename
     {
@@ -33,10 +33,10 @@ public class DatabaseProvider<T> : NotifyPropertyChanged
     /// </summary>
     public T Value
     {
-        get => contex;
+        get => context;
         set
         {
-            contex = value;
+            context = value;
             OnPropertyChanged(nameof(Value));
         }
     }
