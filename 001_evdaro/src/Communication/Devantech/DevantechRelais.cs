@@ -54,7 +54,7 @@ namespace evdaro.Communication.Devantech
             // BitConverter follows machine byte order, so indexing 3..0 gives big-endian only on
             // little-endian hosts.
             byte[] bytes = BitConverter.GetBytes((int)duration.TotalMilliseconds);
-            return new byte[] { 49, (byte)(outputIndex + 1), (byte)1, bytes[3], bytes[2], bytes[1], bytes[0] };
+            return new byte[] { 49, (byte)(outputIndex + 1), 1, bytes[3], bytes[2], bytes[1], bytes[0] };
         }
 
         #endregion

@@ -12,8 +12,8 @@ public class FdsMledLine
     private static Regex regex = new Regex(
         @"(?:(?<endcolor>\^ce\^)|(?<startcolor>\^cs (?<color>[0-9]{1,2})\^)|(?<fillcolor>\^fi (?<color>[0-9]{1,2})\^)|(?<signal>\^t[f|b] (?<position>[0-9]{1,2}) (?<color>[0-9]{1,2})\^))?",
         RegexOptions.Compiled);
-    private static string Stx = Encoding.ASCII.GetString(new byte[] { (byte)0x02 });
-    private static string Etx = Encoding.ASCII.GetString(new byte[] { (byte)0x0A });
+    private static string Stx = Encoding.ASCII.GetString(new byte[] { 0x02 });
+    private static string Etx = Encoding.ASCII.GetString(new byte[] { 0x0A });
 
     private IFdsSettings mledDisplaySettings;
     

@@ -18,7 +18,7 @@ public class FdsProtocolTimingSettings: TimingSettings
     return new FdsProtocolTimingSettings()
     {
       Serialization = Serialization.Lines,
-      LineEnd = new() { (byte)0x0D, 0x0A },
+      LineEnd = new() { 0x0D, 0x0A },
       Layer = Layer.Serial,
       Serial = new SerialPortSettings()
       {

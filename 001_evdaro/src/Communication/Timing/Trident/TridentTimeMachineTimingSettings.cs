@@ -12,7 +12,7 @@ public class TridentTimeMachineTimingSettings : TimingSettings
         {
             LineEnd = new List<byte>
             {
-                (byte)13
+                13
             },
             Serialization = Serialization.Lines,
             Layer = Layer.TcpClient,

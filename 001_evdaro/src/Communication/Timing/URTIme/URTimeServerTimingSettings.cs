@@ -14,7 +14,7 @@ public class URTimeServerTimingSettings : TimingSettings
         {
             LineEnd = new List<byte>
             {
-                (byte)10
+                10
             },
             Serialization = Serialization.Lines,
             Layer = Layer.TcpClient,
