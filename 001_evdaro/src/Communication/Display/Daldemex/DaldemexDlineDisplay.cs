@@ -39,7 +39,7 @@ namespace evdaro.Communication.Display.Daldemex
                 // Unchanged lines are resent at most once a second so the board keeps being
                 // refreshed. Changed lines go out at once. A null line is never sent and does not
                 // reset the timer.
-                if (_LastLine != line || DateTime.Now.Subtract(_LastSend).TotalSeconds >= (double)1.0)
+                if (_LastLine != line || DateTime.Now.Subtract(_LastSend).TotalSeconds >= 1.0)
                 {
                     SendEncapsulated(line);
                     _LastSend = DateTime.Now;

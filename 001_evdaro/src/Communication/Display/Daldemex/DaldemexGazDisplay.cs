@@ -37,7 +37,7 @@ namespace evdaro.Communication.Display.Daldemex
             if (line != null)
             {
                 // A changed line is sent at once, and an unchanged one at most every second.
-                if (_LastLine != line || DateTime.Now.Subtract(_LastSend).TotalSeconds >= (double)1.0)
+                if (_LastLine != line || DateTime.Now.Subtract(_LastSend).TotalSeconds >= 1.0)
                 {
                     SendEncapsulated(line);
                     _LastSend = DateTime.Now;
