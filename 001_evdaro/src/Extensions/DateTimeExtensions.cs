@@ -50,12 +50,12 @@ public static class DateTimeExtensions
     {
         if (x == null || y == null) return false;
         // One second is 10,000,000 ticks, so 0.5 seconds allows a gap below 5,000,000 ticks.
-        return Math.Abs(x.Value.Ticks - y.Value.Ticks) < intervalSeconds * 10_000_000;
+        return Math.Abs(x.Value.Ticks - y.Value.Ticks) < intervalSeconds * TimeSpan.TicksPerSecond;
     }
 
     public static bool FallsWithin(this DateTime x, DateTime y, double intervalSeconds)
     {
-        return Math.Abs(x.Ticks - y.Ticks) < intervalSeconds * 10_000_000;
+        return Math.Abs(x.Ticks - y.Ticks) < intervalSeconds * TimeSpan.TicksPerSecond;
     }
 
     public static DateTime StartOfDay(this DateTime dt) => dt.Date;
