@@ -235,7 +235,6 @@ namespace evdaro.Communication.Display.Daldemex
             if (secs != null)
             {
                 string s_Time = ((float)(secs)).ToString(StringExtensions.GetFormatString(0, decimals, "."));
-                _ = s_Time.Replace(",", ".");
 
                 // Two checks run together, so 5.0 gets two leading spaces and 42.0 gets one, which
                 // keeps the digit count before the point at three.
