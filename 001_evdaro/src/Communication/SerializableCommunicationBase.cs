@@ -206,8 +206,6 @@ public abstract class SerializableCommunicationBase : CommunicationBase
         object received = null;
         try
         {
-            var t = Encoding.UTF8.GetString(plainBytes);
-
             if (_convertJsonActions.Any())
             {
                 foreach (var convertJsonAction in _convertJsonActions)
