@@ -376,9 +376,7 @@ public class NtpClient
     private DateTime LocalNow()
     {
         // This is local time, matching the UTC-offset shift applied to server timestamps.
-        var time = DateTime.Now;
-
-        return time;
+        return DateTime.Now;
     }
 
     /// <summary>
