@@ -112,7 +112,7 @@ namespace ScreensClient.Screens
 
             // This query keeps plain property names, meaning non-null names without "()". A null
             // name gives null == false, which is false, so that entry is skipped here.
-            var methodCalls = Layout.Properties.Where(a => a.PropertyName?.Contains("()") == false)
+            var propertyPackets = Layout.Properties.Where(a => a.PropertyName?.Contains("()") == false)
                 .Select(a => new SetPropertyPacket
                 {
                     LayoutName = Layout.LayoutName,
@@ -121,14 +121,14 @@ namespace ScreensClient.Screens
                     Value = a.Value
                 });
             
-            if (methodCalls.Any())
+            if (propertyPackets.Any())
             {
-                p.Packets.AddRange(methodCalls);
+                p.Packets.AddRange(propertyPackets);
             }
 
             // Names ending in "()" become method calls with the parentheses removed. The value is
             // split on "|" into arguments, so "a|b" gives ["a","b"].
-            var propertyCalls = Layout.Properties.Where(a => a.PropertyName?.Contains("()") ?? false)
+            var methodPackets = Layout.Properties.Where(a => a.PropertyName?.Contains("()") ?? false)
                 .Select(a => new CallMethodPacket
                 {
                     LayoutName = Layout.LayoutName,
@@ -137,9 +137,9 @@ namespace ScreensClient.Screens
                     Values = a.Value?.ToString().Split(new [] { "|" }, System.StringSplitOptions.None)
                 });
 
-            if (propertyCalls.Any())
+            if (methodPackets.Any())
             {
-                p.Packets.AddRange(propertyCalls);
+                p.Packets.AddRange(methodPackets);
             }
 
             // Set the DataContext on the layout
