@@ -130,7 +130,7 @@ namespace ScreensClient
                     }
                 }
             }
-            this.Layouts = new ObservableCollection<GenericLayout>(app.Helper.Config.Value.Layouts.Select(_ => new GenericLayout(this.app.ScreensClient, _)));
+            this.Layouts = new ObservableCollection<GenericLayout>(app.Helper.Config.Value.Layouts.Select(layout => new GenericLayout(this.app.ScreensClient, layout)));
             this.Config = app.Helper.Config.Value;
             // Layouts is replaced rather than refilled, so DataContext is cleared and set again to
             // make the bindings read the new collection.
