@@ -95,15 +95,15 @@ namespace ScreensClient.Layouts
 
         private void btnAddProp_Click(object sender, RoutedEventArgs e)
         {
-            var c = Layout;
-            c.Layout.Properties.Add(new SetPropertyPacket());
+            var layout = Layout;
+            layout.Layout.Properties.Add(new SetPropertyPacket());
         }
 
         private void btnRemoveProp_Click(object sender, RoutedEventArgs e)
         {
-            var c = Layout;
-            var v = ((sender as FrameworkElement).DataContext as SetPropertyPacket);
-            c.Layout.Properties.Remove(v);
+            var layout = Layout;
+            var property = ((sender as FrameworkElement).DataContext as SetPropertyPacket);
+            layout.Layout.Properties.Remove(property);
         }
 
         private void Layouts_OnLoaded(object sender, EventArgs e)

@@ -49,17 +49,17 @@ namespace ScreensClient.Layouts
 
             foreach (var layout in packet.Layouts)
             {
-                var l = app.Helper.Config.Value.Layouts.FirstOrDefault(a => a.LayoutName.Equals(layout.LayoutName, StringComparison.InvariantCultureIgnoreCase));
+                var configLayout = app.Helper.Config.Value.Layouts.FirstOrDefault(a => a.LayoutName.Equals(layout.LayoutName, StringComparison.InvariantCultureIgnoreCase));
 
-                if (l != null)
+                if (configLayout != null)
                 {
                     var sequenceLayout = new SequenceLayout
                     {
                         LayoutName = layout.LayoutName,
                         CountFinished = layout.CountFinished,
                         SecondsElapsed = layout.SecondsElapsed,
-                        Filename = l.Filename,
-                        Properties = new System.Collections.ObjectModel.ObservableCollection<SetPropertyPacket>(l.Properties)
+                        Filename = configLayout.Filename,
+                        Properties = new System.Collections.ObjectModel.ObservableCollection<SetPropertyPacket>(configLayout.Properties)
                     };
 
                     sequence.Layouts.Add(sequenceLayout);
@@ -71,8 +71,8 @@ namespace ScreensClient.Layouts
 
         private void btnAddLayout_Click(object sender, RoutedEventArgs e)
         {
-            var e1 = Sequence;
-            e1.Layouts.Add(new SequenceLayout());
+            var sequence = Sequence;
+            sequence.Layouts.Add(new SequenceLayout());
         }
 
         private void btnRemove_Click(object sender, RoutedEventArgs e)
