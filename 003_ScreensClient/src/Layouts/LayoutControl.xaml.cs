@@ -109,7 +109,6 @@ namespace ScreensClient.Layouts
         private void Layouts_OnLoaded(object sender, EventArgs e)
         {
             var cb = sender as ComboBox;
-            var prop = cb.DataContext;
             var oldvalue = cb.Text;
             // Filenames are matched without regard to case. With no match, the combo keeps its old
             // items and text.
@@ -168,7 +167,6 @@ namespace ScreensClient.Layouts
 
         private void btnLayoutFilename_Click(object sender, RoutedEventArgs e)
         {
-            var c = Layout;
         }
 
         private void Layout_Drop(object sender, DragEventArgs e)
@@ -200,7 +198,6 @@ namespace ScreensClient.Layouts
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
                 var files = e.Data.GetData(DataFormats.FileDrop) as string[];
-                var prop = textBox.DataContext;
 
                 // Several files are joined with "|", the same separator OnLoad uses to split
                 // method-call arguments.
