@@ -77,7 +77,7 @@ namespace ScreensClient.Layouts
         /// The current text is saved and restored because clearing Items can wipe a typed value
         /// that is not among the render server's filenames.
         /// </summary>
-        private void FrameworkElement_OnLoaded(object sender, EventArgs e)
+        private void LayoutFilenames_OnLoaded(object sender, EventArgs e)
         {
             var cb = sender as ComboBox;
             var oldvalue = cb.Text;
@@ -106,7 +106,7 @@ namespace ScreensClient.Layouts
             layout.Layout.Properties.Remove(property);
         }
 
-        private void Layouts_OnLoaded(object sender, EventArgs e)
+        private void Elements_OnLoaded(object sender, EventArgs e)
         {
             var cb = sender as ComboBox;
             var oldvalue = cb.Text;

@@ -30,7 +30,7 @@ namespace ScreensClient.Layouts
             RunSequence(sequence);
         }
 
-        private void btnUnload_Click(object sender, RoutedEventArgs e)
+        private void btnRemoveSequence_Click(object sender, RoutedEventArgs e)
         {
             var sequence = Sequence;
             app.Helper.Config.Value.Sequences.Remove(sequence);
