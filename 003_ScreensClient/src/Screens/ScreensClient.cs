@@ -9,7 +9,7 @@ namespace ScreensClient.Screens
         /// The base takes settings straight from the loaded config, so App.Helper must be set
         /// before this is constructed.
         /// </summary>
-        public ScreensClient() : base((ScreensClientSettings)((App)System.Windows.Application.Current).Helper.Config.Value.ScreensClientSettings) { }
+        public ScreensClient() : base(((App)System.Windows.Application.Current).Helper.Config.Value.ScreensClientSettings) { }
         #endregion
     }
 
