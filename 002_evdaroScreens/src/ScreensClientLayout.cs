@@ -76,7 +76,7 @@ namespace evdaro.Screens
             OnLoad(packet);
             InsertLoad(packet);
 
-            SendPackts(packet);
+            SendPackets(packet);
 
             if (this.client.Settings.OnlySingleLayoutVisible)
             {
@@ -134,7 +134,7 @@ namespace evdaro.Screens
                 ShouldBeOnlyLayout = client.Settings.OnlySingleLayoutVisible
             });
 
-            SendPackts(packet);
+            SendPackets(packet);
 
             ChangeState(LayoutStates.Shown);
 
@@ -166,7 +166,7 @@ namespace evdaro.Screens
                 ShouldBeOnlyLayout = client.Settings.OnlySingleLayoutVisible
             });
 
-            SendPackts(packet);
+            SendPackets(packet);
 
             ChangeState(LayoutStates.Shown);
             if (this.client.Settings.OnlySingleLayoutVisible)
@@ -183,7 +183,7 @@ namespace evdaro.Screens
         {
             var packet = new BatchPacket();
             OnLoad(packet);
-            SendPackts(packet);
+            SendPackets(packet);
         }
 
         public virtual void OnUnload(BatchPacket p)
@@ -199,7 +199,7 @@ namespace evdaro.Screens
             {
                 LayoutName = LayoutName
             });
-            SendPackts(packet);
+            SendPackets(packet);
 
 
             ChangeState(LayoutStates.None);
@@ -207,7 +207,7 @@ namespace evdaro.Screens
             RequestPreview();
         }
 
-        private void SendPackts(BatchPacket packet)
+        private void SendPackets(BatchPacket packet)
         {
             client.Send(packet);
         }
