@@ -17,7 +17,7 @@ namespace evdaro.Screens
 
         internal List<ScreensClientLayout> Layouts = new List<ScreensClientLayout>();
 
-        RenderLayoutsOnDiskPacket availableRenderLayous = new RenderLayoutsOnDiskPacket();
+        RenderLayoutsOnDiskPacket availableRenderLayouts = new RenderLayoutsOnDiskPacket();
 
         public ScreensClient(ScreensClientSettings settings) : base(settings.Ports)
         {
@@ -277,8 +277,8 @@ namespace evdaro.Screens
 
         public RenderLayoutsOnDiskPacket AvailableRenderLayous
         {
-            get => availableRenderLayous;
-            set => availableRenderLayous = value;
+            get => availableRenderLayouts;
+            set => availableRenderLayouts = value;
         }
 
         void OnRenderLayoutsOnDiskReceived(RenderLayoutsOnDiskPacket availableRenderLayouts)
