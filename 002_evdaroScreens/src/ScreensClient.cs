@@ -70,10 +70,10 @@ namespace evdaro.Screens
 
         public void Show()
         {
-            var sticky = new List<ScreensClientLayout>(Layouts.Where(x => x.State == LayoutStates.Loaded));
-            var open = Layouts.Where(x => (x.State == LayoutStates.Loaded || x.State == LayoutStates.Shown) && !sticky.Contains(x)).ToList();
+            var loaded = new List<ScreensClientLayout>(Layouts.Where(x => x.State == LayoutStates.Loaded));
+            var open = Layouts.Where(x => (x.State == LayoutStates.Loaded || x.State == LayoutStates.Shown) && !loaded.Contains(x)).ToList();
 
-            sticky.ForEach(x => x.Show());
+            loaded.ForEach(x => x.Show());
 
             if (open.Any() && Settings.OnlySingleLayoutVisible)
             {
@@ -209,14 +209,14 @@ namespace evdaro.Screens
 
         void GetReflection(string layoutName, object obj, string subPrefix, List<object> packets, int reflectionDepth, int maximumReflectionDepth)
         {
-            var fields = obj.GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
+            var properties = obj.GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
 
             if (!string.IsNullOrEmpty(subPrefix))
             {
                 subPrefix += "_";
             }
 
-            foreach (var info in fields)
+            foreach (var info in properties)
             {
                 try
                 {
