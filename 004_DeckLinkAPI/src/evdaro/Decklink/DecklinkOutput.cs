@@ -25,8 +25,8 @@ namespace evdaro.Decklink
         private bool _started;
 
 #pragma warning disable 649 // CS0649 warns about never assigned fields, but COM will do that for us.
-        private long _rateNum;
-        private long _rateDen;
+        private long _frameDuration;
+        private long _timeScale;
 #pragma warning restore 649
 
         private int _frameWidth;
@@ -174,12 +174,11 @@ namespace evdaro.Decklink
                     continue;
                 FrameWidth = dm.GetWidth();
                 FrameHeight = dm.GetHeight();
-                dm.GetFrameRate(out _rateNum, out _rateDen);
-                // Ceiling division of timeScale by frameDuration, because GetFrameRate returns
-                // (frameDuration, timeScale) into (_rateNum, _rateDen). For example, 1000 and
-                // 25000 give (25000 + 999) / 1000 = 25. The result is an integer, so 60000/1001
-                // (59.94 Hz) gives 61000 / 1001 = 60.
-                Framerate = (uint)((_rateDen + (_rateNum - 1)) / _rateNum);
+                dm.GetFrameRate(out _frameDuration, out _timeScale);
+                // Ceiling division of the time scale by the frame duration, the two values that
+                // GetFrameRate returns. For example, 1000 and 25000 give (25000 + 999) / 1000 = 25.
+                // The result is an integer, so 60000/1001 (59.94 Hz) gives 61000 / 1001 = 60.
+                Framerate = (uint)((_timeScale + (_frameDuration - 1)) / _frameDuration);
                 break;
             }
 
