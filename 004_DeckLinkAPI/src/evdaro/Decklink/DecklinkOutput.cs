@@ -111,17 +111,17 @@ namespace evdaro.Decklink
             if (_started)
                 return;
             // setup and enable the selected output
-            CDeckLinkIterator i = new CDeckLinkIterator();
+            CDeckLinkIterator deckLinkIterator = new CDeckLinkIterator();
 
             List<IDeckLink> deckLinks = new List<IDeckLink>();
 
             while (true)
             {
-                IDeckLink dl = null;
-                i.Next(out dl);
-                if (dl == null)
+                IDeckLink deckLink = null;
+                deckLinkIterator.Next(out deckLink);
+                if (deckLink == null)
                     break;
-                deckLinks.Add(dl);
+                deckLinks.Add(deckLink);
             }
             // The card index is the position in the iterator order, the same order DecklinkHelper
             // uses to number cards.
@@ -163,18 +163,18 @@ namespace evdaro.Decklink
             }
             while (true)
             {
-                IDeckLinkDisplayMode dm;
-                displayModeIterator.Next(out dm);
-                if (dm == null)
+                IDeckLinkDisplayMode mode;
+                displayModeIterator.Next(out mode);
+                if (mode == null)
                     break;
                 // Only the mode chosen by the switch is read. If the card does not list it,
                 // FrameWidth and FrameHeight stay 0, and the frame is later created with that
                 // size.
-                if (dm.GetDisplayMode() != displayMode)
+                if (mode.GetDisplayMode() != displayMode)
                     continue;
-                FrameWidth = dm.GetWidth();
-                FrameHeight = dm.GetHeight();
-                dm.GetFrameRate(out _frameDuration, out _timeScale);
+                FrameWidth = mode.GetWidth();
+                FrameHeight = mode.GetHeight();
+                mode.GetFrameRate(out _frameDuration, out _timeScale);
                 // Ceiling division of the time scale by the frame duration, the two values that
                 // GetFrameRate returns. For example, 1000 and 25000 give (25000 + 999) / 1000 = 25.
                 // The result is an integer, so 60000/1001 (59.94 Hz) gives 61000 / 1001 = 60.
@@ -185,9 +185,9 @@ namespace evdaro.Decklink
             _deckLinkOutput.EnableVideoOutput(displayMode, _BMDVideoOutputFlags.bmdVideoOutputFlagDefault);
 
             // This is to make a Mini Bidirectional SDI card work as output only.
-            IDeckLinkKeyer mKeyer = (IDeckLinkKeyer)_deckLink;
-            mKeyer.Enable(1);   // External keying (i.e. fill and key)
-            mKeyer.SetLevel(255);   // Setting mix level to 255 (the cards keyer is passthrough : card ignore keying level)
+            IDeckLinkKeyer keyer = (IDeckLinkKeyer)_deckLink;
+            keyer.Enable(1);   // External keying (i.e. fill and key)
+            keyer.SetLevel(255);   // Setting mix level to 255 (the cards keyer is passthrough : card ignore keying level)
 
             int outWidth = FrameWidth;
             int outHeight = FrameHeight;
