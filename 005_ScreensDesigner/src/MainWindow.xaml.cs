@@ -61,7 +61,7 @@ public partial class MainWindow : ChromelessWindow
 
         // Only a single argument is taken as a layout path; with zero or several arguments no
         // layout is opened.
-        if (_App.args.Length == 1) Heyho(_App.args[0]);
+        if (_App.args.Length == 1) OpenLayout(_App.args[0]);
 
 
 
@@ -124,8 +124,8 @@ public partial class MainWindow : ChromelessWindow
     /// <param name="e"> Event arguments <see cref="RoutedEventArgs"/></param>
     void NewLayout_Click(object sender, RoutedEventArgs e)
     {
-        // A save dialog is used so the user can name a file that does not exist yet; Heyho then
-        // creates a new layout for that path.
+        // A save dialog is used so the user can name a file that does not exist yet; OpenLayout
+        // then creates a new layout for that path.
         SaveFileDialog OpenFileDialog = new()
         {
             Filter = "Layout (*.xaml)|*.xaml"
@@ -133,7 +133,7 @@ public partial class MainWindow : ChromelessWindow
 
         if (OpenFileDialog.ShowDialog() == true)
         {
-            Heyho(OpenFileDialog.FileName);
+            OpenLayout(OpenFileDialog.FileName);
         }
     }
 
@@ -151,7 +151,7 @@ public partial class MainWindow : ChromelessWindow
 
         if (OpenFileDialog.ShowDialog() == true)
         {
-            Heyho(OpenFileDialog.FileName);
+            OpenLayout(OpenFileDialog.FileName);
         }
     }
 
@@ -159,7 +159,7 @@ public partial class MainWindow : ChromelessWindow
     /// Load filename
     /// </summary>
     /// <param name="filename"></param>
-    void Heyho(string filename)
+    void OpenLayout(string filename)
     {
         // Quotes are trimmed because a path passed on the command line may still be wrapped in
         // them.
