@@ -126,14 +126,14 @@ public partial class MainWindow : ChromelessWindow
     {
         // A save dialog is used so the user can name a file that does not exist yet; OpenLayout
         // then creates a new layout for that path.
-        SaveFileDialog OpenFileDialog = new()
+        SaveFileDialog saveFileDialog = new()
         {
             Filter = "Layout (*.xaml)|*.xaml"
         };
 
-        if (OpenFileDialog.ShowDialog() == true)
+        if (saveFileDialog.ShowDialog() == true)
         {
-            OpenLayout(OpenFileDialog.FileName);
+            OpenLayout(saveFileDialog.FileName);
         }
     }
 
@@ -144,14 +144,14 @@ public partial class MainWindow : ChromelessWindow
     /// <param name="e"> Event arguments <see cref="RoutedEventArgs"/></param>
     void Load_Click(object sender, RoutedEventArgs e)
     {
-        OpenFileDialog OpenFileDialog = new()
+        OpenFileDialog openFileDialog = new()
         {
             Filter = "Layout (*.xaml)|*.xaml"
         };
 
-        if (OpenFileDialog.ShowDialog() == true)
+        if (openFileDialog.ShowDialog() == true)
         {
-            OpenLayout(OpenFileDialog.FileName);
+            OpenLayout(openFileDialog.FileName);
         }
     }
 
