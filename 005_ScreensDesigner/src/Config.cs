@@ -34,14 +34,14 @@ public class Config : IConfig
     /// <summary>
     /// Default height of the layout
     /// </summary>
-    int _DefaultLayouHeight = 80;
+    int _DefaultLayoutHeight = 80;
     /// <summary>
     /// Replaced together with the width when a new layout is created; 80 is only the starting
     /// value.
     /// </summary>
     public int DefaultLayouHeight
     {
-        get => _DefaultLayouHeight;
-        set => _DefaultLayouHeight = value;
+        get => _DefaultLayoutHeight;
+        set => _DefaultLayoutHeight = value;
     }
 }
