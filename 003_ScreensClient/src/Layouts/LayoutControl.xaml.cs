@@ -77,7 +77,7 @@ namespace ScreensClient.Layouts
         /// The current text is saved and restored because clearing Items can wipe a typed value
         /// that is not among the render server's filenames.
         /// </summary>
-        private void FrameworkElement_OnLoaded(object sender, EventArgs e)
+        private void LayoutFilenames_OnLoaded(object sender, EventArgs e)
         {
             var cb = sender as ComboBox;
             var oldvalue = cb.Text;
@@ -95,21 +95,20 @@ namespace ScreensClient.Layouts
 
         private void btnAddProp_Click(object sender, RoutedEventArgs e)
         {
-            var c = Layout;
-            c.Layout.Properties.Add(new SetPropertyPacket());
+            var layout = Layout;
+            layout.Layout.Properties.Add(new SetPropertyPacket());
         }
 
         private void btnRemoveProp_Click(object sender, RoutedEventArgs e)
         {
-            var c = Layout;
-            var v = ((sender as FrameworkElement).DataContext as SetPropertyPacket);
-            c.Layout.Properties.Remove(v);
+            var layout = Layout;
+            var property = ((sender as FrameworkElement).DataContext as SetPropertyPacket);
+            layout.Layout.Properties.Remove(property);
         }
 
-        private void Layouts_OnLoaded(object sender, EventArgs e)
+        private void Elements_OnLoaded(object sender, EventArgs e)
         {
             var cb = sender as ComboBox;
-            var prop = cb.DataContext;
             var oldvalue = cb.Text;
             // Filenames are matched without regard to case. With no match, the combo keeps its old
             // items and text.
@@ -168,7 +167,6 @@ namespace ScreensClient.Layouts
 
         private void btnLayoutFilename_Click(object sender, RoutedEventArgs e)
         {
-            var c = Layout;
         }
 
         private void Layout_Drop(object sender, DragEventArgs e)
@@ -200,7 +198,6 @@ namespace ScreensClient.Layouts
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
                 var files = e.Data.GetData(DataFormats.FileDrop) as string[];
-                var prop = textBox.DataContext;
 
                 // Several files are joined with "|", the same separator OnLoad uses to split
                 // method-call arguments.
