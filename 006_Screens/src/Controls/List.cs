@@ -380,7 +380,7 @@ namespace Screens.Controls
             }
         }
 
-        [Category("List")]
+        [Category(catList)]
         public TimeSpan ChangeInterval
         {
             get { return (TimeSpan)GetValue(ChangeIntervalProperty); }
@@ -394,7 +394,7 @@ namespace Screens.Controls
             list.SetCurrentValue(RowIncrementPerChangeProperty, e.NewValue);
         }
 
-        [Category("List")]
+        [Category(catList)]
         public int RowIncrementPerChange
         {
             get { return (int)GetValue(RowIncrementPerChangeProperty); }
@@ -407,21 +407,21 @@ namespace Screens.Controls
             list.SetCurrentValue(RowsVisibleProperty, e.NewValue);
         }
 
-        [Category("List")]
+        [Category(catList)]
         public int RowsVisible
         {
             get { return (int)GetValue(RowsVisibleProperty); }
             set { SetValue(RowsVisibleProperty, value); }
         }
 
-        [Category("List")]
+        [Category(catList)]
         public bool DelayUpdate
         {
             get { return (bool)GetValue(DelayUpdateProperty); }
             set { SetValue(DelayUpdateProperty, value); }
         }
 
-        [Category("List")]
+        [Category(catList)]
         public bool UpdateAndStartAgain
         {
             get { return (bool)GetValue(UpdateAndStartAgainProperty); }
@@ -435,7 +435,7 @@ namespace Screens.Controls
 
         }
 
-        [Category("List")]
+        [Category(catList)]
         public Brush RowBackground
         {
             get { return (Brush)GetValue(RowBackgroundProperty); }
@@ -448,7 +448,7 @@ namespace Screens.Controls
             list.SetCurrentValue(AlternateRowBackgroundProperty, e.NewValue);
         }
 
-        [Category("List")]
+        [Category(catList)]
         public Brush AlternateRowBackground
         {
             get { return (Brush)GetValue(AlternateRowBackgroundProperty); }
