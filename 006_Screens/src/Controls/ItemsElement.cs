@@ -84,9 +84,8 @@ public class ItemsElement : ContentControl, IScreensElement {
 
         // Placeholder template: each item shows as a red 100×16 box until ItemDataTemplate is
         // replaced.
-        var defaultTemplate = (DataTemplate)XamlReader.Parse("<DataTemplate xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\">" +
+        ItemDataTemplate = (DataTemplate)XamlReader.Parse("<DataTemplate xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\">" +
             "<Canvas Background=\"Red\" Width=\"100\" Height=\"16\" /></DataTemplate>");
-        ItemDataTemplate = defaultTemplate;
 
         var fadeDurationSeconds = 0.5f;
         this._defaultStoryboardOut = new Storyboard();
@@ -163,8 +162,7 @@ public class ItemsElement : ContentControl, IScreensElement {
         // count.
         _itemContainers = [];
         for (int i = 0; i < ItemsVisible; i++) {
-            var g = new Grid();
-            _itemContainers.Add(g);
+            _itemContainers.Add(new Grid());
         }
         _itemsControl.ItemsSource = _itemContainers;
 
@@ -291,8 +289,7 @@ public class ItemsElement : ContentControl, IScreensElement {
     /// </summary>
     public void SetNewItems(IList newItems) {
         if (_currentItems != null) {
-            bool dataDifferent = _currentItems.IsDifferent(newItems);
-            if (dataDifferent) {
+            if (_currentItems.IsDifferent(newItems)) {
                 if (DataContentChangedDelayMode == DataChangedDelayModes.AfterCurrentPage) {
                     _newItemsForNextPage = newItems;
                     _resetScrollPositionNextPage = DataContentChangedMode == DataChangedPositionModes.StartFromBeginning;

@@ -129,8 +129,7 @@ namespace Screens.Controls
             ScrollViewer.SetVerticalScrollBarVisibility(this, ScrollBarVisibility.Disabled);
             Focusable = false;
             BorderThickness = new Thickness();
-            DataTemplate dt = (DataTemplate)XamlReader.Parse("<DataTemplate xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"><Canvas Background=\"Red\" Width=\"100\" Height=\"16\" /></DataTemplate>");
-            ItemTemplate = dt;
+            ItemTemplate = (DataTemplate)XamlReader.Parse("<DataTemplate xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"><Canvas Background=\"Red\" Width=\"100\" Height=\"16\" /></DataTemplate>");
 
             Unloaded += new RoutedEventHandler(List_Unloaded);
         }

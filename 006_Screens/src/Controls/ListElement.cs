@@ -32,8 +32,7 @@ public class ListElement : ItemsControl, IScreensElement
 
         // Placeholder template drawn as a small red bar so rows stay visible until a layout
         // supplies its own ItemTemplate.
-        var emptyElementTemplate = (DataTemplate)XamlReader.Parse("<DataTemplate xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"><Canvas Background=\"Red\" Width=\"100\" Height=\"16\" /></DataTemplate>");
-        ItemTemplate = emptyElementTemplate;
+        ItemTemplate = (DataTemplate)XamlReader.Parse("<DataTemplate xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"><Canvas Background=\"Red\" Width=\"100\" Height=\"16\" /></DataTemplate>");
     }
 
     private DispatcherTimer? _tmr;

@@ -184,9 +184,8 @@ public class OutlineTextElement : Shape, IScreensElement
         }
 
         // The desired size never exceeds the available space in either dimension.
-        Size desiredSize = new Size(Math.Min(availableSize.Width, _definingGeometry.Bounds.Width),
-                                    Math.Min(availableSize.Height, _definingGeometry.Bounds.Height));
-        return desiredSize;
+        return new Size(Math.Min(availableSize.Width, _definingGeometry.Bounds.Width),
+                        Math.Min(availableSize.Height, _definingGeometry.Bounds.Height));
 
     }
 }
