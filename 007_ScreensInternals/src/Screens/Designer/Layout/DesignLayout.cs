@@ -233,10 +233,10 @@ public class DesignLayout : INotifyPropertyChanged
         // layouts, throws here.
         using (FileStream stream = new FileStream(this.Filename, FileMode.Create))
         {
-            XmlWriterSettings ss = new XmlWriterSettings();
-            ss.Indent = true;
-            ss.OmitXmlDeclaration = true;
-            var writer = XmlWriter.Create(stream, ss);
+            XmlWriterSettings settings = new XmlWriterSettings();
+            settings.Indent = true;
+            settings.OmitXmlDeclaration = true;
+            var writer = XmlWriter.Create(stream, settings);
 
             var dsm = new XamlDesignerSerializationManager(writer);
             dsm.XamlWriterMode = XamlWriterMode.Value;
@@ -309,26 +309,26 @@ public class DesignLayout : INotifyPropertyChanged
     {
         // Clears runtime-generated values (slideshow content, image sources, video content) so
         // they are not serialized.
-        if (element is SlideshowElement e1)
+        if (element is SlideshowElement slideshow)
         {
-            e1.ClearValue(TransitionElement.ContentProperty);
+            slideshow.ClearValue(TransitionElement.ContentProperty);
         }
-        if (element is Image e2)
+        if (element is Image image)
         {
             // Before the source is cleared, a BitmapFrame's decoder text is kept in Tag, which
             // Load reads back as a URI.
-            if (e2.Source is BitmapFrame bitmapFrame)
-                e2.Tag = bitmapFrame.Decoder.ToString();
+            if (image.Source is BitmapFrame bitmapFrame)
+                image.Tag = bitmapFrame.Decoder.ToString();
 
-            e2.ClearValue(Image.SourceProperty);
+            image.ClearValue(Image.SourceProperty);
         }
-        if (element is ImageElement e3)
+        if (element is ImageElement imageElement)
         {
-            e3.ClearValue(Image.SourceProperty);
+            imageElement.ClearValue(Image.SourceProperty);
         }
-        if (element is VideoElementFfmpeg e4)
+        if (element is VideoElementFfmpeg video)
         {
-            e4.ClearValue(ContentControl.ContentProperty);
+            video.ClearValue(ContentControl.ContentProperty);
         }
         // List templates are handled like the save path: load, strip, then rebuild the template.
         if (element is List list)
