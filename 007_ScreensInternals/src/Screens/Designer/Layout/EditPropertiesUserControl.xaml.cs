@@ -65,11 +65,11 @@ namespace Screens.Designer.Layout
         {
             if (element != null)
             {
-                FontInfo f = GetFontInfo();
-                if (f != null)
+                FontInfo fontInfo = GetFontInfo();
+                if (fontInfo != null)
                 {
                     ColorFontDialog dlg = new(true, true, true);
-                    dlg.Font = f;
+                    dlg.Font = fontInfo;
                     if (dlg.ShowDialog() == true)
                     {
                         SetFontInfo(dlg.Font);
@@ -78,29 +78,29 @@ namespace Screens.Designer.Layout
             }
         }
 
-        void SetFontInfo(FontInfo f)
+        void SetFontInfo(FontInfo fontInfo)
         {
             if (element is Control)
             {
                 Control control = (Control)element;
-                control.FontFamily = f.Family;
-                control.FontSize = f.Size;
-                control.FontStyle = f.Style;
-                control.FontStretch = f.Stretch;
-                control.FontWeight = f.Weight;
+                control.FontFamily = fontInfo.Family;
+                control.FontSize = fontInfo.Size;
+                control.FontStyle = fontInfo.Style;
+                control.FontStretch = fontInfo.Stretch;
+                control.FontWeight = fontInfo.Weight;
                 // A new brush is built from the chosen colour's components so the element does not
                 // share the dialog's brush.
-                control.Foreground = new SolidColorBrush(Color.FromArgb(f.BrushColor.Color.A, f.BrushColor.Color.R, f.BrushColor.Color.G, f.BrushColor.Color.B));
+                control.Foreground = new SolidColorBrush(Color.FromArgb(fontInfo.BrushColor.Color.A, fontInfo.BrushColor.Color.R, fontInfo.BrushColor.Color.G, fontInfo.BrushColor.Color.B));
             }
             else if (element is TextBlock)
             {
                 TextBlock textBlock = (TextBlock)element;
-                textBlock.FontFamily = f.Family;
-                textBlock.FontSize = f.Size;
-                textBlock.FontStyle = f.Style;
-                textBlock.FontStretch = f.Stretch;
-                textBlock.FontWeight = f.Weight;
-                textBlock.Foreground = new SolidColorBrush(Color.FromArgb(f.BrushColor.Color.A, f.BrushColor.Color.R, f.BrushColor.Color.G, f.BrushColor.Color.B));
+                textBlock.FontFamily = fontInfo.Family;
+                textBlock.FontSize = fontInfo.Size;
+                textBlock.FontStyle = fontInfo.Style;
+                textBlock.FontStretch = fontInfo.Stretch;
+                textBlock.FontWeight = fontInfo.Weight;
+                textBlock.Foreground = new SolidColorBrush(Color.FromArgb(fontInfo.BrushColor.Color.A, fontInfo.BrushColor.Color.R, fontInfo.BrushColor.Color.G, fontInfo.BrushColor.Color.B));
             }
         }
 
@@ -246,7 +246,7 @@ namespace Screens.Designer.Layout
         {
             Image container = (Image)element;
 
-            string b = Directory.GetCurrentDirectory();
+            string currentDirectory = Directory.GetCurrentDirectory();
 
             OpenFileDialog dlg = new OpenFileDialog();
             dlg.Filter = "Images (*.png, *.jpg)|*.jpg;*.png";
@@ -256,15 +256,15 @@ namespace Screens.Designer.Layout
                 string filename = dlg.FileName;
 
                 string relativePath = filename;
-                if (filename.Length >= b.Length)
+                if (filename.Length >= currentDirectory.Length)
                 {
                     // The match is on the string prefix only, so "C:\app2\x.png" also matches
                     // "C:\app" and yields "\x.png".
-                    if (b.Equals(filename.Substring(0, b.Length), System.StringComparison.CurrentCultureIgnoreCase))
+                    if (currentDirectory.Equals(filename.Substring(0, currentDirectory.Length), System.StringComparison.CurrentCultureIgnoreCase))
                     {
                         // The extra character skips the separator after the directory, e.g.
                         // "C:\app" and "C:\app\img\a.png" give "img\a.png".
-                        relativePath = filename.Substring(b.Length + 1);
+                        relativePath = filename.Substring(currentDirectory.Length + 1);
                     }
                 }
 
@@ -279,7 +279,7 @@ namespace Screens.Designer.Layout
         {
             ImageElement container = (ImageElement)element;
 
-            string b = Directory.GetCurrentDirectory();
+            string currentDirectory = Directory.GetCurrentDirectory();
 
             OpenFileDialog dlg = new OpenFileDialog();
             dlg.Filter = "Images (*.png, *.jpg)|*.jpg;*.png";
@@ -288,7 +288,7 @@ namespace Screens.Designer.Layout
             // the dialog simply opens without a preset file.
             try
             {
-                dlg.FileName = Path.Combine(b, container.Filename);
+                dlg.FileName = Path.Combine(currentDirectory, container.Filename);
             }
             catch (Exception)
             {
@@ -299,11 +299,11 @@ namespace Screens.Designer.Layout
                 string filename = dlg.FileName;
 
                 string relativePath = filename;
-                if (filename.Length >= b.Length)
+                if (filename.Length >= currentDirectory.Length)
                 {
-                    if (b.Equals(filename.Substring(0, b.Length), System.StringComparison.CurrentCultureIgnoreCase))
+                    if (currentDirectory.Equals(filename.Substring(0, currentDirectory.Length), System.StringComparison.CurrentCultureIgnoreCase))
                     {
-                        relativePath = filename.Substring(b.Length + 1);
+                        relativePath = filename.Substring(currentDirectory.Length + 1);
                     }
                 }
                 container.SetValue(ImageElement.FilenameProperty, relativePath);
