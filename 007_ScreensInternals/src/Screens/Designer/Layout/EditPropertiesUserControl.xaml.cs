@@ -177,7 +177,7 @@ namespace Screens.Designer.Layout
             }
         }
 
-        private void Templated_EditButton_Click(object sender, RoutedEventArgs e)
+        private void EditItemTemplateButton_Click(object sender, RoutedEventArgs e)
         {
             List list = DataContext as List;
 
@@ -217,7 +217,7 @@ namespace Screens.Designer.Layout
             }
         }
 
-        private void Template_EditButton_Click(object sender, RoutedEventArgs e)
+        private void EditCanvasButton_Click(object sender, RoutedEventArgs e)
         {
             Canvas template = this.DataContext as Canvas;
 
