@@ -201,7 +201,7 @@ public partial class DesignWindow : Window
         ContentControl.Content = null; // dispose current datacontext (mediaplayback)
     }
 
-    private void MenuItemOpenLayout_Click(object sender, RoutedEventArgs e)
+    private void MenuItemSaveAndReloadLayout_Click(object sender, RoutedEventArgs e)
     {
         // Saves to the current file first, then loads that file again as a new DesignLayout with
         // handlers moved from the old canvas to the new one.
@@ -244,7 +244,7 @@ public partial class DesignWindow : Window
         this.Close();
     }
 
-    private void MenuItemAddDummy_Click(object sender, RoutedEventArgs e)
+    private void MenuItemAddTextBlock_Click(object sender, RoutedEventArgs e)
     {
         var element = new TextBlock { Width = 96, Height = 24, Foreground = new SolidColorBrush(Colors.White), Text = "New Text" };
 
@@ -669,7 +669,7 @@ public partial class DesignWindow : Window
         // Only the left Ctrl key starts this; Ctrl+S saves and reloads, just like the menu item.
         if (e.Key == Key.S && Keyboard.IsKeyDown(Key.LeftCtrl))
         {
-            MenuItemOpenLayout_Click(null, null);
+            MenuItemSaveAndReloadLayout_Click(null, null);
         }
     }
 }
