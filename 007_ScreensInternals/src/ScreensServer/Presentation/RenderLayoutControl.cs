@@ -345,13 +345,13 @@ namespace ScreensServer.Presentation
             }
         }
 
-        private async void OnTransitionInCompleted(object? a, EventArgs b)
+        private async void OnTransitionInCompleted(object? sender, EventArgs e)
         {
             StoryboardIn.Completed -= OnTransitionInCompleted;
             await OnStateAsync(LayoutStates.Shown);
         }
 
-        private async void OnTransitionOutCompleted(object? a, EventArgs b)
+        private async void OnTransitionOutCompleted(object? sender, EventArgs e)
         {
             StoryboardOut.Completed -= OnTransitionOutCompleted;
             await RemoveLayoutAsync();
@@ -458,9 +458,9 @@ namespace ScreensServer.Presentation
                 }
             }
 
-            foreach (var no in LogicalTreeHelper.GetChildren(framework))
-                if (no is DependencyObject)
-                    FixXaml(no as DependencyObject, false);
+            foreach (var child in LogicalTreeHelper.GetChildren(framework))
+                if (child is DependencyObject)
+                    FixXaml(child as DependencyObject, false);
         }
 
 
@@ -503,9 +503,9 @@ namespace ScreensServer.Presentation
                 }
             }
 
-            foreach (var no in LogicalTreeHelper.GetChildren(framework))
-                if (no is DependencyObject)
-                    BindXaml(no as DependencyObject);
+            foreach (var child in LogicalTreeHelper.GetChildren(framework))
+                if (child is DependencyObject)
+                    BindXaml(child as DependencyObject);
         }
 
 
@@ -721,19 +721,19 @@ namespace ScreensServer.Presentation
 
                 // Either match the name (name/tag) or the id of an element (which is IDxxx)
                 // We need to do it this way because the LogicalTreeHelper method requires a name - but Id is not a real name
-                var elGuidString = GetSingleId(element);
+                var elementId = GetSingleId(element);
 
-                if (!elGuidString.IsNullOrEmpty())
+                if (!elementId.IsNullOrEmpty())
                 {
-                    if (elGuidString == name)
+                    if (elementId == name)
                         results.Add(element);
                     else
                     {
                         if (name.Contains("."))
                         {
-                            var nBefore = name.Substring(0, name.IndexOf("."));
-                            if (elGuidString == nBefore)
-                                name = name.Substring(nBefore.Length + 1);
+                            var firstPart = name.Substring(0, name.IndexOf("."));
+                            if (elementId == firstPart)
+                                name = name.Substring(firstPart.Length + 1);
                         }
                     }
                 }
