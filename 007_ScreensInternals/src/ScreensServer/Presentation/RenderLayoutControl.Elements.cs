@@ -28,7 +28,7 @@ namespace ScreensServer.Presentation
         /// <summary>
         ///     Sets the packet's property on the element, converting the value to the property's type.
         /// </summary>
-        private void SetelementProperty(SetPropertyPacket packet, FrameworkElement element)
+        private void SetElementProperty(SetPropertyPacket packet, FrameworkElement element)
         {
             if (string.IsNullOrEmpty(packet.PropertyName))
             {

@@ -660,7 +660,7 @@ namespace ScreensServer.Presentation
                 return;
 
             }
-            SetelementProperty(packet, this);
+            SetElementProperty(packet, this);
         }
 
         /// <summary>
@@ -750,7 +750,7 @@ namespace ScreensServer.Presentation
             {
                 elements.ForEach(el=>
                 {
-                    SetelementProperty(packet, el);
+                    SetElementProperty(packet, el);
                 });
                     
             }
