@@ -472,34 +472,34 @@ namespace ScreensServer.Presentation
         {
             if (framework is TextBlock textBlock)
             {
-                if (!string.IsNullOrEmpty(((FrameworkElement)textBlock).Name))
+                if (!string.IsNullOrEmpty(textBlock.Name))
                 {
                     // Replace all the template binding to global
-                    ((FrameworkElement)textBlock).SetBinding(TextBlock.TextProperty,((FrameworkElement)textBlock).Name);
+                    textBlock.SetBinding(TextBlock.TextProperty,textBlock.Name);
                 }
             }
             else if (framework is TextElement textElement)
             {
-                if (!string.IsNullOrEmpty(((FrameworkElement)textElement).Name))
+                if (!string.IsNullOrEmpty(textElement.Name))
                 {
                     // Replace all the template binding to global
-                    ((FrameworkElement)textElement).SetBinding(TextElement.TextProperty, ((FrameworkElement)textElement).Name);
+                    textElement.SetBinding(TextElement.TextProperty, textElement.Name);
                 }
             }
             else if (framework is ImageElement imageElement)
             {
-                if (!string.IsNullOrEmpty(((FrameworkElement)imageElement).Name))
+                if (!string.IsNullOrEmpty(imageElement.Name))
                 {
                     // Replace all the template binding to global  
-                    ((FrameworkElement)imageElement).SetBinding(ImageElement.FilenameProperty, ((FrameworkElement)imageElement).Name);
+                    imageElement.SetBinding(ImageElement.FilenameProperty, imageElement.Name);
                 }
             }
             else if (framework is AnimatedGifElement animatedElement)
             {
-                if (!string.IsNullOrEmpty(((FrameworkElement)animatedElement).Name))
+                if (!string.IsNullOrEmpty(animatedElement.Name))
                 {
                     // Replace all the template binding to global  
-                    ((FrameworkElement)animatedElement).SetBinding(AnimatedGifElement.FilenameProperty, ((FrameworkElement)animatedElement).Name);
+                    animatedElement.SetBinding(AnimatedGifElement.FilenameProperty, animatedElement.Name);
                 }
             }
 
