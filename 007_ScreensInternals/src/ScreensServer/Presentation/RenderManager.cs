@@ -60,7 +60,7 @@ namespace ScreensServer.Presentation
         private DateTime fpsLastTime = DateTime.MinValue;
 
         private List<RenderLayoutControl> removeAfterTransitionList = new List<RenderLayoutControl>();
-        private List<string> renderLayoutXamlFilenames = new List<string>();
+        private List<string> styleFilenames = new List<string>();
 
         private List<Window> dpiFixedWindows = new List<Window>();
         internal Dispatcher uiThread;
@@ -148,7 +148,7 @@ namespace ScreensServer.Presentation
                 }
 
                 var styleAffected = false;
-                foreach (var filename in renderLayoutXamlFilenames.Where(t => string.Equals(t, e.FullPath, StringComparison.InvariantCultureIgnoreCase)))
+                foreach (var filename in styleFilenames.Where(t => string.Equals(t, e.FullPath, StringComparison.InvariantCultureIgnoreCase)))
                 {
                     styleAffected = true;
                     Log.Log(StringExtensions.Format(Strings.StyleAffected, e.Name));
@@ -485,13 +485,13 @@ namespace ScreensServer.Presentation
 
         private void LoadStyles()
         {
-            renderLayoutXamlFilenames.Clear();
+            styleFilenames.Clear();
             RenderWindow.Resources.MergedDictionaries.Clear();
 
             foreach (var s in Settings.StyleFilenames)
             {
                 string filepath = GetFilename(s);
-                renderLayoutXamlFilenames.Add(filepath);
+                styleFilenames.Add(filepath);
 
                 try
                 {
