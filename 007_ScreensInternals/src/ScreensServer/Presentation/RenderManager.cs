@@ -889,7 +889,7 @@ namespace ScreensServer.Presentation
                 var layouts = GetActiveAndPreviewRenderLayoutControls();
                 foreach (var layout in layouts)
                 {
-                    (layout as RenderLayoutControl)?.SetDataContextProperty(packet);
+                    layout?.SetDataContextProperty(packet);
                 }
             }
         }
