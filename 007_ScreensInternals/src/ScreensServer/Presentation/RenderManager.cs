@@ -986,8 +986,7 @@ namespace ScreensServer.Presentation
             }
             else
             {
-                var renderLayoutsToPreview = RenderWindow.OverlayLayoutArea;
-                foreach (var layout in renderLayoutsToPreview.Children)
+                foreach (var layout in RenderWindow.OverlayLayoutArea.Children)
                 {
                     (layout as RenderLayoutControl)?.CallMethod(packet);
                 }
