@@ -192,12 +192,12 @@ namespace ScreensServer.Communication
 
         async Task HandleUnloadLayoutPacketAsync(Screens.Packets.UnloadLayoutPacket p)
         {
-            string ln = RenderManager.GetLayoutNameFromLocation(p.LayoutName);
-            if (!string.IsNullOrEmpty(ln))
+            string layoutName = RenderManager.GetLayoutNameFromLocation(p.LayoutName);
+            if (!string.IsNullOrEmpty(layoutName))
             {
-                RenderLayoutControl? rlc = _renderManager.GetRenderLayoutControlForUniqueName(ln);
-                if (rlc != null) await rlc.UnloadLayoutAsync();
-                else _renderManager.Log.Log(evdaro.Logging.LogTypes.Warning, "Unable to unloads " + ln + " as layout is not loaded.");
+                RenderLayoutControl? layoutControl = _renderManager.GetRenderLayoutControlForUniqueName(layoutName);
+                if (layoutControl != null) await layoutControl.UnloadLayoutAsync();
+                else _renderManager.Log.Log(evdaro.Logging.LogTypes.Warning, "Unable to unloads " + layoutName + " as layout is not loaded.");
             }
             else
             {
