@@ -42,11 +42,11 @@ public partial class SourceResultWindow
 
     private void Refresh()
     {
-        var obj = _source.ResultBase;
+        var result = _source.ResultBase;
 
 
         string text;
-        switch (obj)
+        switch (result)
         {
             case HttpSourceResponse httpSourceResponse:
                 text = httpSourceResponse.ResponseString;
@@ -66,7 +66,7 @@ public partial class SourceResultWindow
         }
 
         RawContentTextBlock.Text = text;
-        var parent = TreeNode.CreateTree(obj.Value);
+        var parent = TreeNode.CreateTree(result.Value);
         // Clearing the parent makes top-level paths start at the member name instead of "Root.".
         parent.Children.ForEach(c => c.Parent = null);
 
