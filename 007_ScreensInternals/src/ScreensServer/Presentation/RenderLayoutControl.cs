@@ -345,13 +345,13 @@ namespace ScreensServer.Presentation
             }
         }
 
-        private async void OnTransitionInCompleted(object? a, EventArgs b)
+        private async void OnTransitionInCompleted(object? sender, EventArgs e)
         {
             StoryboardIn.Completed -= OnTransitionInCompleted;
             await OnStateAsync(LayoutStates.Shown);
         }
 
-        private async void OnTransitionOutCompleted(object? a, EventArgs b)
+        private async void OnTransitionOutCompleted(object? sender, EventArgs e)
         {
             StoryboardOut.Completed -= OnTransitionOutCompleted;
             await RemoveLayoutAsync();
@@ -458,9 +458,9 @@ namespace ScreensServer.Presentation
                 }
             }
 
-            foreach (var no in LogicalTreeHelper.GetChildren(framework))
-                if (no is DependencyObject)
-                    FixXaml(no as DependencyObject, false);
+            foreach (var child in LogicalTreeHelper.GetChildren(framework))
+                if (child is DependencyObject)
+                    FixXaml(child as DependencyObject, false);
         }
 
 
@@ -472,40 +472,40 @@ namespace ScreensServer.Presentation
         {
             if (framework is TextBlock textBlock)
             {
-                if (!string.IsNullOrEmpty(((FrameworkElement)textBlock).Name))
+                if (!string.IsNullOrEmpty(textBlock.Name))
                 {
                     // Replace all the template binding to global
-                    ((FrameworkElement)textBlock).SetBinding(TextBlock.TextProperty,((FrameworkElement)textBlock).Name);
+                    textBlock.SetBinding(TextBlock.TextProperty,textBlock.Name);
                 }
             }
             else if (framework is TextElement textElement)
             {
-                if (!string.IsNullOrEmpty(((FrameworkElement)textElement).Name))
+                if (!string.IsNullOrEmpty(textElement.Name))
                 {
                     // Replace all the template binding to global
-                    ((FrameworkElement)textElement).SetBinding(TextElement.TextProperty, ((FrameworkElement)textElement).Name);
+                    textElement.SetBinding(TextElement.TextProperty, textElement.Name);
                 }
             }
             else if (framework is ImageElement imageElement)
             {
-                if (!string.IsNullOrEmpty(((FrameworkElement)imageElement).Name))
+                if (!string.IsNullOrEmpty(imageElement.Name))
                 {
                     // Replace all the template binding to global  
-                    ((FrameworkElement)imageElement).SetBinding(ImageElement.FilenameProperty, ((FrameworkElement)imageElement).Name);
+                    imageElement.SetBinding(ImageElement.FilenameProperty, imageElement.Name);
                 }
             }
             else if (framework is AnimatedGifElement animatedElement)
             {
-                if (!string.IsNullOrEmpty(((FrameworkElement)animatedElement).Name))
+                if (!string.IsNullOrEmpty(animatedElement.Name))
                 {
                     // Replace all the template binding to global  
-                    ((FrameworkElement)animatedElement).SetBinding(AnimatedGifElement.FilenameProperty, ((FrameworkElement)animatedElement).Name);
+                    animatedElement.SetBinding(AnimatedGifElement.FilenameProperty, animatedElement.Name);
                 }
             }
 
-            foreach (var no in LogicalTreeHelper.GetChildren(framework))
-                if (no is DependencyObject)
-                    BindXaml(no as DependencyObject);
+            foreach (var child in LogicalTreeHelper.GetChildren(framework))
+                if (child is DependencyObject)
+                    BindXaml(child as DependencyObject);
         }
 
 
@@ -660,7 +660,7 @@ namespace ScreensServer.Presentation
                 return;
 
             }
-            SetelementProperty(packet, this);
+            SetElementProperty(packet, this);
         }
 
         /// <summary>
@@ -721,19 +721,19 @@ namespace ScreensServer.Presentation
 
                 // Either match the name (name/tag) or the id of an element (which is IDxxx)
                 // We need to do it this way because the LogicalTreeHelper method requires a name - but Id is not a real name
-                var elGuidString = GetSingleId(element);
+                var elementId = GetSingleId(element);
 
-                if (!elGuidString.IsNullOrEmpty())
+                if (!elementId.IsNullOrEmpty())
                 {
-                    if (elGuidString == name)
+                    if (elementId == name)
                         results.Add(element);
                     else
                     {
                         if (name.Contains("."))
                         {
-                            var nBefore = name.Substring(0, name.IndexOf("."));
-                            if (elGuidString == nBefore)
-                                name = name.Substring(nBefore.Length + 1);
+                            var firstPart = name.Substring(0, name.IndexOf("."));
+                            if (elementId == firstPart)
+                                name = name.Substring(firstPart.Length + 1);
                         }
                     }
                 }
@@ -750,7 +750,7 @@ namespace ScreensServer.Presentation
             {
                 elements.ForEach(el=>
                 {
-                    SetelementProperty(packet, el);
+                    SetElementProperty(packet, el);
                 });
                     
             }
