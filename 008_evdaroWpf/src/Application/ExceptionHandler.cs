@@ -94,7 +94,7 @@ public class ExceptionHandler
         // The full report goes to the clipboard so the user can paste it even if the window fails.
         Environment.SetClipboard(exMessage);
 
-        bool closeApplication = true;
+        bool resumeApplication = true;
         if (ExceptionHandlerWindow.Instance is null)
         {
             // The window must be created on the UI thread; errors raised on other threads marshal
@@ -105,18 +105,18 @@ public class ExceptionHandler
                 {
                     ExceptionHandlerWindow exceptionWindow = new(e, catchError, caller);
                     exceptionWindow.ShowDialog();
-                    closeApplication = exceptionWindow.ApplicationShouldResume;
+                    resumeApplication = exceptionWindow.ApplicationShouldResume;
                 });
             }
             else
             {
                 ExceptionHandlerWindow exceptionWindow = new(e, catchError, caller);
                 exceptionWindow.ShowDialog();
-                closeApplication = exceptionWindow.ApplicationShouldResume;
+                resumeApplication = exceptionWindow.ApplicationShouldResume;
             }
         }
 
-        return closeApplication;
+        return resumeApplication;
     }
 
    
