@@ -123,16 +123,16 @@ public class ExceptionHandler
     internal static string CreateErrorReportZipFile(Exception e)
     {
         // Uses a 24-hour clock, so a morning and an evening crash get different names.
-        string filename = $"{DateTime.Now:yyyy-MM-dd HH-mm-ss} Application Exception {System.Reflection.Assembly.GetEntryAssembly().GetName().Name}.zip".ToSafeFilename('_');
-        string file = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop), filename);
+        string zipName = $"{DateTime.Now:yyyy-MM-dd HH-mm-ss} Application Exception {System.Reflection.Assembly.GetEntryAssembly().GetName().Name}.zip".ToSafeFilename('_');
+        string zipPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop), zipName);
 
 
         // Create mode fails when a file with this name already exists on the desktop.
-        using var zip = ZipFile.Open(file, ZipArchiveMode.Create);
-        string fileName = System.IO.Path.GetTempFileName();
+        using var zip = ZipFile.Open(zipPath, ZipArchiveMode.Create);
+        string infoFilename = System.IO.Path.GetTempFileName();
 
         // create environment details
-        StreamWriter info = new(fileName);
+        StreamWriter info = new(infoFilename);
         info.WriteLine("Assembly: " + System.Reflection.Assembly.GetEntryAssembly().FullName);
         info.WriteLine(".NET Runtime: " + System.Reflection.Assembly.GetEntryAssembly().ImageRuntimeVersion);
         info.WriteLine($"Process Architecture: {RuntimeInformation.ProcessArchitecture}");
@@ -156,10 +156,10 @@ public class ExceptionHandler
         string screenshotFilename = System.IO.Path.GetTempFileName();
         BitmapExtensions.GetScreenshot().Save(screenshotFilename, ImageFormat.Jpeg);
 
-        zip.CreateEntryFromFile(fileName, "information.txt");
+        zip.CreateEntryFromFile(infoFilename, "information.txt");
         zip.CreateEntryFromFile(screenshotFilename, "screenshot.jpg");
 
-        return file;
+        return zipPath;
     }
 
     /// <summary>
