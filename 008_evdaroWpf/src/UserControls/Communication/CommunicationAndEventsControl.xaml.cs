@@ -23,7 +23,7 @@ namespace evdaro.Wpf.UserControls.Communication
       if (communication is null)
         return;
 
-      // Events can arrive on any thread, so every handler goes through Dispatardo to reach the UI
+      // Events can arrive on any thread, so every handler goes through InsertEntry to reach the UI
       // thread.
       communication.ClientConnectionStateChanged += OnClientCommunicationStateChanged;
 
@@ -36,31 +36,31 @@ namespace evdaro.Wpf.UserControls.Communication
       communication.ObjectSent += OnObjectSent;
     }
 
-    private void OnObjectSent(object? sender, ObjectSentEventArgs e) => Dispatardo(SentListBox,
+    private void OnObjectSent(object? sender, ObjectSentEventArgs e) => InsertEntry(SentListBox,
       $"'{e.Object.GetType().Name}' ({e.Object})");
-    private void OnLineSent(object? sender, LineSentEventArgs e) => Dispatardo(SentListBox,
+    private void OnLineSent(object? sender, LineSentEventArgs e) => InsertEntry(SentListBox,
       $"'{e.Line}' ({e.Line.Length})");
-    private void OnBytesSent(object? sender, BytesSentEventArgs e) => Dispatardo(SentListBox,
+    private void OnBytesSent(object? sender, BytesSentEventArgs e) => InsertEntry(SentListBox,
       $"'{e.Bytes.Length}' bytes");
 
-    private void OnObjectReceived(object? sender, ObjectReceivedEventArgs e) => Dispatardo(ReceivedListBox,
+    private void OnObjectReceived(object? sender, ObjectReceivedEventArgs e) => InsertEntry(ReceivedListBox,
       $"'{e.Object.GetType().Name}' ({e.Object})");
     /// <summary>
     /// Bytes may be null for a line event; -1 then marks that no byte count was given.
     /// </summary>
-    private void OnLineReceived(object? sender, LineReceivedEventArgs e) => Dispatardo(ReceivedListBox,
+    private void OnLineReceived(object? sender, LineReceivedEventArgs e) => InsertEntry(ReceivedListBox,
       $"{e.Bytes?.Length ?? -1} bytes => '{e.Line}' ({e.Line.Length})");
-    private void OnBytesReceived(object? sender, BytesReceivedEventArgs e) => Dispatardo(ReceivedListBox,
+    private void OnBytesReceived(object? sender, BytesReceivedEventArgs e) => InsertEntry(ReceivedListBox,
       $"{e.Bytes.Length} bytes");
 
-    private void OnClientCommunicationStateChanged(object? sender, ClientConnectionStateChangedEventArgs e) => Dispatardo(ClientsListBox,
+    private void OnClientCommunicationStateChanged(object? sender, ClientConnectionStateChangedEventArgs e) => InsertEntry(ClientsListBox,
       $"{e.RemoteEndpoint} {(e.ConnectionState == ConnectionState.Connected ? Strings.Connected : Strings.Disconnected)}");
 
     /// <summary>
     /// Newest entries go at index 0 so the latest traffic stays at the top; the list is never
     /// trimmed, so it keeps growing while the control is loaded.
     /// </summary>
-    private void Dispatardo(ListBox box, string text) => base.Dispatcher.Invoke(() => box.Items.Insert(0, $"{text} @ {DateTime.Now:HH:mm:ss.f}"));
+    private void InsertEntry(ListBox box, string text) => base.Dispatcher.Invoke(() => box.Items.Insert(0, $"{text} @ {DateTime.Now:HH:mm:ss.f}"));
 
     /// <summary>
     /// Detaches the same handlers OnLoaded attached, so a closed view is not kept alive by the
