@@ -16,7 +16,7 @@ namespace evdaro.Wpf.Converters
     public class ScrollToLastItemService : Behavior<ListBox>
     {
         private ICollectionView dataView;
-        private ScrollBar scrollBarH;
+        private ScrollBar verticalScrollBar;
         private bool isLastItemVisible = true;
         protected override void OnAttached()
         {
@@ -46,8 +46,8 @@ namespace evdaro.Wpf.Converters
             // must run after the template is applied.
             var scrollbars = listBox.FindVisualChildren<ScrollViewer>().First().FindVisualChildren<ScrollBar>().ToList();
 
-            this.scrollBarH = scrollbars.First(a => a.Orientation == Orientation.Vertical);
-            this.scrollBarH.Scroll += ScrollBarH_Scroll;
+            this.verticalScrollBar = scrollbars.First(a => a.Orientation == Orientation.Vertical);
+            this.verticalScrollBar.Scroll += VerticalScrollBar_Scroll;
 
             // Collection changes are watched on the default view of ItemsSource; a null
             // ItemsSource leaves auto-scroll off.
@@ -57,7 +57,7 @@ namespace evdaro.Wpf.Converters
         }
 
 
-        private void ScrollBarH_Scroll(object sender, ScrollEventArgs e)
+        private void VerticalScrollBar_Scroll(object sender, ScrollEventArgs e)
         {
             // Only the end of a drag or step decides the state, so intermediate thumb positions
             // are ignored.
@@ -86,9 +86,9 @@ namespace evdaro.Wpf.Converters
         }
         protected override void OnDetaching()
         {
-            if (scrollBarH != null)
+            if (verticalScrollBar != null)
             {
-                this.scrollBarH.Scroll -= ScrollBarH_Scroll;
+                this.verticalScrollBar.Scroll -= VerticalScrollBar_Scroll;
             }
 
             if (this.dataView != null)
