@@ -20,19 +20,19 @@ namespace evdaro.Wpf.Converters
         private bool isLastItemVisible = true;
         protected override void OnAttached()
         {
-            ListBox l = this.AssociatedObject;
-            if (l != null)
+            ListBox listBox = this.AssociatedObject;
+            if (listBox != null)
             {
                 // A behaviour attached after loading would never see Loaded, so the setup runs at
                 // once.
-                if (l.IsLoaded)
+                if (listBox.IsLoaded)
                 {
-                    AttachedObject_Loaded(l, null);
+                    AttachedObject_Loaded(listBox, null);
                 }
                 else
                 {
 
-                    l.Loaded += AttachedObject_Loaded;
+                    listBox.Loaded += AttachedObject_Loaded;
                 }
             }
             base.OnAttached();
@@ -99,20 +99,20 @@ namespace evdaro.Wpf.Converters
         }
         public void ScrollToItem(object item)
         {
-            ListBox l = this.AssociatedObject;
-            if (l != null)
+            ListBox listBox = this.AssociatedObject;
+            if (listBox != null)
             {
-                l.ScrollIntoView(item);
+                listBox.ScrollIntoView(item);
             }
         }
         public void ScrollToLastItem()
         {
-            ListBox l = this.AssociatedObject;
-            if (l != null)
+            ListBox listBox = this.AssociatedObject;
+            if (listBox != null)
             {
                 // Items reflects the view, so this is the last item as sorted or filtered, not
                 // necessarily the last one added.
-                object lastItem = l.Items.Count > 0 ? l.Items[l.Items.Count - 1] : null;
+                object lastItem = listBox.Items.Count > 0 ? listBox.Items[listBox.Items.Count - 1] : null;
                 if (lastItem != null)
                 {
                     ScrollToItem(lastItem);
