@@ -36,12 +36,12 @@ public static class ImageSourceExtension
             encoder = new JpegBitmapEncoder();
         }
         // FileMode.Create overwrites an existing file.
-        using var memoryStream = new FileStream(filename, FileMode.Create);
+        using var fileStream = new FileStream(filename, FileMode.Create);
 
         // create frame from the writable bitmap and add to encoder
         var frame = BitmapFrame.Create(bitmapSource);
         encoder.Frames.Add(frame);
-        encoder.Save(memoryStream);
+        encoder.Save(fileStream);
     }
 
     public static BitmapImage ToImageSource(this byte[] bytes)
