@@ -39,7 +39,7 @@ namespace evdaro.Wpf.Themes
         }
 
         private static Theme _theme;
-        private static string _darkOrLight;
+        private static string _themeName;
         private static ResourceDictionary _resourceDictionary;
 
         public static void SetTheme(Application app, ThemeSettings settings)
@@ -88,23 +88,23 @@ namespace evdaro.Wpf.Themes
             var p = "";
 
             // None reaches the default branch and returns here, so it merges NoneTheme.xaml but
-            // registers no Syncfusion skin and leaves _darkOrLight at its previous value.
+            // registers no Syncfusion skin and leaves _themeName at its previous value.
             switch (settings.Theme)
             {
                     case ThemeStyles.HighContrastBlack:
-                        _darkOrLight = p + "Office2019HighContrast";
+                        _themeName = p + "Office2019HighContrast";
                         _themeSettings = new Office2019HighContrastThemeSettings() { PrimaryBackground = brush };
                         break;
                     case ThemeStyles.HighContrastWhite:
-                        _darkOrLight = p + "Office2019HighContrastWhite";
+                        _themeName = p + "Office2019HighContrastWhite";
                         _themeSettings = new Office2019HighContrastWhiteThemeSettings() { PrimaryBackground = brush };
                         break;
                     case ThemeStyles.Light:
-                        _darkOrLight = p + "Windows11Light";
+                        _themeName = p + "Windows11Light";
                         _themeSettings = new Windows11LightThemeSettings() { PrimaryBackground = brush };
                         break;
                     case ThemeStyles.Dark:
-                        _darkOrLight = p + "Windows11Dark";
+                        _themeName = p + "Windows11Dark";
                         _themeSettings = new Windows11DarkThemeSettings() { PrimaryBackground = brush };
                         break;
                     default:
@@ -112,9 +112,9 @@ namespace evdaro.Wpf.Themes
             }
 
             // The theme name has to match the registered settings name, so both come from
-            // _darkOrLight.
-            SfSkinManager.RegisterThemeSettings(_darkOrLight, _themeSettings);
-            _theme = new(_darkOrLight) { ScrollBarMode = default, FocusVisualKind = FocusVisualKind.HighVisibility };
+            // _themeName.
+            SfSkinManager.RegisterThemeSettings(_themeName, _themeSettings);
+            _theme = new(_themeName) { ScrollBarMode = default, FocusVisualKind = FocusVisualKind.HighVisibility };
             SfSkinManager.ApplyThemeAsDefaultStyle = true;
             SfSkinManager.ApplicationTheme = _theme;
         }
@@ -129,14 +129,14 @@ namespace evdaro.Wpf.Themes
 
         /// <summary>
         /// Builds a relative pack path into the Syncfusion theme assembly of the current skin; it
-        /// needs SetTheme to have set _darkOrLight first, or the path contains an empty theme
+        /// needs SetTheme to have set _themeName first, or the path contains an empty theme
         /// segment.
         /// </summary>
         public static void AddSyncfusionResourceDictionary(string controlName)
         {
             // For example, with the Dark style and "SfDataGrid" this gives
             // "/Syncfusion.Themes.Windows11Dark.WPF;component/SfDataGrid/SfDataGrid.xaml".
-            var resourceDictionaryPath = $"/Syncfusion.Themes.{_darkOrLight}.WPF;component/{controlName}/{controlName}.xaml";
+            var resourceDictionaryPath = $"/Syncfusion.Themes.{_themeName}.WPF;component/{controlName}/{controlName}.xaml";
             Application.Current.Resources.MergedDictionaries.Add(
                 new ResourceDictionary() { Source = new Uri(resourceDictionaryPath, UriKind.Relative) });
         }
