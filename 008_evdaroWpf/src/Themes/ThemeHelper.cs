@@ -84,7 +84,7 @@ namespace evdaro.Wpf.Themes
             var accentColor = app.Resources["AccentColor"] as System.Windows.Media.Color?;
             var brush = new System.Windows.Media.SolidColorBrush(accentColor ?? System.Windows.Media.Colors.Pink);
             
-            IThemeSetting _themeSettings = null;
+            IThemeSetting themeSettings = null;
             var p = "";
 
             // None reaches the default branch and returns here, so it merges NoneTheme.xaml but
@@ -93,19 +93,19 @@ namespace evdaro.Wpf.Themes
             {
                     case ThemeStyles.HighContrastBlack:
                         _themeName = p + "Office2019HighContrast";
-                        _themeSettings = new Office2019HighContrastThemeSettings() { PrimaryBackground = brush };
+                        themeSettings = new Office2019HighContrastThemeSettings() { PrimaryBackground = brush };
                         break;
                     case ThemeStyles.HighContrastWhite:
                         _themeName = p + "Office2019HighContrastWhite";
-                        _themeSettings = new Office2019HighContrastWhiteThemeSettings() { PrimaryBackground = brush };
+                        themeSettings = new Office2019HighContrastWhiteThemeSettings() { PrimaryBackground = brush };
                         break;
                     case ThemeStyles.Light:
                         _themeName = p + "Windows11Light";
-                        _themeSettings = new Windows11LightThemeSettings() { PrimaryBackground = brush };
+                        themeSettings = new Windows11LightThemeSettings() { PrimaryBackground = brush };
                         break;
                     case ThemeStyles.Dark:
                         _themeName = p + "Windows11Dark";
-                        _themeSettings = new Windows11DarkThemeSettings() { PrimaryBackground = brush };
+                        themeSettings = new Windows11DarkThemeSettings() { PrimaryBackground = brush };
                         break;
                     default:
                         return;
@@ -113,7 +113,7 @@ namespace evdaro.Wpf.Themes
 
             // The theme name has to match the registered settings name, so both come from
             // _themeName.
-            SfSkinManager.RegisterThemeSettings(_themeName, _themeSettings);
+            SfSkinManager.RegisterThemeSettings(_themeName, themeSettings);
             _theme = new(_themeName) { ScrollBarMode = default, FocusVisualKind = FocusVisualKind.HighVisibility };
             SfSkinManager.ApplyThemeAsDefaultStyle = true;
             SfSkinManager.ApplicationTheme = _theme;
