@@ -85,26 +85,25 @@ namespace evdaro.Wpf.Themes
             var brush = new System.Windows.Media.SolidColorBrush(accentColor ?? System.Windows.Media.Colors.Pink);
             
             IThemeSetting themeSettings = null;
-            var p = "";
 
             // None reaches the default branch and returns here, so it merges NoneTheme.xaml but
             // registers no Syncfusion skin and leaves _themeName at its previous value.
             switch (settings.Theme)
             {
                     case ThemeStyles.HighContrastBlack:
-                        _themeName = p + "Office2019HighContrast";
+                        _themeName = "Office2019HighContrast";
                         themeSettings = new Office2019HighContrastThemeSettings() { PrimaryBackground = brush };
                         break;
                     case ThemeStyles.HighContrastWhite:
-                        _themeName = p + "Office2019HighContrastWhite";
+                        _themeName = "Office2019HighContrastWhite";
                         themeSettings = new Office2019HighContrastWhiteThemeSettings() { PrimaryBackground = brush };
                         break;
                     case ThemeStyles.Light:
-                        _themeName = p + "Windows11Light";
+                        _themeName = "Windows11Light";
                         themeSettings = new Windows11LightThemeSettings() { PrimaryBackground = brush };
                         break;
                     case ThemeStyles.Dark:
-                        _themeName = p + "Windows11Dark";
+                        _themeName = "Windows11Dark";
                         themeSettings = new Windows11DarkThemeSettings() { PrimaryBackground = brush };
                         break;
                     default:
