@@ -45,15 +45,15 @@ namespace evdaro.Wpf.Converters
                 }
                 else if (value is string && targetType == typeof(ImageSource))
                 {
-                    value = _tofilepath(value);
+                    value = _toImageSource(value);
                 }
                 else if (value is string && targetType == typeof(Brush))
                 {
-                    value = _tobrush(value);
+                    value = _toBrush(value);
                 }
                 else if (value is string && targetType == typeof(Thickness))
                 {
-                    value = _tothickness(value);
+                    value = _toThickness(value);
                 }
                 else
                 {
@@ -99,7 +99,7 @@ namespace evdaro.Wpf.Converters
             }
         }
 
-        private object _tobrush(object value)
+        private object _toBrush(object value)
         {
 
             string s = (string)value;
@@ -117,7 +117,7 @@ namespace evdaro.Wpf.Converters
 
         }
 
-        private object _tothickness(object value)
+        private object _toThickness(object value)
         {
 
             string s = (string)value;
@@ -134,7 +134,7 @@ namespace evdaro.Wpf.Converters
 
         }
 
-        private object _tofilepath(object value)
+        private object _toImageSource(object value)
         {
 
 
