@@ -177,8 +177,8 @@ namespace evdaro.Wpf.Converters
         private object _toVisibility(object value)
         {
             //boolean to Visibility
-            bool flag2 = (bool)value;
-            return flag2 ? Visibility.Visible : Visibility.Collapsed;
+            bool isVisible = (bool)value;
+            return isVisible ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private static DateTime _toDateTime(object value)
