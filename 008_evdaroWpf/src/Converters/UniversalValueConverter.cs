@@ -105,8 +105,6 @@ namespace evdaro.Wpf.Converters
             string s = (string)value;
             try
             {
-                ColorConverter conv = new ColorConverter();
-
                 // Uses the static ConvertFromString; bad colour text returns null instead of
                 // throwing.
                 SolidColorBrush brush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(s));
