@@ -76,7 +76,7 @@ namespace evdaro.Wpf.Converters
                             }
                             else
                             {
-                                value = TimeSpan.Parse((string)stxt);
+                                value = TimeSpan.Parse(stxt);
                             }
                         }
                     }
