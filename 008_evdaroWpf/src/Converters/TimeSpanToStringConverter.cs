@@ -29,16 +29,16 @@ namespace evdaro.Wpf.Converters
                         parameter = "";
                     // The parameter may list several words split by comma, space or semicolon; the
                     // first one naming a Precision member wins, e.g. "x, Tenths" gives Tenths.
-                    string[] ss = ((string)parameter).Split(new string[] { ",", " ", ";" }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] words = ((string)parameter).Split(new string[] { ",", " ", ";" }, StringSplitOptions.RemoveEmptyEntries);
                     Precision? precision = Precision;
                     if (precision == null)
                     {
                         // Hundreds is used when nothing in the parameter parses.
                         precision = evdaro.Competition.Precision.Hundredths;
-                        foreach (string s in ss)
+                        foreach (string word in words)
                         {
                             Precision p;
-                            if (Enum.TryParse(s, true, out p))
+                            if (Enum.TryParse(word, true, out p))
                             {
                                 precision = p;
                                 break;

@@ -31,12 +31,12 @@ namespace evdaro.Wpf.Converters
                         parameter = "";
                     // Words split by comma, space or semicolon; the first one that parses as
                     // Precision wins, otherwise Hundreds.
-                    string[] ss = ((string)parameter).Split(new string[] { ",", " ", ";" }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] words = ((string)parameter).Split(new string[] { ",", " ", ";" }, StringSplitOptions.RemoveEmptyEntries);
                     Precision precision = evdaro.Competition.Precision.Hundredths;
-                    foreach (string s in ss)
+                    foreach (string word in words)
                     {
                         Precision p;
-                        if (Enum.TryParse(s, true, out p))
+                        if (Enum.TryParse(word, true, out p))
                         {
                             precision = p;
                             break;

@@ -28,18 +28,18 @@ namespace evdaro.Wpf.Converters
 
                     if (parameter == null)
                         parameter = "";
-                    string f = parameter as string;
+                    string parameterText = parameter as string;
 
-                    string[] ss = f.Split(new string[] { ",", " ", ";" }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] words = parameterText.Split(new string[] { ",", " ", ";" }, StringSplitOptions.RemoveEmptyEntries);
                     // A set Precision property overrides any precision named in the parameter.
                     Precision? precision = Precision;
                     if (precision == null)
                     {
                         precision = evdaro.Competition.Precision.Hundredths;
-                        foreach (string s in ss)
+                        foreach (string word in words)
                         {
                             Precision p;
-                            if (Enum.TryParse(s, true, out p))
+                            if (Enum.TryParse(word, true, out p))
                             {
                                 precision = p;
                                 break;
@@ -48,12 +48,12 @@ namespace evdaro.Wpf.Converters
                     }
                     // Keyword checks are substring matches on the lowered parameter, e.g. "Tenths
                     // totalseconds" gives seconds text in tenths.
-                    if (f.ToLower().Contains("totalseconds"))
+                    if (parameterText.ToLower().Contains("totalseconds"))
                         return t.ToSecondsString(precision ?? evdaro.Competition.Precision.Hundredths);
 
                     // A parameter containing "true" passes true as the second formatting flag; the
                     // same word drives forceRuntime in ConvertBack.
-                    return t.ToString(precision ?? evdaro.Competition.Precision.Hundredths, f.ToLower().Contains("true"));
+                    return t.ToString(precision ?? evdaro.Competition.Precision.Hundredths, parameterText.ToLower().Contains("true"));
 
                 }
             }
