@@ -184,7 +184,7 @@ namespace evdaro.Wpf.Dialogs
 
         public static MessageBoxResults ShowCustom(MessageBoxIcons icon, string title, string message, string button1Text, string? button2Text = null, string? button3Text = null, MessageBoxResults? defaultResult = null)
         {
-            return MessageBox.Show(MessageBoxSettings.CreateCusom(icon, title, message, button1Text, button2Text, button3Text, defaultResult));
+            return MessageBox.Show(MessageBoxSettings.CreateCustom(icon, title, message, button1Text, button2Text, button3Text, defaultResult));
         }
 
         /// <summary>
@@ -530,7 +530,7 @@ namespace evdaro.Wpf.Dialogs
         /// Buttons 2 and 3 are shown only for non-empty text; button 1 is always visible even if
         /// its text is empty.
         /// </summary>
-        internal static MessageBoxSettings CreateCusom(MessageBoxIcons icon, string title, string message, string button1Text, string? button2Text = null, string? button3Text = null, MessageBoxResults? defaultResult = null)
+        internal static MessageBoxSettings CreateCustom(MessageBoxIcons icon, string title, string message, string button1Text, string? button2Text = null, string? button3Text = null, MessageBoxResults? defaultResult = null)
         {
             var result = new MessageBoxSettings()
             {
