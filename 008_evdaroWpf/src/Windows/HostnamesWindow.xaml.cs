@@ -45,15 +45,15 @@ public partial class HostnamesWindow
         var nics = NetworkInterface.GetAllNetworkInterfaces().Where(x => x.NetworkInterfaceType != NetworkInterfaceType.Loopback);
         foreach (var nic in nics)
         {
-            var ma = new NicModel
+            var nicModel = new NicModel
             {
                 Name = nic.Name,
                 IsUp = nic.OperationalStatus == OperationalStatus.Up,
             };
             // Only IPv4 unicast addresses are kept, since the broadcast calculation relies on the
             // IPv4 mask.
-            ma.IpAddresses = nic.GetIPProperties().UnicastAddresses.Where(x => x.Address.AddressFamily == AddressFamily.InterNetwork).Select(x => x).ToArray();
-            Nics.Add(ma);
+            nicModel.IpAddresses = nic.GetIPProperties().UnicastAddresses.Where(x => x.Address.AddressFamily == AddressFamily.InterNetwork).Select(x => x).ToArray();
+            Nics.Add(nicModel);
         }
 
         // The list is rebuilt on every load, so adapter changes show after reopening the window.
