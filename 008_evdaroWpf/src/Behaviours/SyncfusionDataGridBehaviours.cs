@@ -49,7 +49,7 @@ public class SyncfusionDataGridBehaviours
                         Reset(dependencyObject);
                         break;
                     case StatusType.KeepPosition:
-                        _KeepScrollPosition(dependencyObject);
+                        HookKeepScrollPosition(dependencyObject);
                         break;
                 }
             }));
@@ -121,11 +121,11 @@ public class SyncfusionDataGridBehaviours
         if (sender is SfDataGrid sfDataGrid)
         {
             sfDataGrid.Loaded -= GridLoad;
-            _KeepScrollPosition(sfDataGrid);
+            HookKeepScrollPosition(sfDataGrid);
         }
     }
 
-    private static void _KeepScrollPosition(DependencyObject obj)
+    private static void HookKeepScrollPosition(DependencyObject obj)
     {
         if (obj is not SfDataGrid sfDataGrid)
         {
