@@ -35,7 +35,7 @@ public partial class AboutWindowDaldemex
 	/// Wired to Initialized, not Loaded, so the text is set before the window is first laid out and
 	/// sized to content.
 	/// </summary>
-	private void OnLoaded(object sender, EventArgs e)
+	private void OnInitialized(object sender, EventArgs e)
 	{
 		var assemblyName = Assembly.GetEntryAssembly().GetName();
 		string version = assemblyName.Version.Major.ToString() + "." + assemblyName.Version.Minor.ToString() + "." + assemblyName.Version.Build.ToString() + "." + assemblyName.Version.Revision.ToString();

@@ -35,7 +35,7 @@ public partial class ExceptionHandlerSendErrorReportWindow
 		InitializeComponent();
 	}
 
-	private void OnLoaded(object sender, EventArgs e)
+	private void OnInitialized(object sender, EventArgs e)
 	{
 
 	}

@@ -75,7 +75,7 @@ public partial class ExceptionHandlerWindow
 	/// <summary>
 	/// Wired to Initialized, so the contents and icon are set before the first layout.
 	/// </summary>
-	private void OnLoaded(object sender, EventArgs e)
+	private void OnInitialized(object sender, EventArgs e)
 	{
 		// Close any splashscreen first so it does not hide the window
 		Splashscreen.Splashscreen.Instance?.Hide();

@@ -27,7 +27,7 @@ namespace evdaro.Wpf.UserControls.Communication
       InitializeComponent();
     }
 
-    private void OnViewLoaded(object sender, EventArgs e)
+    private void OnInitialized(object sender, EventArgs e)
     {
     }
 
