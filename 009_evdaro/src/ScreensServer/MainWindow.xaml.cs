@@ -787,7 +787,7 @@ public partial class MainWindow : ChromelessWindow
         AppBarControl._onSettings.Invoke();
     }
 
-    private async void TakeReplayPicture_Click(object sender, RoutedEventArgs e)
+    private async void UnloadLayouts_Click(object sender, RoutedEventArgs e)
     {
         await _app.RenderManager.UnloadAllLayoutsAsync(null);
     }
