@@ -782,7 +782,7 @@ public partial class MainWindow : ChromelessWindow
         AppBarControl._onSaveAs.Invoke();
     }
 
-    private void OpenCameraConfigWindow_Click(object sender, RoutedEventArgs e)
+    private void OpenConfig_Click(object sender, RoutedEventArgs e)
     {
         AppBarControl._onSettings.Invoke();
     }
