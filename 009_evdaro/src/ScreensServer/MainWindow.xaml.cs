@@ -806,7 +806,7 @@ public partial class MainWindow : ChromelessWindow
         }
     }
 
-    private void OpenReplayLayout_Click(object sender, RoutedEventArgs e)
+    private void ShowLocalValues_Click(object sender, RoutedEventArgs e)
     {
         RenderLayoutControlContainer? ren = RenderLayoutsControl.SelectedItem as RenderLayoutControlContainer;
 
