@@ -561,7 +561,7 @@ public partial class MainWindow : ChromelessWindow
         }
     }
 
-    private async void LoadTemplate_Button(object sender, RoutedEventArgs e)
+    private async void AddWebSource_Click(object sender, RoutedEventArgs e)
     {
         HttpSourceSettings httpSourceSettings = new HttpSourceSettings();
         httpSourceSettings.Name = "Web";
