@@ -603,7 +603,7 @@ public partial class MainWindow : ChromelessWindow
         (sender as Syncfusion.Windows.PropertyGrid.PropertyGrid).ApplyDefaults();
     }
 
-    private void MenuFileSocket_Click(object sender, RoutedEventArgs e)
+    private void AddFileSource_Click(object sender, RoutedEventArgs e)
     {
         FileSourceSettings fileSourceSettings = new FileSourceSettings();
         fileSourceSettings.Name = "FileSource";
