@@ -443,7 +443,7 @@ public partial class MainWindow : ChromelessWindow
         }
     }
 
-    private async void Save_Button(object sender, RoutedEventArgs e)
+    private async void NewLayout_Button(object sender, RoutedEventArgs e)
     {
         SaveFileDialog fileDialog = new SaveFileDialog();
         fileDialog.Filter = Constants.FileFilters.LayoutFile;
