@@ -737,7 +737,7 @@ public partial class MainWindow : ChromelessWindow
 
     #endregion
 
-    private void SettingsListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+    private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
         TabControl tabControl = sender as TabControl;
 
