@@ -808,21 +808,21 @@ public partial class MainWindow : ChromelessWindow
 
     private void ShowLocalValues_Click(object sender, RoutedEventArgs e)
     {
-        RenderLayoutControlContainer? ren = RenderLayoutsControl.SelectedItem as RenderLayoutControlContainer;
+        RenderLayoutControlContainer? container = RenderLayoutsControl.SelectedItem as RenderLayoutControlContainer;
 
-        if (ren == null)
+        if (container == null)
         {
             return;
         }
 
-        RenderLayoutControlDataContext? renContext = ren.RenderLayout.DataContext as RenderLayoutControlDataContext;
+        RenderLayoutControlDataContext? layoutDataContext = container.RenderLayout.DataContext as RenderLayoutControlDataContext;
 
-        if (renContext.Local == null)
+        if (layoutDataContext.Local == null)
         {
             return;
         }
 
-        LocalWindow localWindow = new LocalWindow(renContext.Local);
+        LocalWindow localWindow = new LocalWindow(layoutDataContext.Local);
         localWindow.Owner = this;
         localWindow.ShowDialog();
     }
