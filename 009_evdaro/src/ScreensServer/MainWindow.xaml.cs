@@ -149,9 +149,8 @@ public partial class MainWindow : ChromelessWindow
             _ = Task.Run(ShowRenderTypeTask);
 
             //Render
-            Process p = Process.GetCurrentProcess();
             _cpuCounter = new PerformanceCounter("Processor", "% Processor Time", "_Total");
-            _processCounter = new PerformanceCounter("Process", "% Processor Time", p.ProcessName);
+            _processCounter = new PerformanceCounter("Process", "% Processor Time", Process.GetCurrentProcess().ProcessName);
 
             // Status refresh every 5 seconds. The timer is kept alive only by its subscription and
             // is never stopped.
