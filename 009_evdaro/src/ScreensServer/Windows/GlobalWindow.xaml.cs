@@ -31,7 +31,7 @@ namespace ScreensServer.Windows
 			this.Refresh();
 		}
 
-		private void LocalChanged(object sender, DependencyPropertyChangedEventArgs e) 
+		private void GlobalChanged(object sender, DependencyPropertyChangedEventArgs e) 
 		{
 			if (AutoRefreshCheckBox.IsChecked.GetValueOrDefault())
 				this.Refresh();
