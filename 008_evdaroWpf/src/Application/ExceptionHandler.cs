@@ -94,7 +94,7 @@ public class ExceptionHandler
         // The full report goes to the clipboard so the user can paste it even if the window fails.
         Environment.SetClipboard(exMessage);
 
-        bool closeApplication = true;
+        bool resumeApplication = true;
         if (ExceptionHandlerWindow.Instance is null)
         {
             // The window must be created on the UI thread; errors raised on other threads marshal
@@ -105,34 +105,34 @@ public class ExceptionHandler
                 {
                     ExceptionHandlerWindow exceptionWindow = new(e, catchError, caller);
                     exceptionWindow.ShowDialog();
-                    closeApplication = exceptionWindow.ApplicationShouldResume;
+                    resumeApplication = exceptionWindow.ApplicationShouldResume;
                 });
             }
             else
             {
                 ExceptionHandlerWindow exceptionWindow = new(e, catchError, caller);
                 exceptionWindow.ShowDialog();
-                closeApplication = exceptionWindow.ApplicationShouldResume;
+                resumeApplication = exceptionWindow.ApplicationShouldResume;
             }
         }
 
-        return closeApplication;
+        return resumeApplication;
     }
 
    
     internal static string CreateErrorReportZipFile(Exception e)
     {
         // Uses a 24-hour clock, so a morning and an evening crash get different names.
-        string filename = $"{DateTime.Now:yyyy-MM-dd HH-mm-ss} Application Exception {System.Reflection.Assembly.GetEntryAssembly().GetName().Name}.zip".ToSafeFilename('_');
-        string file = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop), filename);
+        string zipName = $"{DateTime.Now:yyyy-MM-dd HH-mm-ss} Application Exception {System.Reflection.Assembly.GetEntryAssembly().GetName().Name}.zip".ToSafeFilename('_');
+        string zipPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop), zipName);
 
 
         // Create mode fails when a file with this name already exists on the desktop.
-        using var zip = ZipFile.Open(file, ZipArchiveMode.Create);
-        string fileName = System.IO.Path.GetTempFileName();
+        using var zip = ZipFile.Open(zipPath, ZipArchiveMode.Create);
+        string infoFilename = System.IO.Path.GetTempFileName();
 
         // create environment details
-        StreamWriter info = new(fileName);
+        StreamWriter info = new(infoFilename);
         info.WriteLine("Assembly: " + System.Reflection.Assembly.GetEntryAssembly().FullName);
         info.WriteLine(".NET Runtime: " + System.Reflection.Assembly.GetEntryAssembly().ImageRuntimeVersion);
         info.WriteLine($"Process Architecture: {RuntimeInformation.ProcessArchitecture}");
@@ -156,10 +156,10 @@ public class ExceptionHandler
         string screenshotFilename = System.IO.Path.GetTempFileName();
         BitmapExtensions.GetScreenshot().Save(screenshotFilename, ImageFormat.Jpeg);
 
-        zip.CreateEntryFromFile(fileName, "information.txt");
+        zip.CreateEntryFromFile(infoFilename, "information.txt");
         zip.CreateEntryFromFile(screenshotFilename, "screenshot.jpg");
 
-        return file;
+        return zipPath;
     }
 
     /// <summary>

@@ -45,15 +45,15 @@ namespace evdaro.Wpf.Converters
                 }
                 else if (value is string && targetType == typeof(ImageSource))
                 {
-                    value = _tofilepath(value);
+                    value = _toImageSource(value);
                 }
                 else if (value is string && targetType == typeof(Brush))
                 {
-                    value = _tobrush(value);
+                    value = _toBrush(value);
                 }
                 else if (value is string && targetType == typeof(Thickness))
                 {
-                    value = _tothickness(value);
+                    value = _toThickness(value);
                 }
                 else
                 {
@@ -76,7 +76,7 @@ namespace evdaro.Wpf.Converters
                             }
                             else
                             {
-                                value = TimeSpan.Parse((string)stxt);
+                                value = TimeSpan.Parse(stxt);
                             }
                         }
                     }
@@ -99,14 +99,12 @@ namespace evdaro.Wpf.Converters
             }
         }
 
-        private object _tobrush(object value)
+        private object _toBrush(object value)
         {
 
             string s = (string)value;
             try
             {
-                ColorConverter conv = new ColorConverter();
-
                 // Uses the static ConvertFromString; bad colour text returns null instead of
                 // throwing.
                 SolidColorBrush brush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(s));
@@ -117,7 +115,7 @@ namespace evdaro.Wpf.Converters
 
         }
 
-        private object _tothickness(object value)
+        private object _toThickness(object value)
         {
 
             string s = (string)value;
@@ -134,7 +132,7 @@ namespace evdaro.Wpf.Converters
 
         }
 
-        private object _tofilepath(object value)
+        private object _toImageSource(object value)
         {
 
 
@@ -177,8 +175,8 @@ namespace evdaro.Wpf.Converters
         private object _toVisibility(object value)
         {
             //boolean to Visibility
-            bool flag2 = (bool)value;
-            return flag2 ? Visibility.Visible : Visibility.Collapsed;
+            bool isVisible = (bool)value;
+            return isVisible ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private static DateTime _toDateTime(object value)

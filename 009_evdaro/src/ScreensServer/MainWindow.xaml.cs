@@ -149,9 +149,8 @@ public partial class MainWindow : ChromelessWindow
             _ = Task.Run(ShowRenderTypeTask);
 
             //Render
-            Process p = Process.GetCurrentProcess();
             _cpuCounter = new PerformanceCounter("Processor", "% Processor Time", "_Total");
-            _processCounter = new PerformanceCounter("Process", "% Processor Time", p.ProcessName);
+            _processCounter = new PerformanceCounter("Process", "% Processor Time", Process.GetCurrentProcess().ProcessName);
 
             // Status refresh every 5 seconds. The timer is kept alive only by its subscription and
             // is never stopped.
@@ -443,7 +442,7 @@ public partial class MainWindow : ChromelessWindow
         }
     }
 
-    private async void Save_Button(object sender, RoutedEventArgs e)
+    private async void NewLayout_Button(object sender, RoutedEventArgs e)
     {
         SaveFileDialog fileDialog = new SaveFileDialog();
         fileDialog.Filter = Constants.FileFilters.LayoutFile;
@@ -561,7 +560,7 @@ public partial class MainWindow : ChromelessWindow
         }
     }
 
-    private async void LoadTemplate_Button(object sender, RoutedEventArgs e)
+    private async void AddWebSource_Click(object sender, RoutedEventArgs e)
     {
         HttpSourceSettings httpSourceSettings = new HttpSourceSettings();
         httpSourceSettings.Name = "Web";
@@ -603,7 +602,7 @@ public partial class MainWindow : ChromelessWindow
         (sender as Syncfusion.Windows.PropertyGrid.PropertyGrid).ApplyDefaults();
     }
 
-    private void MenuFileSocket_Click(object sender, RoutedEventArgs e)
+    private void AddFileSource_Click(object sender, RoutedEventArgs e)
     {
         FileSourceSettings fileSourceSettings = new FileSourceSettings();
         fileSourceSettings.Name = "FileSource";
@@ -737,7 +736,7 @@ public partial class MainWindow : ChromelessWindow
 
     #endregion
 
-    private void SettingsListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+    private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
         TabControl tabControl = sender as TabControl;
 
@@ -782,12 +781,12 @@ public partial class MainWindow : ChromelessWindow
         AppBarControl._onSaveAs.Invoke();
     }
 
-    private void OpenCameraConfigWindow_Click(object sender, RoutedEventArgs e)
+    private void OpenConfig_Click(object sender, RoutedEventArgs e)
     {
         AppBarControl._onSettings.Invoke();
     }
 
-    private async void TakeReplayPicture_Click(object sender, RoutedEventArgs e)
+    private async void UnloadLayouts_Click(object sender, RoutedEventArgs e)
     {
         await _app.RenderManager.UnloadAllLayoutsAsync(null);
     }
@@ -806,23 +805,23 @@ public partial class MainWindow : ChromelessWindow
         }
     }
 
-    private void OpenReplayLayout_Click(object sender, RoutedEventArgs e)
+    private void ShowLocalValues_Click(object sender, RoutedEventArgs e)
     {
-        RenderLayoutControlContainer? ren = RenderLayoutsControl.SelectedItem as RenderLayoutControlContainer;
+        RenderLayoutControlContainer? container = RenderLayoutsControl.SelectedItem as RenderLayoutControlContainer;
 
-        if (ren == null)
+        if (container == null)
         {
             return;
         }
 
-        RenderLayoutControlDataContext? renContext = ren.RenderLayout.DataContext as RenderLayoutControlDataContext;
+        RenderLayoutControlDataContext? layoutDataContext = container.RenderLayout.DataContext as RenderLayoutControlDataContext;
 
-        if (renContext.Local == null)
+        if (layoutDataContext.Local == null)
         {
             return;
         }
 
-        LocalWindow localWindow = new LocalWindow(renContext.Local);
+        LocalWindow localWindow = new LocalWindow(layoutDataContext.Local);
         localWindow.Owner = this;
         localWindow.ShowDialog();
     }
