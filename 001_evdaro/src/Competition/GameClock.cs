@@ -697,8 +697,9 @@ public class GameClock : IDisposable
         if (Mode == GameClockModes.Paused)
         {
             // Moves the start forward by the paused span: started at 100 s, paused at 130 s and
-            // resumed at 160 s gives a new start of 130 s, which keeps 30 s elapsed.
-            _startedAt = Clock.Now - (_pausedAt - _startedAt);
+            // resumed at 160 s gives a new start of 130 s, which keeps 30 s elapsed. Like
+            // pauseTime, resumeTime is an offset from the start, not a clock reading.
+            _startedAt = (resumeTime != null ? _startedAt + resumeTime : Clock.Now) - (_pausedAt - _startedAt);
             Mode = GameClockModes.Running;
 
             clockChanged();

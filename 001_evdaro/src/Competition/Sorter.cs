@@ -55,9 +55,8 @@ namespace evdaro.Competition
 		{
 			if (x != null && y != null)
 			{
-				// Sorts in descending order, so the higher score comes first. Multiplying by
-				// 100000 overflows int for scores beyond about 21474.
-				return ((y.Value * 100000) - (x.Value * 100000));
+				// Sorts in descending order, so the higher score comes first.
+				return ((long)y.Value * 100000).CompareTo((long)x.Value * 100000);
 			}
 			else if (x != null)
 			{
@@ -80,8 +79,7 @@ namespace evdaro.Competition
 			if (x != null && y != null)
 			{
 				// Values are scaled by 100000 and truncated, so differences under 0.00001 tie.
-				// Totals beyond about ±21474 do not fit in int.
-				return (int)(y.Value * 100000.0) - (int)(x.Value * 100000.0);
+				return ((long)(y.Value * 100000.0)).CompareTo((long)(x.Value * 100000.0));
 			}
 			else if (x != null)
 			{
@@ -103,7 +101,7 @@ namespace evdaro.Competition
 		{
 			if (x != null && y != null)
 			{
-				return (int)(y.Value * 100000.0M) - (int)(x.Value * 100000.0M);
+				return ((long)(y.Value * 100000.0M)).CompareTo((long)(x.Value * 100000.0M));
 			}
 			else if (x != null)
 			{
@@ -129,7 +127,7 @@ namespace evdaro.Competition
 		{
 			if (x != null && y != null)
 			{
-				return (int)(y.Value * 100000.0) - (int)(x.Value * 100000.0);
+				return ((long)(y.Value * 100000.0)).CompareTo((long)(x.Value * 100000.0));
 			}
 			else if (x != null)
 			{
@@ -151,7 +149,7 @@ namespace evdaro.Competition
 		{
 			if (x != null && y != null)
 			{
-				return (int)(y.Value * 100000.0M) - (int)(x.Value * 100000.0M);
+				return ((long)(y.Value * 100000.0M)).CompareTo((long)(x.Value * 100000.0M));
 			}
 			else if (x != null)
 			{
@@ -228,7 +226,7 @@ namespace evdaro.Competition
 		{
 			if (x != null && y != null)
 			{
-				return ((int)(x.Value*100000.0) - (int)(y.Value*100000.0));
+				return ((long)(x.Value*100000.0)).CompareTo((long)(y.Value*100000.0));
 			}
 			else if (x != null)
 			{
@@ -268,7 +266,7 @@ namespace evdaro.Competition
 			if (x != null && y != null)
 			{
 				// Sorts in ascending order, so rank 1 comes before rank 2.
-				return (x.Value*100000) - (y.Value*100000);
+				return ((long)x.Value*100000).CompareTo((long)y.Value*100000);
 			}
 			else if (x != null)
 			{
@@ -448,7 +446,7 @@ namespace evdaro.Competition
 			// Only positive counts are ranked. Zero, negatives and null all tie at the end.
 			if (x > 0 && y > 0)
 			{
-				return (x.Value*100000) - (y.Value*100000);
+				return ((long)x.Value*100000).CompareTo((long)y.Value*100000);
 			}
 			else if (x > 0)
 			{

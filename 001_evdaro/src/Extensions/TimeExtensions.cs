@@ -291,6 +291,7 @@ public static class TimeExtensions
                         // The format " 00" writes a space before the two digits.
                         resultString.Append($"{hoursForAmPm: 00}");
                         skipping = false;
+                        optionals = true;
                     }
                     else if (currentToken == "gg")
                     {

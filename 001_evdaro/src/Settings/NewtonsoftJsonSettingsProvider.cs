@@ -41,8 +41,21 @@ public class NewtonsoftJsonSettingsProvider<T> where T : new()
     public NewtonsoftJsonSettingsProvider()
     {
         // With TypeNameHandling.Auto, "$type" is written only where the runtime type differs from
-        // the declared one, so polymorphic members come back as their real types.
-        _jsonSerializerSettings = new JsonSerializerSettings(){TypeNameHandling = TypeNameHandling.Auto, Converters = new List<JsonConverter>()};
+        // the declared one, so polymorphic members come back as their real types. The binder
+        // admits only the program's own types, whose assemblies carry no strong name; a framework
+        // or library type named in the file is refused, and the file fails to load.
+        _jsonSerializerSettings = new JsonSerializerSettings(){TypeNameHandling = TypeNameHandling.Auto, Converters = new List<JsonConverter>(), SerializationBinder = new OwnTypesBinder()};
+    }
+
+    private class OwnTypesBinder : Newtonsoft.Json.Serialization.DefaultSerializationBinder
+    {
+        public override System.Type BindToType(string assemblyName, string typeName)
+        {
+            var type = base.BindToType(assemblyName, typeName);
+            if (type.Assembly.GetName().GetPublicKeyToken() is { Length: > 0 })
+                throw new JsonSerializationException($"Type '{typeName}' is not allowed in a settings file.");
+            return type;
+        }
     }
 
 
@@ -84,14 +97,15 @@ public class NewtonsoftJsonSettingsProvider<T> where T : new()
 
 
     /// <summary>
-    /// The target is overwritten, not appended to. _filename must have been set by LoadAsync first.
+    /// The target is overwritten, not appended to, and only once the JSON is made, so a value that
+    /// can't be serialized leaves the file as it was. _filename must have been set by LoadAsync first.
     /// </summary>
     public async Task SerializeAsync()
     {
         try
         {
-            using var streamWriter = new StreamWriter(_filename, false);
             var       json         = JsonConvert.SerializeObject(Value, _jsonSerializerSettings);
+            using var streamWriter = new StreamWriter(_filename, false);
             await streamWriter.WriteAsync(json);
 
             ExceptionOnSerializing = null;
@@ -107,8 +121,8 @@ public class NewtonsoftJsonSettingsProvider<T> where T : new()
     {
         try
         {
-            using var streamWriter = new StreamWriter(_filename, false);
             var json = JsonConvert.SerializeObject(Value, _jsonSerializerSettings);
+            using var streamWriter = new StreamWriter(_filename, false);
             streamWriter.Write(json);
 
             ExceptionOnSerializing = null;

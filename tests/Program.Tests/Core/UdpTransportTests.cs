@@ -22,8 +22,10 @@ public class UdpTransportTests
         sender.Connect();
         Assert.Equal(ConnectionState.Connected, sender.ConnectionState);
 
-        // Each datagram arrives whole as one line, the sender's line end included.
+        // Each datagram arrives whole as one line, the sender's line end included. An empty
+        // datagram between them raises nothing and the receiver goes on listening.
         sender.SendEncapsulated("lap 3");
+        sender.SendPlain("");
         sender.SendPlain("bib 42");
         Assert.Equal("lap 3\r", lines.Next());
         Assert.Equal("bib 42", lines.Next());

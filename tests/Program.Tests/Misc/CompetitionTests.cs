@@ -30,9 +30,13 @@ public class CompetitionTests
         runtimes.Sort(Sorter.SortRuntimes);
         Assert.Equal(new TimeSpan?[] { TimeSpan.FromMinutes(50), TimeSpan.FromHours(6.5), TimeSpan.FromHours(7), null }, runtimes);
 
-        var scores = new List<int?> { 3, null, 10 };
+        var scores = new List<int?> { 3, null, 30000, 10 };
         scores.Sort(Sorter.SortScores);
-        Assert.Equal(new int?[] { 10, 3, null }, scores);
+        Assert.Equal(new int?[] { 30000, 10, 3, null }, scores);
+        // Scores and points beyond 21474 still put the higher first.
+        Assert.True(Sorter.SortScores(30000.5, 10.0) < 0);
+        Assert.True(Sorter.SortScores(30000.5m, 10m) < 0);
+        Assert.True(Sorter.SortPoints(30000.5m, 10m) < 0);
         Assert.True(Sorter.SortRanks(new int?[] { 3, 1 }, new int?[] { 2, 1 }) > 0);
 
         var bib = Bib.FromString("A12b");
@@ -92,5 +96,11 @@ public class GameClockTests
         Assert.InRange(clock.CurrentClock.TotalSeconds, 4m, 4.5m);
         clock.Stop();
         Assert.InRange(clock.CurrentClock.TotalSeconds, 4m, 4.5m);
+
+        // A recorded resume at 6 s, after a pause at 4 s, of a start 10 s ago leaves 8 s run.
+        clock.StartWith(Time.FromSeconds(10L));
+        clock.Pause(Time.FromSeconds(4L));
+        clock.Resume(Time.FromSeconds(6L));
+        Assert.InRange(clock.CurrentClock.TotalSeconds, 8m, 8.5m);
     }
 }

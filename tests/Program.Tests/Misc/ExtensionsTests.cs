@@ -13,6 +13,7 @@ public class ExtensionsTests
         Assert.Equal("1:05:07.23", new Time(0, 1, 5, 7, 2345).ToFormattedString("hh:mm:ss.ff"));
         Assert.Equal("00:05:07", new Time(0, 0, 5, 7, 0).ToFormattedString("HH:MM:SS"));
         Assert.Equal("1:05 PM", new Time(0, 13, 5, 0, 0).ToFormattedString("gG:MM A"));
+        Assert.Equal(" 01:00:05", new Time(0, 13, 0, 5, 0).ToFormattedString("GG:mm:ss"));
         Assert.Equal("65.43", TimeExtensions.ToFormattedRaceResultString(TimeSpan.FromSeconds(65.432), "Ss.kk"));
         Assert.Equal("1:05.4", TimeExtensions.ToFormattedRaceResultString(TimeSpan.FromSeconds(65.432), "M:Ss.k"));
         Assert.Equal("-1:05", TimeExtensions.ToFormattedRaceResultString(TimeSpan.FromSeconds(-65), "-M:Ss"));

@@ -11,6 +11,7 @@ public class AppSettings
     public TimeSpan Interval { get; set; }
     public Time? Best { get; set; }
     public List<string> Hosts { get; set; } = [];
+    public AppSettings? Next { get; set; }
 }
 
 public class SettingsTests : IDisposable
@@ -65,6 +66,13 @@ public class SettingsTests : IDisposable
 
         var loaded = await new NewtonsoftJsonSettingsProvider<AppSettings>().LoadAsync(file);
         Assert.Equal(("finish", "a"), (loaded.Value.Name, loaded.Value.Hosts.Single()));
+
+        // A value that can't be written (a reference loop) leaves the saved file as it was.
+        loaded.Value.Name = "lost";
+        loaded.Value.Next = loaded.Value;
+        await loaded.SerializeAsync();
+        Assert.NotNull(loaded.ExceptionOnSerializing);
+        Assert.Equal("finish", (await new NewtonsoftJsonSettingsProvider<AppSettings>().LoadAsync(file)).Value.Name);
 
         File.WriteAllText(file, "{ broken");
         var broken = await new NewtonsoftJsonSettingsProvider<AppSettings>().LoadAsync(file);

@@ -102,6 +102,7 @@ public class DisplayTests
         display.SendWhenNeeded(display.GetString("Zürich"));
         const string wire = "\u000212^cs 1^Zürich\n";
         Assert.Equal(wire, peer.ReadText(wire));
+        Assert.Equal("\u000212^cs 1^\n", display.GetSpeedString(null, 1, "."));
         display.Disconnect();
     }
 

@@ -77,12 +77,8 @@ public class UdpReceiver : SerializableCommunicationBase
         {
         }
 
-        if (receivedLength == 0)
-        {
-            return;
-        }
-
-        if (_communication.Settings.Serialization == Serialization.Lines)
+        // An empty datagram or a failed receive is skipped, and receiving goes on below.
+        if (receivedLength > 0 && _communication.Settings.Serialization == Serialization.Lines)
         {
             var ipep = (IPEndPoint)ReceivedRemoteEndpoint;
 

@@ -56,6 +56,6 @@ public class MicroTabAlphaDisplay : Display
     public override string GetSpeedString(float? speed, int decimals, string decimalSeparator)
     {
         // Format is fixed with "." and decimalSeparator is not used.
-        return MicroTabAlphaLine.CreateString(this.Settings, 1, 1, speed.Value.ToString(StringExtensions.GetFormatString(0, decimals, "."))).GetEncapsuledLine();
+        return MicroTabAlphaLine.CreateString(this.Settings, 1, 1, speed?.ToString(StringExtensions.GetFormatString(0, decimals, ".")) ?? "").GetEncapsuledLine();
     }
 }

@@ -61,7 +61,7 @@ public class MicroTabGraphDisplay : Display
     public override string GetSpeedString(float? speed, int decimals, string decimalSeparator)
     {
         // Format is fixed with "." and decimalSeparator is not used.
-        var @string = new MicroTabGraphLine(this.Settings, 1, 1, speed.Value.ToString(StringExtensions.GetFormatString(0, decimals, ".")), MicroTabGraphFonts.Default, MicroTabGraphAlignments.Left);
+        var @string = new MicroTabGraphLine(this.Settings, 1, 1, speed?.ToString(StringExtensions.GetFormatString(0, decimals, ".")) ?? "", MicroTabGraphFonts.Default, MicroTabGraphAlignments.Left);
         
         return @string.GetEncapsuledLine();
     }

@@ -61,7 +61,7 @@ public class FdsMledDisplay : Display
     public override string GetSpeedString(float? speed, int decimals, string decimalSeparator)
     {
         // Format is fixed with "." and decimalSeparator is not used.
-        FdsMledLine mledLine = new FdsMledLine(this.Settings, 1, speed.Value.ToString(StringExtensions.GetFormatString(0, decimals, ".")));
+        FdsMledLine mledLine = new FdsMledLine(this.Settings, 1, speed?.ToString(StringExtensions.GetFormatString(0, decimals, ".")));
 
         return mledLine.GetEncapsuledLine();
     }

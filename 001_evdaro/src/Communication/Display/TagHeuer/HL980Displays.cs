@@ -83,9 +83,9 @@ namespace evdaro.Communication.Display.TagHeuer
 
         public override string GetSpeedString(float? speed, int decimals, string decimalSeparator)
         {
-            // speed must not be null; decimalSeparator is not used, so the separator comes from
-            // the current culture's formatting.
-            var t = new Hl980Line(Settings, 1, speed.Value.ToString(StringExtensions.GetFormatString(0, decimals)));
+            // No speed gives an empty line. decimalSeparator is not used, so the separator comes
+            // from the current culture's formatting.
+            var t = new Hl980Line(Settings, 1, speed?.ToString(StringExtensions.GetFormatString(0, decimals)));
             return t.GetEncapsuledLine();
         }
     }
