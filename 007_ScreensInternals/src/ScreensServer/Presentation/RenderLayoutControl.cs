@@ -188,7 +188,15 @@ namespace ScreensServer.Presentation
         private async void ShowOnAir()
         {
             Thread.Sleep(200);
-            await this.Dispatcher.Invoke<Task>(this.LoadAndShowLayoutAsync);
+            try
+            {
+                await this.Dispatcher.Invoke<Task>(this.LoadAndShowLayoutAsync);
+            }
+            catch (Exception ex)
+            {
+                // Logged here, as an exception leaving this async void would end the process.
+                this.renderManager.Log.Log(ex);
+            }
             this.showOnAirTask = null;
         }
 
@@ -833,7 +841,8 @@ namespace ScreensServer.Presentation
 
         private void CallMethodInList(CallMethodPacket packet, FrameworkElement element)
         {
-            var methodInfo = element.GetType().GetMethod(packet.MethodName);
+            // Of overloads, the one taking as many values as the packet holds is called.
+            var methodInfo = element.GetType().GetMethods().Where(m => m.Name == packet.MethodName).OrderBy(m => m.GetParameters().Length != (packet.Values?.Length ?? 0)).FirstOrDefault();
             if (methodInfo != null)
             {
                 var parameters = methodInfo.GetParameters();

@@ -760,7 +760,7 @@ namespace ScreensServer.Presentation
             if (layoutsToRemove.Any())
             {
 
-                layoutsToRemove.ForEach(async (t) => await t.UnloadLayoutAsync());
+                await Task.WhenAll(layoutsToRemove.Select(t => t.UnloadLayoutAsync()));
 
                 Log.Log(LogTypes.Warning, StringExtensions.Format(Strings.LayoutsUnloaded, layoutsToRemove.Count));
             }

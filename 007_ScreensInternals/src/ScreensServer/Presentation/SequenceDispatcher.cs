@@ -56,20 +56,24 @@ namespace ScreensServer.Presentation
         {
             while(true)
             {
-                if(CurrentLayouts.Count>0)
+                // One pass reads the list and the layout once, as StopSequence and RunSequence
+                // may replace them from another thread meanwhile.
+                var layouts=CurrentLayouts;
+                var sequenceLayout=CurrentSequenceLayout;
+                if(layouts.Count>0)
                 {
-                    if(CurrentSequenceLayout==null)
+                    if(sequenceLayout==null)
                     {
-                        await ShowSequenceLayoutAsync(CurrentLayouts[0]);
+                        await ShowSequenceLayoutAsync(layouts[0]);
                     }
                     else
                     {
                         // && binds tighter than ||, so this is two separate tests: the time limit
                         // OR the play count. A null limit disables only its own test, and if both
                         // are null the layout stays up until the sequence changes.
-                        if(CurrentSequenceLayout.SecondsElapsed!=null&&DateTime.Now.Subtract(renderManager.CurrentLayout.LastShown).TotalSeconds>CurrentSequenceLayout.SecondsElapsed||CurrentSequenceLayout.CountFinished!=null&&renderManager.CurrentLayout.FinishedCount>=CurrentSequenceLayout.CountFinished)
+                        if(sequenceLayout.SecondsElapsed!=null&&DateTime.Now.Subtract(renderManager.CurrentLayout.LastShown).TotalSeconds>sequenceLayout.SecondsElapsed||sequenceLayout.CountFinished!=null&&renderManager.CurrentLayout.FinishedCount>=sequenceLayout.CountFinished)
                         {
-                            await ShowSequenceLayoutAsync(CurrentLayouts.NextOrFirst(CurrentSequenceLayout));
+                            await ShowSequenceLayoutAsync(layouts.NextOrFirst(sequenceLayout));
                         }
                     }
                 }
@@ -106,7 +110,7 @@ namespace ScreensServer.Presentation
             // The stop is logged only while a layout is current.
             if(CurrentSequenceLayout!=null)
             {
-                CurrentLayouts.Clear();
+                CurrentLayouts=[];
                 CurrentSequenceLayout=null;
                 renderManager.Log.Log(LogTypes.Information,Strings.SequenceStoped.Format(currentSequenceName));
             }
