@@ -506,7 +506,7 @@ internal static class CryptoExtensions
         {
             byte[] chunk = new byte[read];
             System.Array.Copy((System.Array)buffer, (System.Array)chunk, read);
-            byte[] result = cipher.EncryptBytes(chunk, hashedKey);
+            byte[] result = cipher.DecryptBytes(chunk, hashedKey);
             await output.WriteAsync(result, 0, result.Length);
             total += result.Length;
         }
@@ -572,7 +572,7 @@ internal static class CryptoExtensions
         {
             byte[] chunk = new byte[read];
             System.Array.Copy((System.Array)buffer, (System.Array)chunk, read);
-            byte[] result = cipher.DecryptBytes(chunk, hashedKey);
+            byte[] result = cipher.EncryptBytes(chunk, hashedKey);
             await output.WriteAsync(result, 0, result.Length);
             total += result.Length;
         }

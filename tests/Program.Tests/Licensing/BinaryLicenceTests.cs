@@ -62,4 +62,15 @@ public class BinaryLicenceTests
             Assert.Equal(data, cipher.DecryptBytes(encrypted, key));
         }
     }
+
+    [Fact]
+    public async Task StreamsEncryptedWithATextKeyDecryptWithIt()
+    {
+        byte[] data = Enumerable.Range(0, 100).Select(i => (byte)i).ToArray();
+
+        byte[] encrypted = await new MemoryStream(data).EncryptStreamToBytesAsyncWithTextKey("pass");
+
+        Assert.Equal(new MemoryStream(data).EncryptStreamToBytesWithTextKey("pass"), encrypted);
+        Assert.Equal(data, await new MemoryStream(encrypted).DecryptStreamToBytesAsyncWithTextKey("pass"));
+    }
 }
