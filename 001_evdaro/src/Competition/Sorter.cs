@@ -56,7 +56,7 @@ namespace evdaro.Competition
 			if (x != null && y != null)
 			{
 				// Sorts in descending order, so the higher score comes first.
-				return ((long)y.Value * 100000).CompareTo((long)x.Value * 100000);
+				return y.Value.CompareTo(x.Value);
 			}
 			else if (x != null)
 			{
@@ -266,7 +266,7 @@ namespace evdaro.Competition
 			if (x != null && y != null)
 			{
 				// Sorts in ascending order, so rank 1 comes before rank 2.
-				return ((long)x.Value*100000).CompareTo((long)y.Value*100000);
+				return x.Value.CompareTo(y.Value);
 			}
 			else if (x != null)
 			{
@@ -446,7 +446,7 @@ namespace evdaro.Competition
 			// Only positive counts are ranked. Zero, negatives and null all tie at the end.
 			if (x > 0 && y > 0)
 			{
-				return ((long)x.Value*100000).CompareTo((long)y.Value*100000);
+				return x.Value.CompareTo(y.Value);
 			}
 			else if (x > 0)
 			{
