@@ -18,6 +18,7 @@ namespace evdaro.Ndi
         int Fps { get; }
         TimeSpan FrameRenderDuration { get; }
         void Start();
+        void Stop();
     }
 
     public class NdiOutput : INdiOutput
@@ -34,6 +35,10 @@ namespace evdaro.Ndi
         public TimeSpan FrameRenderDuration { get; }
 
         public void Start()
+        {
+        }
+
+        public void Stop()
         {
         }
     }

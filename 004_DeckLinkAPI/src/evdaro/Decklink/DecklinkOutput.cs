@@ -211,6 +211,14 @@ namespace evdaro.Decklink
             CompositionTargetEx.FrameUpdating += CompositionTarget_Rendering;
             _started = true;
         }
+
+        public void Stop()
+        {
+            // Unhooks rendering and releases the card's output, so Start can run again.
+            CompositionTargetEx.FrameUpdating -= CompositionTarget_Rendering;
+            _deckLinkOutput?.DisableVideoOutput();
+            _started = false;
+        }
         #endregion
     }
 }

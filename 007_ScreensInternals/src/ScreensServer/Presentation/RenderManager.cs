@@ -570,6 +570,11 @@ namespace ScreensServer.Presentation
 
             IsRenderManagerRunning = false;
 
+            // Stop the video outputs; StartAsync creates them anew
+            NdiOutput?.Stop();
+            NdiOutput = null;
+            DecklinkOutput?.Stop();
+            DecklinkOutput = null;
 
             RenderWindow.CloseFromApplication();
 
